@@ -98,7 +98,7 @@ namespace RS_3DP
                     if (!string.IsNullOrEmpty(backup3dp.FileName) && dlgResult == DialogResult.OK)
                     {
                         string sfd = Path.GetDirectoryName(backup3dp.FileName);
-                        sfd += "\\" + Path.GetFileNameWithoutExtension(backup3dp.FileName);
+                        sfd = Path.Combine(sfd, Path.GetFileNameWithoutExtension(backup3dp.FileName));
 
                         int i = 1;
                         while (Directory.Exists(sfd))

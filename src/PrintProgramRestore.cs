@@ -77,7 +77,7 @@ namespace RS_3DP {
                 if(!string.IsNullOrEmpty(dlg.FileName)) {
                     backupFolder = System.IO.Path.GetDirectoryName(dlg.FileName);
                     backupFileName = System.IO.Path.GetFileNameWithoutExtension(dlg.FileName);
-                    backupFolder += "\\" + backupFileName;
+                    backupFolder = System.IO.Path.Combine(backupFolder, backupFileName);
                     backupFileFullPath = dlg.FileName;
                     lblBackup.Text = dlg.FileName;
                     if(cmbControllers.Items.Count > 0) {

@@ -74,7 +74,7 @@ namespace RS_3DP {
 
                 while (!exit && (parentDir != null)) {
                     foreach (var directory in Directory.GetDirectories(parentDir.FullName, "*", SearchOption.TopDirectoryOnly)) {
-                        if (directory == (parentDir.FullName + @"\Documentation")) {
+                        if (directory == Path.Combine(parentDir.FullName, "Documentation")) {
                             prgPath = directory;
                             exit = true;
                         }
@@ -88,7 +88,7 @@ namespace RS_3DP {
                 if (exit) {
                     var dirs = Directory.GetDirectories(prgPath);
                     for (int index = 0; index < dirs.Length; index++) {
-                        if (dirs[index] == (prgPath + @"\ProcessTemplates")) {
+                        if (dirs[index] == Path.Combine(prgPath, "ProcessTemplates")) {
                             prgPath = dirs[index];
                             exit = true;
                         }
@@ -100,7 +100,7 @@ namespace RS_3DP {
                             continue;
                         tidyFile = tidyFile.Substring((tidyFile.Length - (process.Length + 4)), process.Length + 4);
                         if (tidyFile == (process + ".xml")) {
-                            result = prgPath + @"\" + tidyFile;
+                            result = Path.Combine(prgPath, tidyFile);
                         }
                     }
                 }

@@ -58,7 +58,7 @@ namespace RS_3DP
 
             CommandBarButton CloseSlicerTab = new CommandBarButton("CloseSlicer", @"Close");
             CloseSlicerTab.HelpText = "Close the Slicer Tab";
-            CloseSlicerTab.Image = RS_3DP.Properties.Resources.Close;
+            CloseSlicerTab.Image = Properties.Resources.Close;
             rgExitSlice.Controls.Add(CloseSlicerTab);
             CloseSlicerTab.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {

@@ -376,7 +376,7 @@ namespace RS_3DP
                 if (controller != null)
                 {
                     string filePath3DP = string.Empty;
-                    if(ExportTools.GetfolderPath(controller.SystemPath + @"\HOME\3DP_EXPORT", "3DP_EXPORT", out filePath3DP))
+                    if(ExportTools.GetfolderPath(Path.Combine(controller.SystemPath, "HOME", "3DP_EXPORT"), "3DP_EXPORT", out filePath3DP))
                     {
                         string[] DirList = System.IO.Directory.GetDirectories(filePath3DP);
                         for (int i = 0; i < DirList.Length; ++i)

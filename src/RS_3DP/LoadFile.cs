@@ -45,7 +45,7 @@ namespace RS_3DP
 
             try
             {
-                _fullFilePath = Main3DP.InDataFolderName + "\\" + Main3DP.InDataFileName + Main3DP.FileExtension;
+                _fullFilePath = Path.Combine(Main3DP.InDataFolderName, Main3DP.InDataFileName + Main3DP.FileExtension);
                 s_fileLines = File.ReadLines(_fullFilePath).Count();
                 lblFileName.Text = Main3DP.InDataFileName + Main3DP.FileExtension;
 				PartialImport();

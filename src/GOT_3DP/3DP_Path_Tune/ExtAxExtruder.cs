@@ -165,7 +165,7 @@ namespace RS_3DP
             if (ExternalAxisTools.GetJointType(mechUnit, jointNr) != 0 || (numRotationRatio.Value == 0.0 && !rdbDynamic.Checked))
             {
                 ExternalAxisTools.ExtruderData.Clear();
-                (Window3DP.Window?.Control as Main3DP)?.RefreshExtAxList(ExternalAxisTools.ExternalAxesList, ExternalAxisTools.ExtruderData, ExternalAxisTools.AlignedNozzleData, ExternalAxisTools.AlignedTargetsData);
+                (RS_3DP.Window3DP?.Control as Main3DP)?.RefreshExtAxList(ExternalAxisTools.ExternalAxesList, ExternalAxisTools.ExtruderData, ExternalAxisTools.AlignedNozzleData, ExternalAxisTools.AlignedTargetsData);
                 return;
             }
             for (int i = 0; i < ExternalAxisTools.ExternalAxesList.Count; i++)
@@ -186,7 +186,7 @@ namespace RS_3DP
             {
                 ExternalAxisTools.AlignedNozzleData.Clear();
             }
-            (Window3DP.Window?.Control as Main3DP)?.RefreshExtAxList(ExternalAxisTools.ExternalAxesList, ExternalAxisTools.ExtruderData, ExternalAxisTools.AlignedNozzleData, ExternalAxisTools.AlignedTargetsData);
+            (RS_3DP.Window3DP?.Control as Main3DP)?.RefreshExtAxList(ExternalAxisTools.ExternalAxesList, ExternalAxisTools.ExtruderData, ExternalAxisTools.AlignedNozzleData, ExternalAxisTools.AlignedTargetsData);
             Logger.AddMessage(new LogMessage("3DP - New Extruder Axis settings applied.", LogMessageSeverity.Information));
         }
 

@@ -39,7 +39,7 @@ namespace RS_3DP
             ProgressBar3DP.ProgressBarMax = (ExternalAxisTools.ExternalAxesList.Count + 1) * list3DPexport.Count;
             ProgressBar3DP.ProgressBarStep = 1000;
             ProgressBar3DP.Label = "Exporting: " + Main3DP.InDataFileName + Main3DP.FileExtension;
-            ProgressBar3DP pgb = new RS_3DP.ProgressBar3DP();
+            ProgressBar3DP pgb = new ProgressBar3DP();
             try
             {
                 if (list3DPexport.Count > 0)
@@ -56,10 +56,10 @@ namespace RS_3DP
                         RsIrc5Controller ApplicationIrc5Controller = Station.ActiveStation.ActiveTask.Parent as RsIrc5Controller;
                         if (ApplicationIrc5Controller != null)
                         {
-                            string[] directories = Directory.GetDirectories(ApplicationIrc5Controller.SystemPath + "\\" + @"HOME");
-                            if (Directory.Exists(ApplicationIrc5Controller.SystemPath + "\\" + @"HOME\3DP_EXPORT"))
+                            string[] directories = Directory.GetDirectories(Path.Combine(ApplicationIrc5Controller.SystemPath, "HOME"));
+                            if (Directory.Exists(Path.Combine(ApplicationIrc5Controller.SystemPath, "HOME", "3DP_EXPORT")))
                             {
-                                strDirectory = ApplicationIrc5Controller.SystemPath + "\\" + @"HOME\3DP_EXPORT\";
+                                strDirectory = Path.Combine(ApplicationIrc5Controller.SystemPath, "HOME", "3DP_EXPORT") + Path.DirectorySeparatorChar;
                             }
                             else
                             {
@@ -490,7 +490,7 @@ namespace RS_3DP
 
                 for (int i = 0; i < filePath.Length; i++)
                 {
-                    if (filePath[i] == dir.FullName + "\\" + folderName)
+                    if (filePath[i] == Path.Combine(dir.FullName, folderName))
                     {
                         folderPath = filePath[i];
                         blFileFound = true;

@@ -175,9 +175,9 @@ namespace RS_3DP
 
                     string strFolderName = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
 
-                    if (System.IO.Directory.Exists(strFolderName + "\\ABB\\RobotStudio\\"))
+                    if (System.IO.Directory.Exists(System.IO.Path.Combine(strFolderName, "ABB", "RobotStudio")))
                     {
-                        xDoc.Save(strFolderName + "\\ABB\\RobotStudio\\3DP.xml");
+                        xDoc.Save(System.IO.Path.Combine(strFolderName, "ABB", "RobotStudio", "3DP.xml"));
                     }
                 }
             }
@@ -192,7 +192,7 @@ namespace RS_3DP
             string strReturn = "NA";
             try
             {
-                string strFilenNme = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + "\\ABB\\RobotStudio\\3DP.xml";
+                string strFilenNme = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ABB", "RobotStudio", "3DP.xml");
                 var xDoc = System.Xml.Linq.XElement.Load(strFilenNme);
                 if (xDoc != null)
                 {
@@ -1124,9 +1124,9 @@ namespace RS_3DP
                 else
                 {
                     string strFolderName = Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData);
-                    if (System.IO.File.Exists(strFolderName + "\\ABB\\RobotStudio\\3DP.xml"))
+                    if (System.IO.File.Exists(System.IO.Path.Combine(strFolderName, "ABB", "RobotStudio", "3DP.xml")))
                     {
-                        strFileName = strFolderName + "\\ABB\\RobotStudio\\3DP.xml";
+                        strFileName = System.IO.Path.Combine(strFolderName, "ABB", "RobotStudio", "3DP.xml");
                     }
                 }
 
@@ -1269,8 +1269,8 @@ namespace RS_3DP
                                 case "Rotational":
                                     newExtAx.JointType = ABB.Robotics.RobotStudio.Stations.JointType.Rotational;
                                     break;
-                                case "Prismatic":
-                                    newExtAx.JointType = ABB.Robotics.RobotStudio.Stations.JointType.Prismatic;
+                                case "Linear":
+                                    newExtAx.JointType = ABB.Robotics.RobotStudio.Stations.JointType.Linear;
                                     break;
                                 case "Undefined":
                                     newExtAx.JointType = ABB.Robotics.RobotStudio.Stations.JointType.Undefined;
@@ -1349,8 +1349,8 @@ namespace RS_3DP
                                     case "Rotational":
                                         ExternalAxisTools.ExtruderData.JointType = ABB.Robotics.RobotStudio.Stations.JointType.Rotational;
                                         break;
-                                    case "Prismatic":
-                                        ExternalAxisTools.ExtruderData.JointType = ABB.Robotics.RobotStudio.Stations.JointType.Prismatic;
+                                    case "Linear":
+                                        ExternalAxisTools.ExtruderData.JointType = ABB.Robotics.RobotStudio.Stations.JointType.Linear;
                                         break;
                                     case "Undefined":
                                         ExternalAxisTools.ExtruderData.JointType = ABB.Robotics.RobotStudio.Stations.JointType.Undefined;
@@ -1435,8 +1435,8 @@ namespace RS_3DP
                                     case "Rotational":
                                         ExternalAxisTools.AlignedNozzleData.JointType = ABB.Robotics.RobotStudio.Stations.JointType.Rotational;
                                         break;
-                                    case "Prismatic":
-                                        ExternalAxisTools.AlignedNozzleData.JointType = ABB.Robotics.RobotStudio.Stations.JointType.Prismatic;
+                                    case "Linear":
+                                        ExternalAxisTools.AlignedNozzleData.JointType = ABB.Robotics.RobotStudio.Stations.JointType.Linear;
                                         break;
                                     case "Undefined":
                                         ExternalAxisTools.AlignedNozzleData.JointType = ABB.Robotics.RobotStudio.Stations.JointType.Undefined;

@@ -754,7 +754,7 @@ namespace RS_3DP
                 {
                     strRelativePath = strRelativePath.Substring(homeFolderPath.Length + 6);
 
-                    var strArray = strRelativePath.Split('\\');
+                    var strArray = strRelativePath.Split(Path.DirectorySeparatorChar);
                     strRelativePath = "";
                     for (int i = 0; i < strArray.Length; i++)
                     {
@@ -901,7 +901,7 @@ namespace RS_3DP
                     actSW.WriteLine("    FilePath:=\"HOME:/\";");
             }
 
-            var pathFolders = strPath.Split('\\');
+            var pathFolders = strPath.Split(Path.DirectorySeparatorChar);
 
             actSW.WriteLine("    stFolderName:= \"" + pathFolders[pathFolders.Length - 1] + "\";");
 

@@ -131,6 +131,18 @@ namespace RS_3DP
                 parameters);
         }
 
+        // What the licence-protected Execute3DP starts (not called here: the licence stays in force)
+        private static void Start3DP()
+        {
+            AddRibbonTab();
+            Window3DP = new ToolWindow("Window3DP", new Main3DP(), "3D Printing");
+            UIEnvironment.Windows.AddDocked(Window3DP, DockStyle.Right);
+            ImportTools.FullSimSpeed_RS = Simulator.FullSpeed;
+            Simulator.StateChanged += new EventHandler(Simulator_StateChanged);
+            ReadWriteXML.Load3DPsettingsFromXML(true);
+            ProcessTemplatesLoad();
+        }
+
         private static async void ProcessTemplatesLoad()
         {
             await ProcessTemplates.LoadProcessTemplates();
@@ -331,6 +343,36 @@ namespace RS_3DP
             }
             ToolControlManager.RegisterToolCommand(printBedSettings.Id, ToolControlManager.FindToolHost("ElementBrowser"));
 
+            // Print bed calibration path button
+            var calibPath = new CommandBarButton("CalibPath", "Print Bed Calibration Path");
+            {
+                var withBlock = calibPath;
+                withBlock.HelpText = "Create the measure path for the print bed calibration.";
+                withBlock.Image = Properties.Resources.Calibrate_create_measure_path;
+                gpProcessSettings.GalleryControls.Add(withBlock);
+                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
+                {
+                    e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
+                };
+                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnCalibPath_ExecuteCommand);
+            }
+            ToolControlManager.RegisterToolCommand(calibPath.Id, ToolControlManager.FindToolHost("ElementBrowser"));
+
+            // Print bed calibration button
+            var calibPrint = new CommandBarButton("CalibPrint", "Print Bed Calibration");
+            {
+                var withBlock = calibPrint;
+                withBlock.HelpText = "Compensate the print path with the measured print bed calibration.";
+                withBlock.Image = Properties.Resources.Calibrate_print_path_1;
+                gpProcessSettings.GalleryControls.Add(withBlock);
+                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
+                {
+                    e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
+                };
+                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnCalib_ExecuteCommand);
+            }
+            ToolControlManager.RegisterToolCommand(calibPrint.Id, ToolControlManager.FindToolHost("ElementBrowser"));
+
             // External Axes gallery ----------------------------------------
             CommandBarGalleryPopup gpExtAx = new CommandBarGalleryPopup("External Axes");
             {
@@ -415,6 +457,20 @@ namespace RS_3DP
                 withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnReachability_ExecuteCommand);
             }
             ToolControlManager.RegisterToolCommand(btnReachability.Id, ToolControlManager.FindToolHost("ElementBrowser"));
+            // Check Reach Points Button
+            CommandBarButton btnReachCheckPoints = new CommandBarButton("ReachCheckPoints", "Check Reach Points");
+            {
+                var withBlock = btnReachCheckPoints;
+                withBlock.HelpText = "Verify that the points of the print path are inside reach for the robot.";
+                withBlock.Image = Properties.Resources.ReachPoints;
+                rgReach.Controls.Add(withBlock);
+                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
+                {
+                    e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
+                };
+                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnReachCheckPoints_ExecuteCommand);
+            }
+            ToolControlManager.RegisterToolCommand(btnReachCheckPoints.Id, ToolControlManager.FindToolHost("ElementBrowser"));
 
             // "Export" ribbon ---------------------------------------------
             RibbonGroup rgExport = new RibbonGroup("export", "RAPID");
@@ -717,7 +773,7 @@ namespace RS_3DP
 
                     for (int i = 0; i <= dirs.Length - 1; i++)
                     {
-                        if (dirs[i] == execParent.FullName + @"\Documentation")
+                        if (dirs[i] == Path.Combine(execParent.FullName, "Documentation"))
                         {
                             execSource = dirs[i];
                             documentationFolderFound = true;
@@ -736,7 +792,7 @@ namespace RS_3DP
                     String[] dirs = Directory.GetDirectories(execSource);
                     for (int i = 0; i <= dirs.Length - 1; i++)
                     {
-                        if (dirs[i] == execSource + @"\" + folderName)
+                        if (dirs[i] == Path.Combine(execSource, folderName))
                         {
                             execSource = dirs[i];
                             documentationFolderFound = true;
@@ -861,7 +917,7 @@ namespace RS_3DP
             filetoopen.Filter = "3D printing files (*.gcode)|*.gcode";
             using (filetoopen)
             {
-                if (File.Exists(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData) + @"\ABB\RobotStudio\3DP.xml"))
+                if (File.Exists(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ABB", "RobotStudio", "3DP.xml")))
                 {
                     Main3DP.InDataFolderName = ReadWriteXML.ReadXML("InDataFolderName");
                 }
