@@ -24,6 +24,7 @@ namespace RS_3DP.Tests
         {
             Root = Path.Combine(Path.GetTempPath(), "RS_3DP_Tests", Guid.NewGuid().ToString("N"));
             foreach (RibbonTab tab in UIEnvironment.RibbonTabs.Where(t => t.Id == "rt3DP").ToList()) UIEnvironment.RibbonTabs.Remove(tab);
+            ToolControlServices.CloseActiveToolControl();
             Logger.Messages.Clear();
             ABB.Robotics.RobotStudio.Controllers.ControllerManager.ControllerReferences.Clear();
             Station = SampleStation.Build(Root);
