@@ -18,6 +18,7 @@ namespace RobotStudioHost
             var window = new HostWindow();
             Project.ActiveProject = SampleStation.Build(root);
             RS_3DP.RS_3DP.AddinMain();
+            UIEnvironment.ActiveRibbonTab = UIEnvironment.RibbonTabs["AddIns"];
             Application.Run(window);
         }
     }
