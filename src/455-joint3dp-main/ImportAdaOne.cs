@@ -167,6 +167,7 @@ namespace RS_3DP
                                 // Determine if it's the first or last in the path
                                 if (k == 0)
                                 {
+                                    firstProcessed = false;
                                     if ((path.Layers[i].pathSegments[j].processOn))
                                     {
                                         data.Process = 1;
