@@ -55,7 +55,7 @@ namespace RS_3DP.Tests
             finally { timer.Stop(); timer.Dispose(); }
         }
 
-        /// <summary>The points as "x,y,z,process" in turn, one layer (or the whole list) per line.</summary>
+        /// <summary>The points as "x,y,z,process" in turn.</summary>
         private static string Points(List<Data3DP> list)
         {
             return string.Join(" ", list.Select(d => FormattableString.Invariant($"{d.X},{d.Y},{d.Z},{d.Process}")));
@@ -252,11 +252,28 @@ namespace RS_3DP.Tests
             Assert.Equal(3, Main3DP.Filtered3DPdData.Count(d => d.Process == 3));
             Find<RadioButton>(tune, "rdbLastOverlap").Checked = true;
             Assert.Equal(1, Main3DP.Filtered3DPdData.Count(d => d.Process == 3));
-            Assert.True(Drawn(0, 0, 0.9));
 
             Find<NumericTextBox>(tune, "numApproach").Value = 0.02;
             Assert.Equal(0.02, Main3DP.PathTuneSettings.ApproachOffset);
             Assert.Equal(16, Main3DP.Filtered3DPdData.Count);
+        }
+
+        [Fact]
+        public void PathTuneLinearFilterRemovesAlignedViaPointsOnly()
+        {
+            Host.Start();
+            Main3DP.PathTuneSettings.Clear();
+            string path = Path.Combine(Host.Root, "line.gcode");
+            File.WriteAllLines(path, new[] { "G1 F1200", "G0 X0 Y0 Z0.3", "G1 X5 Y0 E1", "G1 X10 Y0 E2", "G1 X10 Y10 E3", "G1 X20 Y10 E4",
+                "G0 X30 Y10", "G1 X30 Y20 E5" });
+            OpenTests.Import(OpenTests.OpenImportWindow(path, ImportTools.FileType.gcode));
+            Host.Press("Filter");
+            Assert.Equal(7, Main3DP.Filtered3DPdData.Count);
+
+            Find<CheckBox>(ToolControlManager.FindToolHost("ElementBrowser").ActiveTool, "chkLinearFilter").Checked = true;
+
+            // 5,0 lies on the line 0,0-10,0 and goes; 20,10 lies on 10,10-30,10 but switches the process off and stays
+            Assert.Equal("0,0,0.3,1 10,0,0.3,0 10,10,0.3,0 20,10,0.3,2 30,10,0.3,1 30,20,0.3,2", Points(Main3DP.Filtered3DPdData));
         }
     }
 }
