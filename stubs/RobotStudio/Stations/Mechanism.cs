@@ -184,8 +184,9 @@ namespace ABB.Robotics.RobotStudio.Stations
     {
         public static SimulationState State { get; private set; } = SimulationState.Completed;
         public static bool FullSpeed { get; set; }
+        /// <summary>Simulation time in ms (ProcessTrace sums its steps against its "Redraw Rate (ms)").</summary>
         public static double CurrentTime { get; private set; }
-        public static double TimeStep { get; set; } = 0.024;
+        public static double TimeStep { get; set; } = 24;
         public static event EventHandler StateChanged;
         public static event EventHandler Tick;
 
