@@ -257,6 +257,7 @@ namespace RS_3DP
                 Cursor.Current = Cursors.WaitCursor;
                 station.ActiveTask.PathProcedures.Remove(path3DP);
                 station.ActiveTask.Visible = true;
+                ExternalAxisTools.ExternalJointsList.ForEach(exJ => { if (activeWObj.UserFrameMechanicalUnit == exJ.MechUnit.Name) exJ.MechUnit.ActivationMode = MechanicalUnitActivationMode.Activated; });
                 Cursor.Current = Cursors.Default;
                 Main3DP.ReachabilityActive = false;
                 //external axes
