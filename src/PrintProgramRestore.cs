@@ -45,12 +45,12 @@ namespace RS_3DP {
             }
             cmbControllers.SelectedIndexChanged += CmbControllers_SelectedIndexChanged;
 
+            chkLoadAuto.CheckedChanged += (s, e) => FileTransferTools.LoadUnpackedModule = chkLoadAuto.Checked;
             try {
                 chkLoadAuto.Checked = Convert.ToBoolean(ReadWriteXML.ReadXML("LoadUnpackedModule"));
             } catch {
                 chkLoadAuto.Checked = false;
             }
-            chkLoadAuto.CheckedChanged += (s, e) => FileTransferTools.LoadUnpackedModule = chkLoadAuto.Checked;
 
             this.Deactivate += (s, e) => {
                 ReadWriteXML.WriteXML();

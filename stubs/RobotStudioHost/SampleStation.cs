@@ -90,6 +90,7 @@ namespace RobotStudioHost
         {
             string systemPath = Path.Combine(root, name);
             Directory.CreateDirectory(Path.Combine(systemPath, "HOME", "3DP_EXPORT"));
+            Directory.CreateDirectory(Path.Combine(systemPath, "HOME", "3DP_RAPID"));
             var controller = new RsIrc5Controller(name, systemPath);
             if (inStation) station.Irc5Controllers.Add(controller);
             ControllerManager.ControllerReferences.Add(new ControllerObjectReference(controller.Connection, inStation));
