@@ -26,6 +26,9 @@ namespace RS_3DP.Tests
             foreach (RibbonTab tab in UIEnvironment.RibbonTabs.Where(t => t.Id == "rt3DP").ToList()) UIEnvironment.RibbonTabs.Remove(tab);
             ToolControlServices.CloseActiveToolControl();
             Logger.Messages.Clear();
+            // the add-in keeps its settings in statics: start each test with them as a fresh program has them
+            foreach (Type type in typeof(Main3DP).Assembly.GetTypes().Where(t => t != typeof(RS_3DP) && !t.ContainsGenericParameters))
+                type.TypeInitializer?.Invoke(null, null);
             ABB.Robotics.RobotStudio.Controllers.ControllerManager.ControllerReferences.Clear();
             Station = SampleStation.Build(Root);
             Project.ActiveProject = Station;

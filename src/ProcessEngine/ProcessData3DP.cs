@@ -375,7 +375,7 @@ namespace RS_3DP
 					if (c is RsInstructionTemplate)
 					{
 						i = c as RsInstructionTemplate;
-						if (pt.ActiveMotionType == MotionType.Joint || i.Name.Substring(0, 4) == "Move")
+						if (pt.ActiveMotionType == MotionType.Linear || i.Name.Substring(0, 4) == "Move")
 						{
 							if (ProcessSettings.SupportedProcesses.Contains<string>(i.Name))
 							{
@@ -414,7 +414,7 @@ namespace RS_3DP
 								ProcessInstructionName = i.Name;
 								PrintInstructionTemplate = i;  // for future use
 															   // default settings
-								PrintProcessTemplate.ActiveProcessTemplate.ActiveMotionType = MotionType.Joint;
+								PrintProcessTemplate.ActiveProcessTemplate.ActiveMotionType = MotionType.Linear;
 
 								valid = true;
 								break;

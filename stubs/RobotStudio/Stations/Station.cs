@@ -235,9 +235,7 @@ namespace ABB.Robotics.RobotStudio.Stations
         }
         public ProjectObjectCollection<RsInstructionTemplate> InstructionTemplates { get; }
         public IEnumerable<object> Children => InstructionTemplates;
-        private MotionType m_activeMotionType = MotionType.Linear;
-        /// <summary>Only a motion type the template holds an instruction template for can become active.</summary>
-        public MotionType ActiveMotionType { get { return m_activeMotionType; } set { if (InstructionTemplates.Count == 0 || GetInstructionTemplate(value) != null) m_activeMotionType = value; } }
+        public MotionType ActiveMotionType { get; set; } = MotionType.Linear;
 
         public RsInstructionTemplate GetInstructionTemplate(MotionType motionType)
         {
