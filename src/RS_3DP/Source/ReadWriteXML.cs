@@ -1250,7 +1250,7 @@ namespace RS_3DP
                     {
                         var newExtAx = new Data3DPexternalAxis();
 
-                        string strIndex = System.Convert.ToString(i);
+                        string strIndex = System.Convert.ToString(Enumerable.Range(0, extJoints.Count).FirstOrDefault(j => ReadProcessDataXML("MechUnit" + j, strFileName, "string") == extJoints[i].MechUnit.Name && ReadProcessDataXML("JointNumber" + j, strFileName, "string") == extJoints[i].JointNumber.ToString()));
 
                         if ((ReadProcessDataXML("MechUnit" + strIndex, strFileName, "string") == extJoints[i].MechUnit.Name &&
                             ReadProcessDataXML("JointNumber" + strIndex, strFileName, "string") == extJoints[i].JointNumber.ToString()) ||

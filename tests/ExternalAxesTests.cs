@@ -1,0 +1,102 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using ABB.Robotics.RobotStudio;
+using ABB.Robotics.RobotStudio.Environment;
+using ABB.Robotics.RobotStudio.Stations;
+using ABB.Robotics.RobotStudio.Stations.Forms;
+using Xunit;
+
+namespace RS_3DP.Tests
+{
+    public class ExternalAxesTests
+    {
+        private static Control Tool => (Control)ToolControlManager.FindToolHost("ElementBrowser").ActiveTool;
+
+        private static T Find<T>(string name) where T : Control => (T)Tool.Controls.Find(name, true).Single();
+
+        private static void StartImportAndPick(string process)
+        {
+            OpenTests.StartAndImportGcode();
+            Host.Press("ProcessSettings");
+            ComboBox box = Find<ComboBox>("cmbProcess");
+            box.SelectedItem = box.Items.Cast<Data3DPinstructionTemplate>().Single(t => t.PrintProcessTemplate.Name == process);
+        }
+
+        /// <summary>Answers the modal dialogs the action opens: the Export dialog (exports to file under the name), file dialogs (the path), message boxes (Yes).</summary>
+        private static void Answer(Action action, string name)
+        {
+            Form answered = null;
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                Form modal = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+                if (modal == null || modal == answered) return;
+                answered = modal;
+                Console.WriteLine("modal " + modal.GetType() + " " + modal.Text + " " + modal.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(modal));
+                Button button = modal.Controls.OfType<Button>().FirstOrDefault(b => b.Name == "btnExport" || b.Text == "Save" || b.Text == "Open");
+                if (button == null) { modal.DialogResult = DialogResult.Yes; return; }
+                Control box = modal is Export ? modal.Controls.Find("txtboxProgramFolder", true).Single() : modal.Controls.OfType<ComboBox>().Last(c => c.GetType() == typeof(ComboBox));
+                box.Text = name;
+                modal.BeginInvoke((Action)button.PerformClick);
+            };
+            timer.Start();
+            try { action(); }
+            finally { timer.Stop(); timer.Dispose(); }
+        }
+
+        /// <summary>Exports to file under the name; returns the positions (mm) and external axes of the targets in the Mod_3DP modules.</summary>
+        private static List<double[][]> Export(string name)
+        {
+            Answer(() => Host.Press("Export"), name);
+            string folder = Path.Combine(Host.Root, "Controller1", "HOME", "3DP_EXPORT", name);
+            string text = string.Join("\n", Directory.GetFiles(folder, "Mod_3DP_*.mod").Select(File.ReadAllText));
+            return Regex.Matches(text, @"\[\[\[([^\]]*)\],\[[^\]]*\],\[[^\]]*\],\[([^\]]*)\]\]").Cast<Match>()
+                .Select(m => new[] { Numbers(m.Groups[1].Value), Numbers(m.Groups[2].Value) }).ToList();
+        }
+
+        private static double[] Numbers(string text) => text.Split(',').Select(t => double.Parse(t, CultureInfo.InvariantCulture)).ToArray();
+
+        private static void Jog(string unit, double value)
+        {
+            Host.Controller.MechanicalUnits.Cast<RsMechanicalUnit>().Single(m => m.Name == unit).Mechanism.SetJointValues(new[] { value }, true);
+        }
+
+        /// <summary>In the Coordinated Axes window: picks the joint and the calculation type, sets the values and applies.</summary>
+        private static void Coordinate(int joint, string type, params (string box, double value)[] values)
+        {
+            Find<ComboBox>("cmbExtAxJoints").SelectedIndex = joint;
+            Find<RadioButton>(type).Checked = true;
+            foreach (var (box, value) in values) Find<NumericTextBox>(box).Value = value;
+            Find<Button>("btnApply").PerformClick();
+        }
+
+        [Fact]
+        public void CoordinatedAxesFixedFromCurrentPositionSurviveSaveAndLoadIntoTheExport()
+        {
+            StartImportAndPick("PrintL");
+            Host.Press("ExtAxTools");
+            Find<ComboBox>("cmbExtAxJoints").SelectedIndex = 1;
+            Jog("STN_1", Math.PI / 6);
+            Find<Button>("btnCurrentPos").PerformClick();
+            Coordinate(1, "rdbFixed");
+            Find<ComboBox>("cmbExtAxJoints").SelectedIndex = 0;
+            Jog("TRACK_1", 0.5);
+            Find<Button>("btnCurrentPos").PerformClick();
+            Coordinate(0, "rdbFixed");
+            string settings = Path.Combine(Host.Root, "coordinated.3dpxml");
+            Answer(() => Host.Press("SaveSettings"), settings);
+            Coordinate(0, "rdbFixed", ("numExtAxOffset", 0.1));
+
+            Answer(() => Host.Press("LoadSettings"), settings);
+
+            List<double[][]> targets = Export("coordinated");
+            Assert.NotEmpty(targets);
+            Assert.All(targets, t => Assert.Equal(new double[] { 500, 30, 0, 0, 0, 0 }, t[1].Select(v => Math.Round(v, 6))));
+        }
+    }
+}
