@@ -37,7 +37,6 @@ namespace RS_3DP.Tests
                 Form modal = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
                 if (modal == null || modal == answered) return;
                 answered = modal;
-                Console.WriteLine("modal " + modal.GetType() + " " + modal.Text + " " + modal.GetType().GetField("msgbox_text", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)?.GetValue(modal));
                 Button button = modal.Controls.OfType<Button>().FirstOrDefault(b => b.Name == "btnExport" || b.Text == "Save" || b.Text == "Open");
                 if (button == null) { modal.DialogResult = DialogResult.Yes; return; }
                 Control box = modal is Export ? modal.Controls.Find("txtboxProgramFolder", true).Single() : modal.Controls.OfType<ComboBox>().Last(c => c.GetType() == typeof(ComboBox));
@@ -97,6 +96,30 @@ namespace RS_3DP.Tests
             List<double[][]> targets = Export("coordinated");
             Assert.NotEmpty(targets);
             Assert.All(targets, t => Assert.Equal(new double[] { 500, 30, 0, 0, 0, 0 }, t[1].Select(v => Math.Round(v, 6))));
+        }
+
+        [Fact]
+        public void TrackConstantAndDynamicOffsetsFollowTheTargets()
+        {
+            StartImportAndPick("PrintL");
+            Host.Press("ExtAxTools");
+            Coordinate(0, "rdbOffset", ("numExtAxOffset", -1.0), ("numMinMovement", 0));
+            Assert.All(Export("constant"), t => Assert.Equal(200 + t[0][0], t[1][0], 6));
+
+            Host.Press("ExtAxTools");
+            Coordinate(0, "rdbOffset_2", ("numExtAxOffset", -1.0), ("numMinMovement", 0), ("numExAxOffsetMin", -1.1), ("numStartInterpolate", 0.002), ("numEndInterpolate", 0.008));
+            Assert.All(Export("dynamic"), t => Assert.Equal(200 + t[0][0] - 10 * t[0][1], t[1][0], 6));
+        }
+
+        [Fact]
+        public void PositionerConstantOffsetTurnsTheTargetsToTheAngle()
+        {
+            StartImportAndPick("PrintL");
+            Host.Station.ActiveTask.ActiveWorkObject.UserFrameMechanicalUnit = "STN_1";
+            Host.Station.ActiveTask.ActiveWorkObject.UserFrameProgrammed = false;
+            Host.Press("ExtAxTools");
+            Coordinate(1, "rdbOffset", ("numExtAxOffsetRot", Math.PI / 18), ("numMinRotation", 0));
+            Assert.All(Export("positioner"), t => Assert.Equal(10 - Math.Atan2(t[0][1], t[0][0]) * 180 / Math.PI, t[1][1], 1));
         }
     }
 }
