@@ -48,14 +48,19 @@ namespace RS_3DP.Tests
             finally { timer.Stop(); timer.Dispose(); }
         }
 
-        /// <summary>Exports to file under the name; returns the positions (mm) and external axes of the targets in the Mod_3DP modules.</summary>
-        private static List<double[][]> Export(string name)
+        /// <summary>Picks linear motion (the export sets the process template to joint), exports to file under the name; returns the text of the exported modules.</summary>
+        private static string Export(string name)
         {
+            Host.Station.ActiveTask.ActiveProcessDefinition.ActiveProcessTemplate.ActiveMotionType = MotionType.Linear;
             Answer(() => Host.Press("Export"), name);
-            string folder = Path.Combine(Host.Root, "Controller1", "HOME", "3DP_EXPORT", name);
-            string text = string.Join("\n", Directory.GetFiles(folder, "Mod_3DP_*.mod").Select(File.ReadAllText));
-            return Regex.Matches(text, @"\[\[\[([^\]]*)\],\[[^\]]*\],\[[^\]]*\],\[([^\]]*)\]\]").Cast<Match>()
-                .Select(m => new[] { Numbers(m.Groups[1].Value), Numbers(m.Groups[2].Value) }).ToList();
+            return string.Join("\n", Directory.GetFiles(Path.Combine(Host.Root, "Controller1", "HOME", "3DP_EXPORT", name), "*.mod").Select(File.ReadAllText));
+        }
+
+        /// <summary>The targets in exported modules: position (mm), external axes, then the numbers up to the fan data (motion mode, speed, process, layer, extruder).</summary>
+        private static List<double[][]> Targets(string modules)
+        {
+            return Regex.Matches(modules, @"\[\[\[([^\]]*)\],\[[^\]]*\],\[[^\]]*\],\[([^\]]*)\]\],([^\[]*),\[").Cast<Match>()
+                .Select(m => new[] { Numbers(m.Groups[1].Value), Numbers(m.Groups[2].Value), Numbers(m.Groups[3].Value) }).ToList();
         }
 
         private static double[] Numbers(string text) => text.Split(',').Select(t => double.Parse(t, CultureInfo.InvariantCulture)).ToArray();
@@ -93,7 +98,7 @@ namespace RS_3DP.Tests
 
             Answer(() => Host.Press("LoadSettings"), settings);
 
-            List<double[][]> targets = Export("coordinated");
+            List<double[][]> targets = Targets(Export("coordinated"));
             Assert.NotEmpty(targets);
             Assert.All(targets, t => Assert.Equal(new double[] { 500, 30, 0, 0, 0, 0 }, t[1].Select(v => Math.Round(v, 6))));
         }
@@ -104,11 +109,11 @@ namespace RS_3DP.Tests
             StartImportAndPick("PrintL");
             Host.Press("ExtAxTools");
             Coordinate(0, "rdbOffset", ("numExtAxOffset", -1.0), ("numMinMovement", 0));
-            Assert.All(Export("constant"), t => Assert.Equal(200 + t[0][0], t[1][0], 6));
+            Assert.All(Targets(Export("constant")), t => Assert.Equal(200 + t[0][0], t[1][0], 6));
 
             Host.Press("ExtAxTools");
             Coordinate(0, "rdbOffset_2", ("numExtAxOffset", -1.0), ("numMinMovement", 0), ("numExAxOffsetMin", -1.1), ("numStartInterpolate", 0.002), ("numEndInterpolate", 0.008));
-            Assert.All(Export("dynamic"), t => Assert.Equal(200 + t[0][0] - 10 * t[0][1], t[1][0], 6));
+            Assert.All(Targets(Export("dynamic")), t => Assert.Equal(200 + t[0][0] - 10 * t[0][1], t[1][0], 6));
         }
 
         [Fact]
@@ -119,7 +124,27 @@ namespace RS_3DP.Tests
             Host.Station.ActiveTask.ActiveWorkObject.UserFrameProgrammed = false;
             Host.Press("ExtAxTools");
             Coordinate(1, "rdbOffset", ("numExtAxOffsetRot", Math.PI / 18), ("numMinRotation", 0));
-            Assert.All(Export("positioner"), t => Assert.Equal(10 - Math.Atan2(t[0][1], t[0][0]) * 180 / Math.PI, t[1][1], 1));
+            Assert.All(Targets(Export("positioner")), t => Assert.Equal(10 - Math.Atan2(t[0][1], t[0][0]) * 180 / Math.PI, t[1][1], 1));
+        }
+
+        [Fact]
+        public void ExtruderAxisRatioAndCalculatedDynamicFactorGiveTheExtruderPositions()
+        {
+            StartImportAndPick("ExtrudeL");
+            Host.Press("ExtruderTools");
+            Assert.Equal(new[] { "Warning: Rotation Ratio can not be zero." }, Host.Answering(() => Find<Button>("btnApply").PerformClick()));
+            Find<NumericTextBox>("numRotationRatio").Value = 10;
+            Find<Button>("btnApply").PerformClick();
+            Assert.All(Targets(Export("fixed")), t => Assert.Equal(t[2][2] == 1 ? 0 : 36, t[2][4]));
+
+            Host.Press("ExtruderTools");
+            Find<NumericTextBox>("numRotationRatio").Value = 20;
+            Find<RadioButton>("rdbDynamic").Checked = true;
+            Find<Button>("btnCalculateFactor").PerformClick();
+            Assert.Equal(144, Find<NumericTextBox>("numDynamicFactor").Value, 6);
+            Find<NumericTextBox>("numRotationRatio").Value = 10;
+            Find<Button>("btnApply").PerformClick();
+            Assert.All(Targets(Export("dynamic")), t => Assert.Equal(t[2][2] == 1 ? 0 : 72, t[2][4]));
         }
     }
 }

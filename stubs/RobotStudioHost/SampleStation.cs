@@ -14,7 +14,7 @@ namespace RobotStudioHost
     {
         /// <summary>
         /// A virtual IRC5 controller "Controller1" (task T_ROB1: robot ROB_1 on a linear track, a rotational
-        /// positioner, work object and tool) whose system folder is root/Controller1, a second controller
+        /// positioner, an extruder axis, work object and tool) whose system folder is root/Controller1, a second controller
         /// "Controller2" in root/Controller2, and the LocalAppData ABB/RobotStudio folder under root.
         /// </summary>
         public static Station Build(string root)
@@ -44,9 +44,14 @@ namespace RobotStudioHost
             positioner.AddJoint(JointType.Rotational, Vector3.ZVector, Vector3.ZeroVector, -2 * Math.PI, 2 * Math.PI);
             var positionerUnit = new RsMechanicalUnit("STN_1", MechanicalUnitType.Positioner, positioner) { LogicalAxes = new[] { 8 } };
 
+            var extruder = new Mechanism("EXTR_1", MechanismType.Positioner);
+            extruder.AddJoint(JointType.Rotational, Vector3.ZVector, Vector3.ZeroVector, -2 * Math.PI, 2 * Math.PI);
+            var extruderUnit = new RsMechanicalUnit("EXTR_1", MechanicalUnitType.Positioner, extruder) { LogicalAxes = new[] { 9 } };
+
             controller.MechanicalUnits.Add(robotUnit);
             controller.MechanicalUnits.Add(trackUnit);
             controller.MechanicalUnits.Add(positionerUnit);
+            controller.MechanicalUnits.Add(extruderUnit);
 
             var task = new RsTask("T_ROB1") { Mechanism = robot };
             controller.Tasks.Add(task);
