@@ -19,9 +19,14 @@ namespace RS_3DP.Tests
 
         private static T Find<T>(string name) where T : Control => (T)Tool.Controls.Find(name, true).Single();
 
-        private static void StartImportAndPick(string process)
+        /// <summary>Starts with no external axis settings left from an earlier test (the add-in keeps them in statics), imports the file and picks the process.</summary>
+        private static void StartImportAndPick(string process, string gcode = null)
         {
-            OpenTests.StartAndImportGcode();
+            Host.Start();
+            ExternalAxisTools.ExternalAxesList.Clear();
+            ExternalAxisTools.ExtruderData.Clear();
+            ExternalAxisTools.AlignedNozzleData.Clear();
+            OpenTests.Import(OpenTests.OpenImportWindow(gcode == null ? Host.WriteGcode() : Gcode(gcode), ImportTools.FileType.gcode));
             Host.Press("ProcessSettings");
             ComboBox box = Find<ComboBox>("cmbProcess");
             box.SelectedItem = box.Items.Cast<Data3DPinstructionTemplate>().Single(t => t.PrintProcessTemplate.Name == process);
@@ -64,6 +69,14 @@ namespace RS_3DP.Tests
         }
 
         private static double[] Numbers(string text) => text.Split(',').Select(t => double.Parse(t, CultureInfo.InvariantCulture)).ToArray();
+
+        private static string Gcode(string text)
+        {
+            Directory.CreateDirectory(Host.Root);
+            string path = Path.Combine(Host.Root, "axes.gcode");
+            File.WriteAllText(path, text);
+            return path;
+        }
 
         private static void Jog(string unit, double value)
         {
@@ -145,6 +158,36 @@ namespace RS_3DP.Tests
             Find<NumericTextBox>("numRotationRatio").Value = 10;
             Find<Button>("btnApply").PerformClick();
             Assert.All(Targets(Export("dynamic")), t => Assert.Equal(t[2][2] == 1 ? 0 : 72, t[2][4]));
+        }
+
+        private static T Field<T>(string name) => (T)Tool.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Tool);
+
+        [Fact]
+        public void AlignedNozzleFollowsThePathDirectionPlusTheAngle()
+        {
+            StartImportAndPick("PrintL");
+            Host.Press("AlignedNozzle");
+            Field<CheckBox>("chkActive").Checked = true;
+            Field<RadioButton>("rdbAligned").Checked = true;
+            Field<NumericTextBox>("numAngle").Value = Math.PI / 18;
+            Field<Button>("btnApply").PerformClick();
+            List<double[][]> targets = Targets(Export("nozzle"));
+            for (int i = 1; i < targets.Count; i++)
+                if (targets[i][2][2] == 0)
+                    Assert.Equal(0, Math.IEEERemainder(targets[i][1][2] + 10 + Math.Atan2(targets[i][0][1] - targets[i - 1][0][1], targets[i][0][0] - targets[i - 1][0][0]) * 180 / Math.PI, 360), 6);
+        }
+
+        [Fact]
+        public void ExternalAxisFromGcodeLandsOnTheChosenJoint()
+        {
+            StartImportAndPick("PrintL", "G21\nG90\nM82\nG0 X0 Y0 Z0.3 A0 F6000\nG1 X10 Y0 E0.5 A10 F1200\nG1 X10 Y10 E1.0 A30\nG1 X0 Y10 E1.5 A20\nG1 X0 Y0 E2.0 A0");
+            Host.Press("ExtAxGcode");
+            Field<ComboBox>("cmbExtAxJoints").SelectedIndex = 1;
+            Field<NumericTextBox>("numGcodeExtAx").Value = 0;
+            Field<Button>("btnApply").PerformClick();
+            List<double[][]> targets = Targets(Export("gcode"));
+            Assert.Contains(targets, t => t[1][1] == 30);
+            Assert.All(targets, t => Assert.Equal(t[0][0] + 2 * t[0][1], t[1][1]));
         }
     }
 }
