@@ -1,0 +1,193 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Text.RegularExpressions;
+using System.Windows.Forms;
+using ABB.Robotics.RobotStudio;
+using ABB.Robotics.RobotStudio.Environment;
+using ABB.Robotics.RobotStudio.Stations;
+using ABB.Robotics.RobotStudio.Stations.Forms;
+using Xunit;
+
+namespace RS_3DP.Tests
+{
+    public class ExternalAxesTests
+    {
+        private static Control Tool => (Control)ToolControlManager.FindToolHost("ElementBrowser").ActiveTool;
+
+        private static T Find<T>(string name) where T : Control => (T)Tool.Controls.Find(name, true).Single();
+
+        /// <summary>Starts with no external axis settings left from an earlier test (the add-in keeps them in statics), imports the file and picks the process.</summary>
+        private static void StartImportAndPick(string process, string gcode = null)
+        {
+            Host.Start();
+            ExternalAxisTools.ExternalAxesList.Clear();
+            ExternalAxisTools.ExtruderData.Clear();
+            ExternalAxisTools.AlignedNozzleData.Clear();
+            OpenTests.Import(OpenTests.OpenImportWindow(gcode == null ? Host.WriteGcode() : Gcode(gcode), ImportTools.FileType.gcode));
+            Host.Press("ProcessSettings");
+            ComboBox box = Find<ComboBox>("cmbProcess");
+            box.SelectedItem = box.Items.Cast<Data3DPinstructionTemplate>().Single(t => t.PrintProcessTemplate.Name == process);
+        }
+
+        /// <summary>Answers the modal dialogs the action opens: the Export dialog (exports to file under the name), file dialogs (the path), message boxes (Yes).</summary>
+        private static void Answer(Action action, string name)
+        {
+            Form answered = null;
+            var timer = new Timer { Interval = 50 };
+            timer.Tick += (s, e) =>
+            {
+                Form modal = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
+                if (modal == null || modal == answered) return;
+                answered = modal;
+                Button button = modal.Controls.OfType<Button>().FirstOrDefault(b => b.Name == "btnExport" || b.Text == "Save" || b.Text == "Open");
+                if (button == null) { modal.DialogResult = DialogResult.Yes; return; }
+                Control box = modal is Export ? modal.Controls.Find("txtboxProgramFolder", true).Single() : modal.Controls.OfType<ComboBox>().Last(c => c.GetType() == typeof(ComboBox));
+                box.Text = name;
+                modal.BeginInvoke((Action)button.PerformClick);
+            };
+            timer.Start();
+            try { action(); }
+            finally { timer.Stop(); timer.Dispose(); }
+        }
+
+        /// <summary>Picks linear motion (the export sets the process template to joint), exports to file under the name; returns the text of the exported modules.</summary>
+        private static string Export(string name)
+        {
+            Host.Station.ActiveTask.ActiveProcessDefinition.ActiveProcessTemplate.ActiveMotionType = MotionType.Linear;
+            Answer(() => Host.Press("Export"), name);
+            return string.Join("\n", Directory.GetFiles(Path.Combine(Host.Root, "Controller1", "HOME", "3DP_EXPORT", name), "*.mod").Select(File.ReadAllText));
+        }
+
+        /// <summary>The targets in exported modules: position (mm), external axes, then the numbers up to the fan data (motion mode, speed, process, layer, extruder).</summary>
+        private static List<double[][]> Targets(string modules)
+        {
+            return Regex.Matches(modules, @"\[\[\[([^\]]*)\],\[[^\]]*\],\[[^\]]*\],\[([^\]]*)\]\],([^\[]*),\[").Cast<Match>()
+                .Select(m => new[] { Numbers(m.Groups[1].Value), Numbers(m.Groups[2].Value), Numbers(m.Groups[3].Value) }).ToList();
+        }
+
+        private static double[] Numbers(string text) => text.Split(',').Select(t => double.Parse(t, CultureInfo.InvariantCulture)).ToArray();
+
+        private static string Gcode(string text)
+        {
+            Directory.CreateDirectory(Host.Root);
+            string path = Path.Combine(Host.Root, "axes.gcode");
+            File.WriteAllText(path, text);
+            return path;
+        }
+
+        private static void Jog(string unit, double value)
+        {
+            Host.Controller.MechanicalUnits.Cast<RsMechanicalUnit>().Single(m => m.Name == unit).Mechanism.SetJointValues(new[] { value }, true);
+        }
+
+        /// <summary>In the Coordinated Axes window: picks the joint and the calculation type, sets the values and applies.</summary>
+        private static void Coordinate(int joint, string type, params (string box, double value)[] values)
+        {
+            Find<ComboBox>("cmbExtAxJoints").SelectedIndex = joint;
+            Find<RadioButton>(type).Checked = true;
+            foreach (var (box, value) in values) Find<NumericTextBox>(box).Value = value;
+            Find<Button>("btnApply").PerformClick();
+        }
+
+        [Fact]
+        public void CoordinatedAxesFixedFromCurrentPositionSurviveSaveAndLoadIntoTheExport()
+        {
+            StartImportAndPick("PrintL");
+            Host.Press("ExtAxTools");
+            Find<ComboBox>("cmbExtAxJoints").SelectedIndex = 1;
+            Jog("STN_1", Math.PI / 6);
+            Find<Button>("btnCurrentPos").PerformClick();
+            Coordinate(1, "rdbFixed");
+            Find<ComboBox>("cmbExtAxJoints").SelectedIndex = 0;
+            Jog("TRACK_1", 0.5);
+            Find<Button>("btnCurrentPos").PerformClick();
+            Coordinate(0, "rdbFixed");
+            string settings = Path.Combine(Host.Root, "coordinated.3dpxml");
+            Answer(() => Host.Press("SaveSettings"), settings);
+            Coordinate(0, "rdbFixed", ("numExtAxOffset", 0.1));
+
+            Answer(() => Host.Press("LoadSettings"), settings);
+
+            List<double[][]> targets = Targets(Export("coordinated"));
+            Assert.NotEmpty(targets);
+            Assert.All(targets, t => Assert.Equal(new double[] { 500, 30, 0, 0, 0, 0 }, t[1].Select(v => Math.Round(v, 6))));
+        }
+
+        [Fact]
+        public void TrackConstantAndDynamicOffsetsFollowTheTargets()
+        {
+            StartImportAndPick("PrintL");
+            Host.Press("ExtAxTools");
+            Coordinate(0, "rdbOffset", ("numExtAxOffset", -1.0), ("numMinMovement", 0));
+            Assert.All(Targets(Export("constant")), t => Assert.Equal(200 + t[0][0], t[1][0], 6));
+
+            Host.Press("ExtAxTools");
+            Coordinate(0, "rdbOffset_2", ("numExtAxOffset", -1.0), ("numMinMovement", 0), ("numExAxOffsetMin", -1.1), ("numStartInterpolate", 0.002), ("numEndInterpolate", 0.008));
+            Assert.All(Targets(Export("dynamic")), t => Assert.Equal(200 + t[0][0] - 10 * t[0][1], t[1][0], 6));
+        }
+
+        [Fact]
+        public void PositionerConstantOffsetTurnsTheTargetsToTheAngle()
+        {
+            StartImportAndPick("PrintL");
+            Host.Station.ActiveTask.ActiveWorkObject.UserFrameMechanicalUnit = "STN_1";
+            Host.Station.ActiveTask.ActiveWorkObject.UserFrameProgrammed = false;
+            Host.Press("ExtAxTools");
+            Coordinate(1, "rdbOffset", ("numExtAxOffsetRot", Math.PI / 18), ("numMinRotation", 0));
+            Assert.All(Targets(Export("positioner")), t => Assert.Equal(10 - Math.Atan2(t[0][1], t[0][0]) * 180 / Math.PI, t[1][1], 1));
+        }
+
+        [Fact]
+        public void ExtruderAxisRatioAndCalculatedDynamicFactorGiveTheExtruderPositions()
+        {
+            StartImportAndPick("ExtrudeL");
+            Host.Press("ExtruderTools");
+            Assert.Equal(new[] { "Warning: Rotation Ratio can not be zero." }, Host.Answering(() => Find<Button>("btnApply").PerformClick()));
+            Find<NumericTextBox>("numRotationRatio").Value = 10;
+            Find<Button>("btnApply").PerformClick();
+            Assert.All(Targets(Export("fixed")), t => Assert.Equal(t[2][2] == 1 ? 0 : 36, t[2][4]));
+
+            Host.Press("ExtruderTools");
+            Find<NumericTextBox>("numRotationRatio").Value = 20;
+            Find<RadioButton>("rdbDynamic").Checked = true;
+            Find<Button>("btnCalculateFactor").PerformClick();
+            Assert.Equal(144, Find<NumericTextBox>("numDynamicFactor").Value, 6);
+            Find<NumericTextBox>("numRotationRatio").Value = 10;
+            Find<Button>("btnApply").PerformClick();
+            Assert.All(Targets(Export("dynamic")), t => Assert.Equal(t[2][2] == 1 ? 0 : 72, t[2][4]));
+        }
+
+        private static T Field<T>(string name) => (T)Tool.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Tool);
+
+        [Fact]
+        public void AlignedNozzleFollowsThePathDirectionPlusTheAngle()
+        {
+            StartImportAndPick("PrintL");
+            Host.Press("AlignedNozzle");
+            Field<CheckBox>("chkActive").Checked = true;
+            Field<RadioButton>("rdbAligned").Checked = true;
+            Field<NumericTextBox>("numAngle").Value = Math.PI / 18;
+            Field<Button>("btnApply").PerformClick();
+            List<double[][]> targets = Targets(Export("nozzle"));
+            for (int i = 1; i < targets.Count; i++)
+                if (targets[i][2][2] == 0)
+                    Assert.Equal(0, Math.IEEERemainder(targets[i][1][2] + 10 + Math.Atan2(targets[i][0][1] - targets[i - 1][0][1], targets[i][0][0] - targets[i - 1][0][0]) * 180 / Math.PI, 360), 6);
+        }
+
+        [Fact]
+        public void ExternalAxisFromGcodeLandsOnTheChosenJoint()
+        {
+            StartImportAndPick("PrintL", "G21\nG90\nM82\nG0 X0 Y0 Z0.3 A0 F6000\nG1 X10 Y0 E0.5 A10 F1200\nG1 X10 Y10 E1.0 A30\nG1 X0 Y10 E1.5 A20\nG1 X0 Y0 E2.0 A0");
+            Host.Press("ExtAxGcode");
+            Field<ComboBox>("cmbExtAxJoints").SelectedIndex = 1;
+            Field<NumericTextBox>("numGcodeExtAx").Value = 0;
+            Field<Button>("btnApply").PerformClick();
+            List<double[][]> targets = Targets(Export("gcode"));
+            Assert.Contains(targets, t => t[1][1] == 30);
+            Assert.All(targets, t => Assert.Equal(t[0][0] + 2 * t[0][1], t[1][1]));
+        }
+    }
+}
