@@ -19,64 +19,8 @@ namespace RS_3DP.Tests
         private static void StartImportAndPickPrintL()
         {
             OpenTests.StartAndImportGcode();
-            Host.Press("ProcessSettings");
-            ComboBox process = Find<ComboBox>("cmbProcess");
-            process.SelectedItem = process.Items.Cast<Data3DPinstructionTemplate>().Single(t => t.PrintProcessTemplate.Name == "PrintL");
+            Host.PickProcess("PrintL");
         }
-
-        /// <summary>Runs the action and handles each new modal form it opens with the next step in turn; returns the message box texts.</summary>
-        private static List<string> Modal(Action action, params Action<Form>[] steps)
-        {
-            var texts = new List<string>();
-            var handled = new HashSet<Form>();
-            var queue = new Queue<Action<Form>>(steps);
-            int ticks = 0;
-            var timer = new Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
-            {
-                Form modal = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
-                if (modal == null) return;
-                if (++ticks > 200) modal.Close();
-                if (!handled.Add(modal)) return;
-                if (modal.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(modal) is string text) texts.Add(text);
-                (queue.Count > 0 ? queue.Dequeue() : f => f.DialogResult = DialogResult.OK)(modal);
-            };
-            timer.Start();
-            try { action(); }
-            finally { timer.Stop(); timer.Dispose(); }
-            return texts;
-        }
-
-        private static Action<Form> Answer(DialogResult result) { return f => f.DialogResult = result; }
-
-        /// <summary>Fills the Export dialog (name, to file or station, load) and clicks its Export.</summary>
-        private static Action<Form> ExportDialog(string name, bool toFile, bool load)
-        {
-            return f =>
-            {
-                f.Controls.Find("txtboxProgramFolder", true).Single().Text = name;
-                ((RadioButton)f.Controls.Find(toFile ? "rdbToFile" : "rdbToStation", true).Single()).Checked = true;
-                ((CheckBox)f.Controls.Find("chkLoadAuto", true).Single()).Checked = load;
-                f.BeginInvoke((Action)((Button)f.Controls.Find("btnExport", true).Single()).PerformClick);
-            };
-        }
-
-        /// <summary>Types the path into the file dialog's name box and presses Save/Open.</summary>
-        private static Action<Form> FileDialog(string path)
-        {
-            return f =>
-            {
-                Control[] controls = Descend(f).ToArray();
-                controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle != ComboBoxStyle.DropDownList).Text = path;
-                f.BeginInvoke((Action)controls.OfType<Button>().Single(c => c.Text == "Save" || c.Text == "Open").PerformClick);
-            };
-        }
-
-        private static IEnumerable<Control> Descend(Control c) { foreach (Control k in c.Controls) { yield return k; foreach (var d in Descend(k)) yield return d; } }
-
-        private static ToolControlBase Tool => ToolControlManager.FindToolHost("ElementBrowser").ActiveTool;
-
-        private static T Find<T>(string name) where T : Control { return (T)Tool.Controls.Find(name, true).Single(); }
 
         private static RobotStudio.Services.RobApi.RobControllerConnection Connection(string name)
         {
@@ -89,14 +33,14 @@ namespace RS_3DP.Tests
         private static void StartAndExportProg1()
         {
             StartImportAndPickPrintL();
-            Modal(() => Host.Press("Export"), ExportDialog("prog1", true, true), Answer(DialogResult.Yes));
+            Host.Modal(() => Host.Press("Export"), Host.ExportDialog("prog1", true, true), Host.Answer(DialogResult.Yes));
         }
 
         [Fact]
         public void ExportToFileWritesPrintProgramModulesExportsListAndLoadsThemIntoT_ROB1()
         {
             StartImportAndPickPrintL();
-            List<string> texts = Modal(() => Host.Press("Export"), ExportDialog("prog1", true, true), Answer(DialogResult.Yes));
+            List<string> texts = Host.Modal(() => Host.Press("Export"), Host.ExportDialog("prog1", true, true), Host.Answer(DialogResult.Yes));
 
             Assert.Equal(new[] { "External axis values not defined for all axes.\n\nContinue anyway?" }, texts);
             Assert.Contains("3DP - Export of file \"part.gcode\" has finished.", Host.Log);
@@ -119,7 +63,7 @@ namespace RS_3DP.Tests
         public void ExportToStationCreatesPathWithTargetsAndMoveInstructions()
         {
             StartImportAndPickPrintL();
-            Modal(() => Host.Press("Export"), ExportDialog("", false, false), Answer(DialogResult.Yes));
+            Host.Modal(() => Host.Press("Export"), Host.ExportDialog("", false, false), Host.Answer(DialogResult.Yes));
 
             RsTask task = Host.Station.ActiveTask;
             RsPathProcedure path = task.PathProcedures.Single(p => p.Name == "Path_3DP_1");
@@ -141,7 +85,7 @@ namespace RS_3DP.Tests
                 Form export = Application.OpenForms.OfType<Export>().Single();
                 export.BeginInvoke((Action)((Button)export.Controls.Find("btnCancel", true).Single()).PerformClick);
             };
-            List<string> texts = Modal(() => Host.Press("Export"), ExportDialog("a/b", true, true), Answer(DialogResult.Yes), okThenCancel);
+            List<string> texts = Host.Modal(() => Host.Press("Export"), Host.ExportDialog("a/b", true, true), Host.Answer(DialogResult.Yes), okThenCancel);
 
             Assert.Equal("Print Program name not valid.", texts.Last());
             Assert.Empty(Directory.GetDirectories(ExportFolder("Controller1")));
@@ -153,17 +97,17 @@ namespace RS_3DP.Tests
         {
             StartAndExportProg1();
             Host.Press("Transfer");
-            Assert.Equal("Controller2", Find<ComboBox>("cmbControllers").Text);
-            Find<CheckBox>("chkLoadAuto").Checked = true;
-            Find<Button>("btnTransfer").PerformClick();
+            Assert.Equal("Controller2", Host.Find<ComboBox>("cmbControllers").Text);
+            Host.Find<CheckBox>("chkLoadAuto").Checked = true;
+            Host.Find<Button>("btnTransfer").PerformClick();
 
             Assert.True(File.Exists(Path.Combine(ExportFolder("Controller2"), "prog1", "Mod_3DP_1.mod")));
             Assert.Contains("T_ROB1_3DP", Connection("Controller2").Rapid.LoadedModules["T_ROB1"].Keys);
             Assert.Contains("3DP - Print Program \"prog1\" transferred to controller \"Controller2\" successfully.", Host.Log);
-            Find<Button>("btnClose").PerformClick();
+            Host.Find<Button>("btnClose").PerformClick();
             FileTransferTools.LoadTransferedModule = false;
             Host.Press("Transfer");
-            Assert.True(Find<CheckBox>("chkLoadAuto").Checked);
+            Assert.True(Host.Find<CheckBox>("chkLoadAuto").Checked);
         }
 
         [Fact]
@@ -172,7 +116,7 @@ namespace RS_3DP.Tests
             StartAndExportProg1();
             Host.Press("pack");
             string file = Path.Combine(Host.Root, "packed.prg3dp");
-            List<string> texts = Modal(() => Find<Button>("btnBackup").PerformClick(), FileDialog(file), Answer(DialogResult.Yes));
+            List<string> texts = Host.Modal(() => Host.Find<Button>("btnBackup").PerformClick(), Host.FileDialog(file), Host.Answer(DialogResult.Yes));
 
             Assert.Equal(new[] { "Delete the packed Print Program in the controller?" }, texts);
             using (ZipArchive zip = ZipFile.OpenRead(file))
@@ -188,10 +132,10 @@ namespace RS_3DP.Tests
         private static List<string> Unpack(string controller, string file, bool load, params Action<Form>[] answers)
         {
             Host.Press("unpack");
-            Find<ComboBox>("cmbControllers").SelectedItem = controller;
-            Modal(() => Find<Button>("btnSelectBackup").PerformClick(), FileDialog(file));
-            Find<CheckBox>("chkLoadAuto").Checked = load;
-            return Modal(() => Find<Button>("btnRestore").PerformClick(), answers);
+            Host.Find<ComboBox>("cmbControllers").SelectedItem = controller;
+            Host.Modal(() => Host.Find<Button>("btnSelectBackup").PerformClick(), Host.FileDialog(file));
+            Host.Find<CheckBox>("chkLoadAuto").Checked = load;
+            return Host.Modal(() => Host.Find<Button>("btnRestore").PerformClick(), answers);
         }
 
         [Fact]
@@ -200,7 +144,7 @@ namespace RS_3DP.Tests
             StartAndExportProg1();
             Host.Press("pack");
             string file = Path.Combine(Host.Root, "packed.prg3dp");
-            Modal(() => Find<Button>("btnBackup").PerformClick(), FileDialog(file), Answer(DialogResult.No));
+            Host.Modal(() => Host.Find<Button>("btnBackup").PerformClick(), Host.FileDialog(file), Host.Answer(DialogResult.No));
 
             Assert.Empty(Unpack("Controller2", file, true));
             Assert.True(File.Exists(Path.Combine(ExportFolder("Controller2"), "prog1", "_T_ROB_load_me.mod")));
@@ -208,7 +152,7 @@ namespace RS_3DP.Tests
             Assert.Contains("T_ROB1_3DP", Connection("Controller2").Rapid.LoadedModules["T_ROB1"].Keys);
             Assert.Contains("3DP - Print Program \"prog1\" restored to controller \"Controller2\" successfully.", Host.Log);
 
-            Assert.Equal(new[] { "Print Program \"prog1\" exists in target controller.\n\nOverwrite?" }, Unpack("Controller2", file, false, Answer(DialogResult.No)));
+            Assert.Equal(new[] { "Print Program \"prog1\" exists in target controller.\n\nOverwrite?" }, Unpack("Controller2", file, false, Host.Answer(DialogResult.No)));
             Assert.Contains("3DP - Print Program \"prog1\" restore failed.", Host.Log);
             Assert.False(Directory.Exists(Path.Combine(Host.Root, "packed")));
         }
@@ -218,33 +162,33 @@ namespace RS_3DP.Tests
         {
             OpenTests.StartAndImportGcode();
             Host.Press("unpack");
-            Find<CheckBox>("chkLoadAuto").Checked = true;
-            Find<Button>("btnClose").PerformClick();
+            Host.Find<CheckBox>("chkLoadAuto").Checked = true;
+            Host.Find<Button>("btnClose").PerformClick();
             FileTransferTools.LoadUnpackedModule = false;   // as a new session starts
             Host.Press("unpack");
-            Assert.True(Find<CheckBox>("chkLoadAuto").Checked);
-            Find<Button>("btnClose").PerformClick();
+            Assert.True(Host.Find<CheckBox>("chkLoadAuto").Checked);
+            Host.Find<Button>("btnClose").PerformClick();
             Host.Press("unpack");
-            Assert.True(Find<CheckBox>("chkLoadAuto").Checked);
+            Assert.True(Host.Find<CheckBox>("chkLoadAuto").Checked);
         }
 
         [Fact]
         public void DeleteRemovesProgramButRefusesTheActiveOne()
         {
             StartAndExportProg1();
-            Modal(() => Host.Press("Export"), ExportDialog("prog2", true, true), Answer(DialogResult.Yes));
+            Host.Modal(() => Host.Press("Export"), Host.ExportDialog("prog2", true, true), Host.Answer(DialogResult.Yes));
             Connection("Controller1").RobData.Values["RAPID/T_ROB1/T_ROB_1_COMMON_3DP/stFolderName"] = "\"prog2\"";   // main3DP of prog2 has run
             Host.Press("Delete");
-            ComboBox folders = Find<ComboBox>("cmbFolders");
+            ComboBox folders = Host.Find<ComboBox>("cmbFolders");
             Assert.Equal(new[] { "prog1", "prog2" }, folders.Items.Cast<string>().OrderBy(n => n));
 
             folders.SelectedItem = "prog2";
-            Assert.Equal(new[] { "Print Program \"prog2\" is active in the system, can not be deleted." }, Modal(() => Find<Button>("btnDelete").PerformClick()));
+            Assert.Equal(new[] { "Print Program \"prog2\" is active in the system, can not be deleted." }, Host.Modal(() => Host.Find<Button>("btnDelete").PerformClick()));
             Assert.True(Directory.Exists(Path.Combine(ExportFolder("Controller1"), "prog2")));
             Assert.Contains("3DP - Print Program \"prog2\" delete failed.", Host.Log);
 
             folders.SelectedItem = "prog1";
-            Find<Button>("btnDelete").PerformClick();
+            Host.Find<Button>("btnDelete").PerformClick();
             Assert.False(Directory.Exists(Path.Combine(ExportFolder("Controller1"), "prog1")));
             Assert.Contains("3DP - Print Program \"prog1\" deleted.", Host.Log);
             Assert.Equal(new[] { "prog2" }, folders.Items.Cast<string>());

@@ -15,49 +15,18 @@ namespace RS_3DP.Tests
 {
     public class ExternalAxesTests
     {
-        private static Control Tool => (Control)ToolControlManager.FindToolHost("ElementBrowser").ActiveTool;
-
-        private static T Find<T>(string name) where T : Control => (T)Tool.Controls.Find(name, true).Single();
-
-        /// <summary>Starts with no external axis settings left from an earlier test (the add-in keeps them in statics), imports the file and picks the process.</summary>
+        /// <summary>Imports the test G-code (or the given one) and picks the process.</summary>
         private static void StartImportAndPick(string process, string gcode = null)
         {
             Host.Start();
-            ExternalAxisTools.ExternalAxesList.Clear();
-            ExternalAxisTools.ExtruderData.Clear();
-            ExternalAxisTools.AlignedNozzleData.Clear();
             OpenTests.Import(OpenTests.OpenImportWindow(gcode == null ? Host.WriteGcode() : Gcode(gcode), ImportTools.FileType.gcode));
-            Host.Press("ProcessSettings");
-            ComboBox box = Find<ComboBox>("cmbProcess");
-            box.SelectedItem = box.Items.Cast<Data3DPinstructionTemplate>().Single(t => t.PrintProcessTemplate.Name == process);
+            Host.PickProcess(process);
         }
 
-        /// <summary>Answers the modal dialogs the action opens: the Export dialog (exports to file under the name), file dialogs (the path), message boxes (Yes).</summary>
-        private static void Answer(Action action, string name)
-        {
-            Form answered = null;
-            var timer = new Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
-            {
-                Form modal = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
-                if (modal == null || modal == answered) return;
-                answered = modal;
-                Button button = modal.Controls.OfType<Button>().FirstOrDefault(b => b.Name == "btnExport" || b.Text == "Save" || b.Text == "Open");
-                if (button == null) { modal.DialogResult = DialogResult.Yes; return; }
-                Control box = modal is Export ? modal.Controls.Find("txtboxProgramFolder", true).Single() : modal.Controls.OfType<ComboBox>().Last(c => c.GetType() == typeof(ComboBox));
-                box.Text = name;
-                modal.BeginInvoke((Action)button.PerformClick);
-            };
-            timer.Start();
-            try { action(); }
-            finally { timer.Stop(); timer.Dispose(); }
-        }
-
-        /// <summary>Picks linear motion (the export sets the process template to joint), exports to file under the name; returns the text of the exported modules.</summary>
+        /// <summary>Exports to file under the name; returns the text of the exported modules.</summary>
         private static string Export(string name)
         {
-            Host.Station.ActiveTask.ActiveProcessDefinition.ActiveProcessTemplate.ActiveMotionType = MotionType.Linear;
-            Answer(() => Host.Press("Export"), name);
+            Host.Modal(() => Host.Press("Export"), Host.ExportDialog(name));
             return string.Join("\n", Directory.GetFiles(Path.Combine(Host.Root, "Controller1", "HOME", "3DP_EXPORT", name), "*.mod").Select(File.ReadAllText));
         }
 
@@ -86,10 +55,10 @@ namespace RS_3DP.Tests
         /// <summary>In the Coordinated Axes window: picks the joint and the calculation type, sets the values and applies.</summary>
         private static void Coordinate(int joint, string type, params (string box, double value)[] values)
         {
-            Find<ComboBox>("cmbExtAxJoints").SelectedIndex = joint;
-            Find<RadioButton>(type).Checked = true;
-            foreach (var (box, value) in values) Find<NumericTextBox>(box).Value = value;
-            Find<Button>("btnApply").PerformClick();
+            Host.Find<ComboBox>("cmbExtAxJoints").SelectedIndex = joint;
+            Host.Find<RadioButton>(type).Checked = true;
+            foreach (var (box, value) in values) Host.Find<NumericTextBox>(box).Value = value;
+            Host.Find<Button>("btnApply").PerformClick();
         }
 
         [Fact]
@@ -97,19 +66,19 @@ namespace RS_3DP.Tests
         {
             StartImportAndPick("PrintL");
             Host.Press("ExtAxTools");
-            Find<ComboBox>("cmbExtAxJoints").SelectedIndex = 1;
+            Host.Find<ComboBox>("cmbExtAxJoints").SelectedIndex = 1;
             Jog("STN_1", Math.PI / 6);
-            Find<Button>("btnCurrentPos").PerformClick();
+            Host.Find<Button>("btnCurrentPos").PerformClick();
             Coordinate(1, "rdbFixed");
-            Find<ComboBox>("cmbExtAxJoints").SelectedIndex = 0;
+            Host.Find<ComboBox>("cmbExtAxJoints").SelectedIndex = 0;
             Jog("TRACK_1", 0.5);
-            Find<Button>("btnCurrentPos").PerformClick();
+            Host.Find<Button>("btnCurrentPos").PerformClick();
             Coordinate(0, "rdbFixed");
             string settings = Path.Combine(Host.Root, "coordinated.3dpxml");
-            Answer(() => Host.Press("SaveSettings"), settings);
+            Host.Modal(() => Host.Press("SaveSettings"), Host.FileDialog(settings));
             Coordinate(0, "rdbFixed", ("numExtAxOffset", 0.1));
 
-            Answer(() => Host.Press("LoadSettings"), settings);
+            Host.Modal(() => Host.Press("LoadSettings"), Host.FileDialog(settings));
 
             List<double[][]> targets = Targets(Export("coordinated"));
             Assert.NotEmpty(targets);
@@ -145,32 +114,30 @@ namespace RS_3DP.Tests
         {
             StartImportAndPick("ExtrudeL");
             Host.Press("ExtruderTools");
-            Assert.Equal(new[] { "Warning: Rotation Ratio can not be zero." }, Host.Answering(() => Find<Button>("btnApply").PerformClick()));
-            Find<NumericTextBox>("numRotationRatio").Value = 10;
-            Find<Button>("btnApply").PerformClick();
+            Assert.Equal(new[] { "Rotation Ratio can not be zero." }, Host.Modal(() => Host.Find<Button>("btnApply").PerformClick()));
+            Host.Find<NumericTextBox>("numRotationRatio").Value = 10;
+            Host.Find<Button>("btnApply").PerformClick();
             Assert.All(Targets(Export("fixed")), t => Assert.Equal(t[2][2] == 1 ? 0 : 36, t[2][4]));
 
             Host.Press("ExtruderTools");
-            Find<NumericTextBox>("numRotationRatio").Value = 20;
-            Find<RadioButton>("rdbDynamic").Checked = true;
-            Find<Button>("btnCalculateFactor").PerformClick();
-            Assert.Equal(144, Find<NumericTextBox>("numDynamicFactor").Value, 6);
-            Find<NumericTextBox>("numRotationRatio").Value = 10;
-            Find<Button>("btnApply").PerformClick();
+            Host.Find<NumericTextBox>("numRotationRatio").Value = 20;
+            Host.Find<RadioButton>("rdbDynamic").Checked = true;
+            Host.Find<Button>("btnCalculateFactor").PerformClick();
+            Assert.Equal(144, Host.Find<NumericTextBox>("numDynamicFactor").Value, 6);
+            Host.Find<NumericTextBox>("numRotationRatio").Value = 10;
+            Host.Find<Button>("btnApply").PerformClick();
             Assert.All(Targets(Export("dynamic")), t => Assert.Equal(t[2][2] == 1 ? 0 : 72, t[2][4]));
         }
-
-        private static T Field<T>(string name) => (T)Tool.GetType().GetField(name, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(Tool);
 
         [Fact]
         public void AlignedNozzleFollowsThePathDirectionPlusTheAngle()
         {
             StartImportAndPick("PrintL");
             Host.Press("AlignedNozzle");
-            Field<CheckBox>("chkActive").Checked = true;
-            Field<RadioButton>("rdbAligned").Checked = true;
-            Field<NumericTextBox>("numAngle").Value = Math.PI / 18;
-            Field<Button>("btnApply").PerformClick();
+            Host.Find<CheckBox>("chkActive").Checked = true;
+            Host.Find<RadioButton>("rdbAligned").Checked = true;
+            Host.Find<NumericTextBox>("numAngle").Value = Math.PI / 18;
+            Host.Find<Button>("btnApply").PerformClick();
             List<double[][]> targets = Targets(Export("nozzle"));
             for (int i = 1; i < targets.Count; i++)
                 if (targets[i][2][2] == 0)
@@ -182,9 +149,9 @@ namespace RS_3DP.Tests
         {
             StartImportAndPick("PrintL", "G21\nG90\nM82\nG0 X0 Y0 Z0.3 A0 F6000\nG1 X10 Y0 E0.5 A10 F1200\nG1 X10 Y10 E1.0 A30\nG1 X0 Y10 E1.5 A20\nG1 X0 Y0 E2.0 A0");
             Host.Press("ExtAxGcode");
-            Field<ComboBox>("cmbExtAxJoints").SelectedIndex = 1;
-            Field<NumericTextBox>("numGcodeExtAx").Value = 0;
-            Field<Button>("btnApply").PerformClick();
+            Host.Find<ComboBox>("cmbExtAxJoints").SelectedIndex = 1;
+            Host.Find<NumericTextBox>("numGcodeExtAx").Value = 0;
+            Host.Find<Button>("btnApply").PerformClick();
             List<double[][]> targets = Targets(Export("gcode"));
             Assert.Contains(targets, t => t[1][1] == 30);
             Assert.All(targets, t => Assert.Equal(t[0][0] + 2 * t[0][1], t[1][1]));

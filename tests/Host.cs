@@ -9,6 +9,7 @@ using System.Windows.Forms;
 using ABB.Robotics.RobotStudio;
 using ABB.Robotics.RobotStudio.Environment;
 using ABB.Robotics.RobotStudio.Stations;
+using ABB.Robotics.RobotStudio.Stations.Forms;
 using RobotStudioHost;
 
 namespace RS_3DP.Tests
@@ -44,24 +45,90 @@ namespace RS_3DP.Tests
         /// <summary>Presses a ribbon button as the host window does; false when it is disabled.</summary>
         public static bool Press(string id) { return UIEnvironment.ExecuteCommand(id); }
 
-        /// <summary>Runs the action and answers each modal dialog it opens with the given results in turn; returns their texts.</summary>
-        public static List<string> Answering(Action action, params DialogResult[] answers)
+        /// <summary>The tool window shown in the tool host.</summary>
+        public static ToolControlBase Tool => ToolControlManager.FindToolHost("ElementBrowser").ActiveTool;
+
+        /// <summary>A control of the shown tool window: by name, else by its private field.</summary>
+        public static T Find<T>(string name) where T : Control
+        {
+            Control found = Tool.Controls.Find(name, true).SingleOrDefault();
+            return (T)(found ?? Tool.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Tool));
+        }
+
+        /// <summary>Picks the process definition in the Process window.</summary>
+        public static void PickProcess(string definition)
+        {
+            Press("ProcessSettings");
+            ComboBox process = Find<ComboBox>("cmbProcess");
+            process.SelectedItem = process.Items.Cast<Data3DPinstructionTemplate>().Single(t => t.PrintProcessTemplate.Name == definition);
+        }
+
+        /// <summary>
+        /// Runs the action and handles each modal form it opens with the next step in turn (then Yes); a form still open
+        /// after 10 s is closed, so a broken job fails instead of hanging. Returns the message box texts.
+        /// </summary>
+        public static List<string> Modal(Action action, params Action<Form>[] steps)
         {
             var texts = new List<string>();
-            var queue = new Queue<DialogResult>(answers);
+            var handled = new HashSet<Form>();
+            var queue = new Queue<Action<Form>>(steps);
+            int ticks = 0;
             var timer = new Timer { Interval = 50 };
             timer.Tick += (s, e) =>
             {
                 Form modal = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
                 if (modal == null) return;
-                object message = modal.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(modal);
-                texts.Add(modal.Text + ": " + (message ?? string.Join(" ", modal.Controls.Cast<Control>().Select(c => c.Text))));
-                modal.DialogResult = queue.Count > 0 ? queue.Dequeue() : DialogResult.OK;
+                if (++ticks > 200) modal.Close();
+                if (!handled.Add(modal)) return;
+                if (modal.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(modal) is string text) texts.Add(text);
+                (queue.Count > 0 ? queue.Dequeue() : Answer(DialogResult.Yes))(modal);
             };
             timer.Start();
             try { action(); }
             finally { timer.Stop(); timer.Dispose(); }
             return texts;
+        }
+
+        public static Action<Form> Answer(DialogResult result) { return f => f.DialogResult = result; }
+
+        /// <summary>Fills the Export window (program name, to file or to station, load) and clicks its Export.</summary>
+        public static Action<Form> ExportDialog(string name, bool toFile = true, bool load = false)
+        {
+            return f =>
+            {
+                f.Controls.Find("txtboxProgramFolder", true).Single().Text = name;
+                ((RadioButton)f.Controls.Find(toFile ? "rdbToFile" : "rdbToStation", true).Single()).Checked = true;
+                ((CheckBox)f.Controls.Find("chkLoadAuto", true).Single()).Checked = load;
+                // clicked after the timer's tick: a button that opens message boxes inside a tick stops the timer under Mono
+                f.BeginInvoke((Action)((Button)f.Controls.Find("btnExport", true).Single()).PerformClick);
+            };
+        }
+
+        /// <summary>Presses Export and exports the print path to file as the named program; returns the main module text.</summary>
+        public static string Export(string name)
+        {
+            Modal(() => Press("Export"), ExportDialog(name));
+            return File.ReadAllText(Path.Combine(Root, "Controller1", "HOME", "3DP_EXPORT", name, "_T_ROB_load_me.mod"));
+        }
+
+        /// <summary>Types the path into the file dialog's name box and presses Save/Open.</summary>
+        public static Action<Form> FileDialog(string path)
+        {
+            return f =>
+            {
+                Control[] controls = Descendants(f).ToArray();
+                controls.OfType<ComboBox>().Single(c => c.GetType() == typeof(ComboBox) && c.DropDownStyle != ComboBoxStyle.DropDownList).Text = path;
+                f.BeginInvoke((Action)controls.OfType<Button>().Single(c => c.Text == "Save" || c.Text == "Open").PerformClick);
+            };
+        }
+
+        private static IEnumerable<Control> Descendants(Control control)
+        {
+            foreach (Control child in control.Controls)
+            {
+                yield return child;
+                foreach (Control grandChild in Descendants(child)) yield return grandChild;
+            }
         }
 
         /// <summary>Writes a small G-code file: three layers of a 10 mm square, travel and extrusion moves, a fan command.</summary>

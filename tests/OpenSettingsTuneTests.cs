@@ -13,48 +13,8 @@ using Xunit;
 
 namespace RS_3DP.Tests
 {
-    public class OpenSettingsTuneTests : IDisposable
+    public class OpenSettingsTuneTests
     {
-        private readonly string _processSpeed = ProcessSettings.DataProcess.ProcessSpeed;
-
-        /// <summary>Leaves the tune and the process speed as the next test expects them (the add-in keeps them in statics).</summary>
-        public void Dispose()
-        {
-            Main3DP.PathTuneSettings.Clear();
-            ProcessSettings.DataProcess.ProcessSpeed = _processSpeed;
-        }
-
-        private static T Find<T>(Control window, string name) where T : Control
-        {
-            return (T)window.Controls.Find(name, true).Single();
-        }
-
-        private static IEnumerable<Control> All(Control control)
-        {
-            foreach (Control child in control.Controls)
-            {
-                yield return child;
-                foreach (Control grandChild in All(child)) yield return grandChild;
-            }
-        }
-
-        /// <summary>Runs the action and answers the file dialog it opens: types the file name and presses Open / Save.</summary>
-        private static void AnsweringFileDialog(Action action, string fileName)
-        {
-            var timer = new Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
-            {
-                Form dialog = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
-                if (dialog == null) return;
-                timer.Stop();
-                All(dialog).OfType<ComboBox>().Last(c => c.GetType() == typeof(ComboBox)).Text = fileName;
-                All(dialog).OfType<Button>().First(b => b.Text == "Open" || b.Text == "Save").PerformClick();
-            };
-            timer.Start();
-            try { action(); }
-            finally { timer.Stop(); timer.Dispose(); }
-        }
-
         /// <summary>The points as "x,y,z,process" in turn.</summary>
         private static string Points(List<Data3DP> list)
         {
@@ -74,8 +34,8 @@ namespace RS_3DP.Tests
         {
             Host.Start();
             LoadFile window = OpenTests.OpenImportWindow(Host.WriteGcode(), ImportTools.FileType.gcode);
-            Find<CheckBox>(window, "chkPartialImport").Checked = true;
-            Find<NumericUpDown>(window, "numFromLayer").Value = 2;
+            Host.Find<CheckBox>("chkPartialImport").Checked = true;
+            Host.Find<NumericUpDown>("numFromLayer").Value = 2;
 
             OpenTests.Import(window);
 
@@ -146,9 +106,9 @@ namespace RS_3DP.Tests
             List<Data3DP> data = Main3DP._3DPFileData;
             int count = data.Count;
 
-            AnsweringFileDialog(() => Host.Press("LoadFile"), path);
+            Host.Modal(() => Host.Press("LoadFile"), Host.FileDialog(path));
 
-            Assert.Null(ToolControlManager.FindToolHost("ElementBrowser").ActiveTool);
+            Assert.Null(Host.Tool);
             Assert.Same(data, Main3DP._3DPFileData);
             Assert.Equal(count, data.Count);
         }
@@ -166,12 +126,12 @@ namespace RS_3DP.Tests
             Main3DP.PathTuneSettings.DistanceFilterMinDist = 0.002;
             string path = Path.Combine(Host.Root, "saved.3dpxml");
 
-            AnsweringFileDialog(() => Host.Press("SaveSettings"), path);
+            Host.Modal(() => Host.Press("SaveSettings"), Host.FileDialog(path));
             Assert.Equal("v100", Setting(XElement.Load(path), "ProcessSpeed"));
             Assert.Equal(0.002, double.Parse(Setting(XElement.Load(path), "Distance")));
             ProcessSettings.DataProcess.ProcessSpeed = "v500";
             Main3DP.PathTuneSettings.DistanceFilterMinDist = 0.004;
-            AnsweringFileDialog(() => Host.Press("LoadSettings"), path);
+            Host.Modal(() => Host.Press("LoadSettings"), Host.FileDialog(path));
 
             Assert.Equal("v100", ProcessSettings.DataProcess.ProcessSpeed);
             Assert.Equal(0.002, Main3DP.PathTuneSettings.DistanceFilterMinDist);
@@ -189,7 +149,7 @@ namespace RS_3DP.Tests
             settings.Elements("Setting").Single(e => (string)e.Attribute("Name") == "Distance").Element("Value").Value = "far";
             settings.Save(path);
 
-            AnsweringFileDialog(() => Host.Press("LoadSettings"), path);
+            Host.Modal(() => Host.Press("LoadSettings"), Host.FileDialog(path));
 
             // a missing key takes its default ("NA", 0, false); only values that do not read are counted
             Assert.Contains("2 settings was missing or of wrong format.", Host.Log);
@@ -198,22 +158,20 @@ namespace RS_3DP.Tests
         }
 
         /// <summary>Starts, imports the test G-code and opens Path Tune with the default tune.</summary>
-        private static ToolControlBase StartAndOpenPathTune()
+        private static void StartAndOpenPathTune()
         {
             OpenTests.StartAndImportGcode();
-            Main3DP.PathTuneSettings.Clear();
             Assert.True(Host.Press("Filter"));
-            return ToolControlManager.FindToolHost("ElementBrowser").ActiveTool;
         }
 
         [Fact]
         public void PathTuneDistanceFilterTunesPointsAndPreviewFollows()
         {
-            ToolControlBase tune = StartAndOpenPathTune();
+            StartAndOpenPathTune();
             Assert.Equal(15, Main3DP.Filtered3DPdData.Count);
             Assert.True(Drawn(10, 0, 0.3));
 
-            Find<NumericTextBox>(tune, "numDistance").Value = 0.012;
+            Host.Find<NumericTextBox>("numDistance").Value = 0.012;
 
             // via points closer than 12 mm to the last kept one go; process on/off points stay
             Assert.Equal("0,0,0.3,1 10,10,0.3,0 0,0,0.3,2 0,0,0.6,1 10,10,0.6,0 0,0,0.6,2 0,0,0.9,1 10,10,0.9,0 0,0,0.9,2", Points(Main3DP.Filtered3DPdData));
@@ -222,7 +180,7 @@ namespace RS_3DP.Tests
             Assert.Contains("Points: 9", RS_3DP.Window3DP.Control.Controls.Find("lblPoints", true).Single().Text);
             Assert.Equal(15, Main3DP._3DPFileData.Count);
 
-            Find<CheckBox>(tune, "chkDistFilter").Checked = false;
+            Host.Find<CheckBox>("chkDistFilter").Checked = false;
             Assert.Equal(15, Main3DP.Filtered3DPdData.Count);
             Assert.True(Drawn(10, 0, 0.3));
         }
@@ -230,30 +188,30 @@ namespace RS_3DP.Tests
         [Fact]
         public void PathTuneProcessOffOnDisplacementAndWipeFilters()
         {
-            ToolControlBase tune = StartAndOpenPathTune();
+            StartAndOpenPathTune();
             string lastLayer() => Points(Main3DP.Filtered3DPdData.Where(d => d.Z == 0.9).ToList());
 
-            Find<CheckBox>(tune, "chkIgnoreProcessOffOn").Checked = true;
+            Host.Find<CheckBox>("chkIgnoreProcessOffOn").Checked = true;
             Assert.Equal(new[] { 1, 2 }, Main3DP.Filtered3DPdData.Where(d => d.Process > 0).Select(d => d.Process));
-            Find<CheckBox>(tune, "chkIgnoreProcessOffOn").Checked = false;
+            Host.Find<CheckBox>("chkIgnoreProcessOffOn").Checked = false;
 
-            Find<NumericTextBox>(tune, "numProcessOnPreDist").Value = 0.002;
-            Find<NumericTextBox>(tune, "numProcessOffPreDist").Value = 0.002;
-            Find<CheckBox>(tune, "chkProcessDispl").Checked = true;
+            Host.Find<NumericTextBox>("numProcessOnPreDist").Value = 0.002;
+            Host.Find<NumericTextBox>("numProcessOffPreDist").Value = 0.002;
+            Host.Find<CheckBox>("chkProcessDispl").Checked = true;
             Assert.Equal("-2,0,0.9,1 0,0,0.9,0 10,0,0.9,0 10,10,0.9,0 0,10,0.9,0 0,2,0.9,2 0,0,0.9,0", lastLayer());
-            Find<CheckBox>(tune, "chkMoveToProgPoint").Checked = false;
+            Host.Find<CheckBox>("chkMoveToProgPoint").Checked = false;
             Assert.Equal("-2,0,0.9,1 0,0,0.9,0 10,0,0.9,0 10,10,0.9,0 0,10,0.9,0 0,2,0.9,2", lastLayer());
-            Find<CheckBox>(tune, "chkProcessDispl").Checked = false;
+            Host.Find<CheckBox>("chkProcessDispl").Checked = false;
 
-            Find<CheckBox>(tune, "chkOverlap").Checked = true;
+            Host.Find<CheckBox>("chkOverlap").Checked = true;
             Assert.Equal("0,0,0.9,1 10,0,0.9,0 10,10,0.9,0 0,10,0.9,0 0,0,0.9,2 0,5,0.9,3", lastLayer());
-            Find<RadioButton>(tune, "rdbFwdOverlap").Checked = true;
+            Host.Find<RadioButton>("rdbFwdOverlap").Checked = true;
             Assert.Equal("0,0,0.9,1 10,0,0.9,0 10,10,0.9,0 0,10,0.9,0 0,0,0.9,2 5,0,0.9,3", lastLayer());
             Assert.Equal(3, Main3DP.Filtered3DPdData.Count(d => d.Process == 3));
-            Find<RadioButton>(tune, "rdbLastOverlap").Checked = true;
+            Host.Find<RadioButton>("rdbLastOverlap").Checked = true;
             Assert.Equal(1, Main3DP.Filtered3DPdData.Count(d => d.Process == 3));
 
-            Find<NumericTextBox>(tune, "numApproach").Value = 0.02;
+            Host.Find<NumericTextBox>("numApproach").Value = 0.02;
             Assert.Equal(0.02, Main3DP.PathTuneSettings.ApproachOffset);
             Assert.Equal(16, Main3DP.Filtered3DPdData.Count);
         }
@@ -270,7 +228,7 @@ namespace RS_3DP.Tests
             Host.Press("Filter");
             Assert.Equal(7, Main3DP.Filtered3DPdData.Count);
 
-            Find<CheckBox>(ToolControlManager.FindToolHost("ElementBrowser").ActiveTool, "chkLinearFilter").Checked = true;
+            Host.Find<CheckBox>("chkLinearFilter").Checked = true;
 
             // 5,0 lies on the line 0,0-10,0 and goes; 20,10 lies on 10,10-30,10 but switches the process off and stays
             Assert.Equal("0,0,0.3,1 10,0,0.3,0 10,10,0.3,0 20,10,0.3,2 30,10,0.3,1 30,20,0.3,2", Points(Main3DP.Filtered3DPdData));

@@ -11,27 +11,6 @@ namespace RS_3DP.Tests
 {
     public class TraceCloseSlicerTests
     {
-        /// <summary>Export window: "Create Targets in Station", Export; each warning it raises answered Yes.</summary>
-        private static void ExportToStation()
-        {
-            bool clicked = false;
-            var timer = new Timer { Interval = 50 };
-            timer.Tick += (s, e) =>
-            {
-                Form modal = Application.OpenForms.Cast<Form>().LastOrDefault(f => f.Modal);
-                if (modal is Export export && !clicked)
-                {
-                    clicked = true;
-                    ((RadioButton)export.Controls.Find("rdbToStation", true).Single()).Checked = true;
-                    export.BeginInvoke(new Action(((Button)export.Controls.Find("btnExport", true).Single()).PerformClick));
-                }
-                else if (modal != null && !(modal is Export)) modal.DialogResult = DialogResult.Yes;
-            };
-            timer.Start();
-            try { Host.Press("Export"); }
-            finally { timer.Stop(); timer.Dispose(); }
-        }
-
         /// <summary>Runs the simulation and does the action once while it runs.</summary>
         private static void RunDoing(Action whileRunning)
         {
@@ -45,10 +24,10 @@ namespace RS_3DP.Tests
         public void ProcessTraceDrawsTubeAlongTheExportedStationPath()
         {
             OpenTests.StartAndImportGcode();
-            ExportToStation();
+            Host.Modal(() => Host.Press("Export"), Host.ExportDialog("", toFile: false));
             Assert.Contains("3DP - 15 targets created.", Host.Log);
             Assert.True(Host.Press("TubeTrace"));
-            Assert.IsType<ProcessTrace>(ToolControlManager.FindToolHost("ElementBrowser").ActiveTool);
+            Assert.IsType<ProcessTrace>(Host.Tool);
 
             Simulator.Run();
 
@@ -90,8 +69,8 @@ namespace RS_3DP.Tests
             Assert.True(Host.Press("helpDoc"));
             Assert.True(Host.Press("helpReleaseNotes"));
             Assert.Equal(2, Host.Log.Split('\n').Count(l => l == "Documentation not found."));
-            List<string> texts = Host.Answering(() => Host.Press("About"));
-            Assert.Equal(new[] { "About 3DP Add-In: Version: 1.0.0.0" }, texts);
+            List<string> texts = Host.Modal(() => Host.Press("About"));
+            Assert.Equal(new[] { "Version: 1.0.0.0" }, texts);
         }
 
         [Fact]
@@ -99,8 +78,8 @@ namespace RS_3DP.Tests
         {
             OpenTests.StartAndImportGcode();
             List<string> texts = null;
-            RunDoing(() => texts = Host.Answering(() => Host.Press("Close")));
-            Assert.Equal(new[] { ": Stop Simulation before close the 3DP Add-In." }, texts);
+            RunDoing(() => texts = Host.Modal(() => Host.Press("Close")));
+            Assert.Equal(new[] { "Stop Simulation before close the 3DP Add-In." }, texts);
             Assert.NotNull(UIEnvironment.RibbonTabs["rt3DP"]);
 
             Assert.True(Host.Press("Close"));
