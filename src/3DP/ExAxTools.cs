@@ -434,7 +434,7 @@ namespace RS_3DP
             for (i = 0; i < ExternalAxesList.Count; i++)
             {
                 Data3DPexternalAxis actExAx = ExternalAxesList[i];
-                string mechColName = actExAx.MechUnit.Mechanism.Name.PadRight(6).Substring(0,6);
+                string mechColName = actExAx.MechUnit.Mechanism.Name.Substring(0,6);
                 if (actExAx.JointType == JointType.Rotational)
                 {
                     if (actExAx.CalculationType == 3 && actExAx.JointNumber == actExAx.MechUnit.Mechanism.NumActiveJoints - 1)//check last rot axis
@@ -1842,7 +1842,7 @@ namespace RS_3DP
                     Data3DPexternalAxis actExAx = ExternalAxesList[k];
                     actManip = actExAx.MechUnit;
                     int i = actExAx.JointNumber;
-                    string mechColName = actExAx.MechUnit.Mechanism.Name.PadRight(6).Substring(0, 6);
+                    string mechColName = actExAx.MechUnit.Mechanism.Name.Substring(0, 6);
                     if ((actWobj.UserFrameMechanicalUnit == actManip.Name &&
                         !actWobj.UserFrameProgrammed &&
                         actExAx.CalculationType == 1 &&

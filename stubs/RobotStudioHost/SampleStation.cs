@@ -29,7 +29,7 @@ namespace RobotStudioHost
             track.AddJoint(JointType.Linear, Vector3.XVector, Vector3.ZeroVector, 0, 3);
             var trackUnit = new RsMechanicalUnit("TRACK_1", MechanicalUnitType.Positioner, track) { LogicalAxes = new[] { 7 } };
 
-            var robot = new Mechanism("ROB_1", MechanismType.Robot) { FlangeOffset = new Vector3(0, 0, -0.1) };
+            var robot = new Mechanism("GANTRY_ROB_1", MechanismType.Robot) { FlangeOffset = new Vector3(0, 0, -0.1) };
             robot.AddJoint(JointType.Linear, Vector3.XVector, Vector3.ZeroVector, -0.5, 1.5);
             robot.AddJoint(JointType.Linear, Vector3.YVector, Vector3.ZeroVector, -1, 1);
             robot.AddJoint(JointType.Linear, Vector3.ZVector, Vector3.ZeroVector, 0, 1.5);
@@ -39,12 +39,12 @@ namespace RobotStudioHost
             var robotUnit = new RsMechanicalUnit("ROB_1", MechanicalUnitType.Robot, robot);
             robotUnit.SetBaseFrameMovedBy(trackUnit);
 
-            var positioner = new Mechanism("STN_1", MechanismType.Positioner);
+            var positioner = new Mechanism("POSITIONER_1", MechanismType.Positioner);
             positioner.Transform.Matrix = new Matrix4(new Vector3(1.2, 0, 0.5));
             positioner.AddJoint(JointType.Rotational, Vector3.ZVector, Vector3.ZeroVector, -2 * Math.PI, 2 * Math.PI);
             var positionerUnit = new RsMechanicalUnit("STN_1", MechanicalUnitType.Positioner, positioner) { LogicalAxes = new[] { 8 } };
 
-            var extruder = new Mechanism("EXTR_1", MechanismType.Positioner);
+            var extruder = new Mechanism("EXTRUDER_1", MechanismType.Positioner);
             extruder.AddJoint(JointType.Rotational, Vector3.ZVector, Vector3.ZeroVector, -2 * Math.PI, 2 * Math.PI);
             var extruderUnit = new RsMechanicalUnit("EXTR_1", MechanicalUnitType.Positioner, extruder) { LogicalAxes = new[] { 9 } };
 
