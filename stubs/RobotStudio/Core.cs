@@ -46,13 +46,6 @@ namespace ABB.Robotics.RobotStudio
         {
             ProjectObjectChanged?.Invoke(obj, new ProjectObjectChangedEventArgs(obj, type));
         }
-
-        /// <summary>Closes the project as the host does when the user closes the station.</summary>
-        public void Close()
-        {
-            Closed?.Invoke(this, EventArgs.Empty);
-            if (s_active == this) ActiveProject = null;
-        }
     }
 
     public enum LogMessageSeverity { Information, Warning, Error }
@@ -69,13 +62,11 @@ namespace ABB.Robotics.RobotStudio
     public static class Logger
     {
         public static readonly List<LogMessage> Messages = new List<LogMessage>();
-        public static event EventHandler MessageAdded;
 
         public static void AddMessage(LogMessage message)
         {
             lock (Messages) Messages.Add(message);
             Console.WriteLine(message.Severity + ": " + message.Text);
-            MessageAdded?.Invoke(message, EventArgs.Empty);
         }
     }
 

@@ -48,7 +48,6 @@ namespace ABB.Robotics.Math
         public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
         public static Vector3 operator *(Vector3 a, double s) { return new Vector3(a.x * s, a.y * s, a.z * s); }
         public static Vector3 operator *(double s, Vector3 a) { return a * s; }
-        public static Vector3 operator /(Vector3 a, double s) { return new Vector3(a.x / s, a.y / s, a.z / s); }
         public override string ToString() { return "[" + x + "," + y + "," + z + "]"; }
     }
 
