@@ -43,18 +43,25 @@ namespace RS_3DP.Tests
         }
 
         [Fact]
-        public void HeatFanAndPrintBedSetpointsReachTheExportedMainModuleAndABedZoneBeyondTheControllerIsRefused()
+        public void ExtruderHeatSettingsReachTheExportedMainModule()
         {
             OpenTests.StartAndImportGcode();
-
             Assert.True(Host.Press("ExtruderHeat"));
             Host.Find<CheckBox>("chkOverwrite").Checked = true;
             Host.Find<NumericTextBox>("numZone1").Value = 210;
-            Host.Find<NumericTextBox>("numZone2").Value = 215;
-            Host.Find<NumericTextBox>("numZone3").Value = 220;
             Host.Find<NumericTextBox>("numZone4").Value = 225;
             Click("btnClose");
 
+            ChooseProcess("ExtrudeL", "v50", "z5");
+            string main = Host.Export("prog1");
+            Assert.Contains("SetpointHeatZone1:=210;", main);
+            Assert.Contains("SetpointHeatZone4:=225;", main);
+        }
+
+        [Fact]
+        public void FanLayerSetpointsReachTheExportedMainModule()
+        {
+            OpenTests.StartAndImportGcode();
             Assert.True(Host.Press("FanSpeed"));
             Host.Find<CheckBox>("chkOverwrite").Checked = true;
             Host.Find<NumericTextBox>("numLayer").Value = 2;
@@ -63,6 +70,13 @@ namespace RS_3DP.Tests
             Click("btnAddSetpoint");
             Click("btnClose");
 
+            Assert.Contains("nFanLayerSetPoints{15,3}:=[[2,3,128],[0,0,0],", Host.Export("prog1"));
+        }
+
+        [Fact]
+        public void PrintBedSetpointsReachTheExportedMainModuleAndAZoneBeyondTheControllerIsRefused()
+        {
+            OpenTests.StartAndImportGcode();
             Assert.True(Host.Press("PrintBedHeat"));
             Host.Find<CheckBox>("chkOverwrite").Checked = true;
             Host.Find<NumericTextBox>("numLayer").Value = 1;
@@ -74,12 +88,7 @@ namespace RS_3DP.Tests
             Assert.Equal(new[] { 4 }, GlobalData.PrintBedZonesSetpointList.Select(p => p.Zone));
             Click("btnClose");
 
-            ChooseProcess("ExtrudeL", "v50", "z5");
-            string main = Host.Export("prog1");
-            Assert.Contains("SetpointHeatZone1:=210;", main);
-            Assert.Contains("SetpointHeatZone4:=225;", main);
-            Assert.Contains("nFanLayerSetPoints{15,3}:=[[2,3,128],[0,0,0],", main);
-            Assert.Contains("nPrintBedLayerSetPoints{15,3}:=[[1,4,60],[0,0,0],", main);
+            Assert.Contains("nPrintBedLayerSetPoints{15,3}:=[[1,4,60],[0,0,0],", Host.Export("prog1"));
         }
 
         [Fact]
