@@ -29,7 +29,11 @@ namespace RS_3DP.Tests
             Logger.Messages.Clear();
             // the add-in keeps its settings in statics: start each test with them as a fresh program has them
             foreach (Type type in typeof(Main3DP).Assembly.GetTypes().Where(t => t != typeof(RS_3DP) && !t.ContainsGenericParameters))
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic).Where(f => !f.IsLiteral && !f.IsInitOnly))
+                    field.SetValue(null, field.FieldType.IsValueType ? Activator.CreateInstance(field.FieldType) : null);
                 type.TypeInitializer?.Invoke(null, null);
+            }
             ABB.Robotics.RobotStudio.Controllers.ControllerManager.ControllerReferences.Clear();
             Station = SampleStation.Build(Root);
             Project.ActiveProject = Station;
