@@ -178,8 +178,16 @@ namespace RobotStudio.Services.RobApi
             string module = m.Groups[1].Value;
             if (!LoadedModules.ContainsKey(task)) LoadedModules[task] = new Dictionary<string, string>();
             LoadedModules[task][module] = text;
-            foreach (Match d in Regex.Matches(text, @"^\s*(?:LOCAL\s+)?(?:PERS|VAR|CONST)\s+\w+\s+(\w+)\s*(?:\{[^}]*\})?\s*:=\s*(.+?)\s*;", RegexOptions.Multiline))
-                _connection.RobData.Values[string.Format("RAPID/{0}/{1}/{2}", task, module, d.Groups[1].Value)] = d.Groups[2].Value;
+            foreach (Match d in DataDeclarations(text))
+                if (d.Groups["value"].Success)
+                    _connection.RobData.Values[string.Format("RAPID/{0}/{1}/{2}", task, module, d.Groups["name"].Value)] = d.Groups["value"].Value;
+        }
+
+        /// <summary>The data declarations of a module: groups type, name and (when initialised) value.</summary>
+        public static IEnumerable<Match> DataDeclarations(string moduleText)
+        {
+            return Regex.Matches(moduleText, @"^\s*(?:LOCAL\s+)?(?:PERS|VAR|CONST)\s+(?<type>\w+)\s+(?<name>\w+)\s*(?:\{[^}]*\})?\s*(?::=\s*(?<value>.+?)\s*)?;",
+                RegexOptions.Multiline).Cast<Match>();
         }
     }
 

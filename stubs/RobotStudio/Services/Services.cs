@@ -66,8 +66,7 @@ namespace RobotStudio.Services.Rapid
             IEnumerable<string> names = dataType == "speeddata" ? s_speedData : dataType == "zonedata" ? s_zoneData : new string[0];
             if (_connection.Rapid.LoadedModules.TryGetValue(_task.Name, out var modules))
                 foreach (string text in modules.Values)
-                    names = names.Concat(Regex.Matches(text, @"^\s*(?:LOCAL\s+)?(?:PERS|VAR|CONST)\s+" + dataType + @"\s+(\w+)", RegexOptions.Multiline)
-                        .Cast<Match>().Select(m => m.Groups[1].Value));
+                    names = names.Concat(RobRapid.DataDeclarations(text).Where(d => d.Groups["type"].Value == dataType).Select(d => d.Groups["name"].Value));
             return names.Distinct().Select(n => new RapidSymbolDataDeclaration(n, dataType)).ToList();
         }
     }
