@@ -29,23 +29,6 @@ namespace RS_3DP
             InitializeComponent();
             Caption = "Transfer Print Program";
 
-            RsIrc5Controller controller = Station.ActiveStation.ActiveTask?.Parent as RsIrc5Controller;
-            if (controller != null)
-            {
-                exportFolder = Path.Combine(controller.SystemPath, "HOME", "3DP_EXPORT");
-                if (Directory.Exists(exportFolder))
-                {
-                    foreach (string folder in Directory.GetDirectories(exportFolder))
-                    {
-                        cmbFolders.Items.Add(Path.GetFileName(folder));
-                    }
-                }
-            }
-            if (cmbFolders.Items.Count > 0)
-            {
-                cmbFolders.SelectedIndex = 0;
-            }
-
             List<string> controllers = FileTransferTools.GetControllerNames(false);
             for (int i = 0; i < controllers.Count; i++)
             {
@@ -58,7 +41,13 @@ namespace RS_3DP
             }
             cmbControllers.SelectedIndexChanged += (s, e) => FileTransferTools.TransferControllerName = cmbControllers.Items[cmbControllers.SelectedIndex].ToString();
 
-            btnTransfer.Enabled = cmbFolders.Items.Count > 0 && cmbControllers.Items.Count > 0;
+            btnTransfer.Enabled = false;
+            RsIrc5Controller controller = Station.ActiveStation.ActiveTask?.Parent as RsIrc5Controller;
+            if (controller != null)
+            {
+                exportFolder = Path.Combine(controller.SystemPath, "HOME", "3DP_EXPORT");
+                AddProgramFolders(controller.ControllerConnection.RobConnection as RobControllerConnection);
+            }
 
             try
             {
@@ -72,6 +61,24 @@ namespace RS_3DP
             chkLoadAuto.CheckedChanged += (s, e) => FileTransferTools.LoadTransferedModule = chkLoadAuto.Checked;
 
             this.Deactivate += (s, e) => ReadWriteXML.WriteXML();
+        }
+
+        // the print programs in the virtual controller's 3DP_EXPORT
+        private async void AddProgramFolders(RobControllerConnection connection)
+        {
+            RobFileInfo[] progFolder = await FileTransferTools.GetProgramFolders(connection);
+            for (int i = 0; i < progFolder.Length; i++)
+            {
+                if (progFolder[i]?.IsDirectory == true)
+                {
+                    cmbFolders.Items.Add(progFolder[i].Name);
+                }
+            }
+            if (cmbFolders.Items.Count > 0)
+            {
+                cmbFolders.SelectedIndex = 0;
+            }
+            btnTransfer.Enabled = cmbFolders.Items.Count > 0 && cmbControllers.Items.Count > 0;
         }
 
         private void btnClose_Click(object sender, EventArgs e)
