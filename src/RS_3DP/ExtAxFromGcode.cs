@@ -72,16 +72,12 @@ namespace RS_3DP
             data.CalculationType = 4;
             data.GcodeExtAx = (int)numGcodeExtAx.Value;
 
-            bool extAxisExist = false;
-            for (int i = 0; i < ExternalAxisTools.ExternalAxesList.Count; i++)
+            int index = ExternalAxisTools.ExternalAxesList.FindIndex(a => a.MechUnit == data.MechUnit && a.JointNumber == data.JointNumber);
+            if (index >= 0)
             {
-                if (ExternalAxisTools.ExternalAxesList[i].MechUnit == data.MechUnit && ExternalAxisTools.ExternalAxesList[i].JointNumber == data.JointNumber)
-                {
-                    ExternalAxisTools.ExternalAxesList[i] = data;
-                    extAxisExist = true;
-                }
+                ExternalAxisTools.ExternalAxesList[index] = data;
             }
-            if (!extAxisExist)
+            else
             {
                 ExternalAxisTools.ExternalAxesList.Add(data);
             }
