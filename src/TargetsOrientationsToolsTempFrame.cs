@@ -8,8 +8,8 @@ namespace RS_3DP
 {
     internal partial class TargetsOrientationsTools
     {
-        // Shows (true) the active tool at the first and the last target frame of the tuned path, as the frame preview
-        // places them, or clears it (false).
+        // Shows (true) the active tool at the first and the last target frame of the tuned path, as the previews
+        // place them, or clears it (false).
         public static void SetTempFrame(bool show)
         {
             foreach (TemporaryGraphic tf in s_tempFrames)
@@ -24,24 +24,7 @@ namespace RS_3DP
             Mechanism tool = station.GraphicComponents.OfType<Mechanism>().FirstOrDefault(m => m.MechanismType == MechanismType.Tool);
             if (tool == null || toolData == null) return;
 
-            List<Data3DP> list3DP = Main3DP.Filtered3DPdData;
-            if (ExternalAxisTools.AlignedTargetsData.Valid || BaseFrameAlignedTargets.Valid)
-            {
-                list3DP = list3DP.Select(Data3DP.Clone).ToList();
-                if (ExternalAxisTools.AlignedTargetsData.Valid)
-                {
-                    list3DP = ExternalAxisTools.AddExtraPoints(list3DP, ExternalAxisTools.AlignedNozzleData, ExternalAxisTools.AlignedTargetsData);
-                    list3DP = ExternalAxisTools.ApplyAlignedTargetsOrientation(list3DP, ExternalAxisTools.AlignedTargetsData);
-                }
-                else
-                {
-                    list3DP = ApplyTargetBaseFrameAlignment(list3DP, true);
-                }
-            }
-            if (CalibrationTools.CalibratePrint)
-            {
-                list3DP = CalibrationTools.CalibratePoints(list3DP, CalibrationTools.CalibZheightFullComp, CalibrationTools.CalibZheightEndComp, CalibrationTools.CalibAlign, false);
-            }
+            List<Data3DP> list3DP = ImportTools.PreviewPoints(Main3DP.Filtered3DPdData);
 
             // the tool's base where its TCP is on the target
             Matrix4 matRel = toolData.Frame.Matrix.Inverse();

@@ -1303,35 +1303,7 @@ namespace RS_3DP
                 Station station = Project.ActiveProject as Station;
                 if (station == null) { return listPreviewList; }
                 var wobjPos = station.ActiveTask.ActiveWorkObject.ObjectFrame.GlobalMatrix;
-                if (ExternalAxisTools.AlignedTargetsData.Valid || TargetsOrientationsTools.BaseFrameAlignedTargets.Valid)// RS2022
-                {
-                    var listPreviewListTemp = new List<Data3DP>();
-                    for (int i = 0; i < listPreviewList.Count; i++)
-                    {
-                        var data3DP = Data3DP.Clone(listPreviewList[i]);
-                        listPreviewListTemp.Add(data3DP);
-                    }
-                    if (ExternalAxisTools.AlignedTargetsData.Valid)
-                    {
-                        listPreviewListTemp = ExternalAxisTools.AddExtraPoints(listPreviewListTemp, ExternalAxisTools.AlignedNozzleData, ExternalAxisTools.AlignedTargetsData);
-                        listPreviewListTemp = ExternalAxisTools.ApplyAlignedTargetsOrientation(listPreviewListTemp, ExternalAxisTools.AlignedTargetsData);
-                    }
-                    else
-                    {
-                        listPreviewListTemp = TargetsOrientationsTools.ApplyTargetBaseFrameAlignment(listPreviewListTemp, true);
-                    }
-                    if (CalibrationTools.CalibratePrint)
-                    {
-                        listPreviewListTemp = CalibrationTools.CalibratePoints(listPreviewListTemp, CalibrationTools.CalibZheightFullComp, CalibrationTools.CalibZheightEndComp, CalibrationTools.CalibAlign, false);
-                    }
-                    TempFrames(listPreviewListTemp, FrameInterval);
-                    Cursor.Current = Cursors.Default;
-                    return listPreviewListTemp;
-                }
-                if (CalibrationTools.CalibratePrint)
-                {
-                    listPreviewList = CalibrationTools.CalibratePoints(listPreviewList, CalibrationTools.CalibZheightFullComp, CalibrationTools.CalibZheightEndComp, CalibrationTools.CalibAlign, false);
-                }
+                listPreviewList = PreviewPoints(listPreviewList);
                 TempFrames(listPreviewList, FrameInterval);
                 Cursor.Current = Cursors.Default;
                 return listPreviewList;
@@ -1346,6 +1318,35 @@ namespace RS_3DP
                 Cursor.Current = Cursors.Default;
             }
         }
+        // The points as the previews show them: path or base frame aligned targets, then the print bed calibration.
+        public static List<Data3DP> PreviewPoints(List<Data3DP> listPreviewList)
+        {
+            if (ExternalAxisTools.AlignedTargetsData.Valid || TargetsOrientationsTools.BaseFrameAlignedTargets.Valid)// RS2022
+            {
+                var listPreviewListTemp = new List<Data3DP>();
+                for (int i = 0; i < listPreviewList.Count; i++)
+                {
+                    var data3DP = Data3DP.Clone(listPreviewList[i]);
+                    listPreviewListTemp.Add(data3DP);
+                }
+                if (ExternalAxisTools.AlignedTargetsData.Valid)
+                {
+                    listPreviewListTemp = ExternalAxisTools.AddExtraPoints(listPreviewListTemp, ExternalAxisTools.AlignedNozzleData, ExternalAxisTools.AlignedTargetsData);
+                    listPreviewListTemp = ExternalAxisTools.ApplyAlignedTargetsOrientation(listPreviewListTemp, ExternalAxisTools.AlignedTargetsData);
+                }
+                else
+                {
+                    listPreviewListTemp = TargetsOrientationsTools.ApplyTargetBaseFrameAlignment(listPreviewListTemp, true);
+                }
+                listPreviewList = listPreviewListTemp;
+            }
+            if (CalibrationTools.CalibratePrint)
+            {
+                listPreviewList = CalibrationTools.CalibratePoints(listPreviewList, CalibrationTools.CalibZheightFullComp, CalibrationTools.CalibZheightEndComp, CalibrationTools.CalibAlign, false);
+            }
+            return listPreviewList;
+        }
+
         private static void TempFrames(List<Data3DP> list3DPdata, decimal decVisibleInterval)
         {
             int skipCounter = 0;
