@@ -19,7 +19,7 @@ namespace RS_3DP.Tests
         private static void StartImportAndPickPrintL()
         {
             OpenTests.StartAndImportGcode();
-            Host.PickProcess("PrintL");
+            Host.PickProcess("Dispense lean");
         }
 
         private static RobotStudio.Services.RobApi.RobControllerConnection Connection(string name)
@@ -40,8 +40,12 @@ namespace RS_3DP.Tests
         public void ExportToFileWritesPrintProgramModulesExportsListAndLoadsThemIntoT_ROB1()
         {
             StartImportAndPickPrintL();
+            var hostWindow = new Form();
+            hostWindow.Show();
             List<string> texts = Host.Modal(() => Host.Press("Export"), Host.ExportDialog("prog1", true, true), Host.Answer(DialogResult.Yes));
 
+            Assert.True(hostWindow.Enabled);   // the modal Export window gave the other windows back
+            hostWindow.Close();
             Assert.Equal(new[] { "External axis values not defined for all axes.\n\nContinue anyway?" }, texts);
             Assert.Contains("3DP - Export of file \"part.gcode\" has finished.", Host.Log);
             Assert.DoesNotContain("Load Module Failed", Host.Log);
@@ -192,6 +196,12 @@ namespace RS_3DP.Tests
             Assert.False(Directory.Exists(Path.Combine(ExportFolder("Controller1"), "prog1")));
             Assert.Contains("3DP - Print Program \"prog1\" deleted.", Host.Log);
             Assert.Equal(new[] { "prog2" }, folders.Items.Cast<string>());
+
+            Directory.CreateDirectory(Path.Combine(ExportFolder("Controller2"), "prog3"));
+            Host.Find<ComboBox>("cmbControllers").SelectedItem = "Controller2";
+            Host.Find<Button>("btnDelete").PerformClick();
+            Assert.False(Directory.Exists(Path.Combine(ExportFolder("Controller2"), "prog3")));
+            Assert.Contains("3DP - Print Program \"prog3\" deleted.", Host.Log);
         }
     }
 }

@@ -64,7 +64,7 @@ namespace RS_3DP.Tests
         [Fact]
         public void CoordinatedAxesFixedFromCurrentPositionSurviveSaveAndLoadIntoTheExport()
         {
-            StartImportAndPick("PrintL");
+            StartImportAndPick("Dispense lean");
             Host.Press("ExtAxTools");
             Host.Find<ComboBox>("cmbExtAxJoints").SelectedIndex = 1;
             Jog("STN_1", Math.PI / 6);
@@ -88,7 +88,7 @@ namespace RS_3DP.Tests
         [Fact]
         public void TrackConstantAndDynamicOffsetsFollowTheTargets()
         {
-            StartImportAndPick("PrintL");
+            StartImportAndPick("Dispense lean");
             Host.Press("ExtAxTools");
             Coordinate(0, "rdbOffset", ("numExtAxOffset", -1.0), ("numMinMovement", 0));
             Assert.All(Targets(Export("constant")), t => Assert.Equal(200 + t[0][0], t[1][0], 6));
@@ -101,7 +101,7 @@ namespace RS_3DP.Tests
         [Fact]
         public void PositionerConstantOffsetTurnsTheTargetsToTheAngle()
         {
-            StartImportAndPick("PrintL");
+            StartImportAndPick("Dispense lean");
             Host.Station.ActiveTask.ActiveWorkObject.UserFrameMechanicalUnit = "STN_1";
             Host.Station.ActiveTask.ActiveWorkObject.UserFrameProgrammed = false;
             Host.Press("ExtAxTools");
@@ -112,7 +112,7 @@ namespace RS_3DP.Tests
         [Fact]
         public void ExtruderAxisRatioAndCalculatedDynamicFactorGiveTheExtruderPositions()
         {
-            StartImportAndPick("ExtrudeL");
+            StartImportAndPick("Extrude");
             Host.Press("ExtruderTools");
             Assert.Equal(new[] { "Rotation Ratio can not be zero." }, Host.Modal(() => Host.Find<Button>("btnApply").PerformClick()));
             Host.Find<NumericTextBox>("numRotationRatio").Value = 10;
@@ -132,7 +132,7 @@ namespace RS_3DP.Tests
         [Fact]
         public void AlignedNozzleFollowsThePathDirectionPlusTheAngle()
         {
-            StartImportAndPick("PrintL");
+            StartImportAndPick("Dispense lean");
             Host.Press("AlignedNozzle");
             Host.Find<CheckBox>("chkActive").Checked = true;
             Host.Find<RadioButton>("rdbAligned").Checked = true;
@@ -147,7 +147,7 @@ namespace RS_3DP.Tests
         [Fact]
         public void ExternalAxisFromGcodeLandsOnTheChosenJoint()
         {
-            StartImportAndPick("PrintL", "G21\nG90\nM82\nG0 X0 Y0 Z0.3 A0 F6000\nG1 X10 Y0 E0.5 A10 F1200\nG1 X10 Y10 E1.0 A30\nG1 X0 Y10 E1.5 A20\nG1 X0 Y0 E2.0 A0");
+            StartImportAndPick("Dispense lean", "G21\nG90\nM82\nG0 X0 Y0 Z0.3 A0 F6000\nG1 X10 Y0 E0.5 A10 F1200\nG1 X10 Y10 E1.0 A30\nG1 X0 Y10 E1.5 A20\nG1 X0 Y0 E2.0 A0");
             Host.Press("ExtAxGcode");
             Host.Find<ComboBox>("cmbExtAxJoints").SelectedIndex = 1;
             Host.Find<NumericTextBox>("numGcodeExtAx").Value = 0;

@@ -122,17 +122,21 @@ namespace RS_3DP.Tests
         public void SaveSettingsThenLoadBringsSavedValuesBack()
         {
             OpenTests.StartAndImportGcode();
-            ProcessSettings.DataProcess.ProcessSpeed = "v100";
+            Host.PickProcess("Extrude");
+            Host.Find<ComboBox>("cmbSpeedProcess").SelectedItem = "v100";
             Main3DP.PathTuneSettings.DistanceFilterMinDist = 0.002;
             string path = Path.Combine(Host.Root, "saved.3dpxml");
 
             Host.Modal(() => Host.Press("SaveSettings"), Host.FileDialog(path));
             Assert.Equal("v100", Setting(XElement.Load(path), "ProcessSpeed"));
             Assert.Equal(0.002, double.Parse(Setting(XElement.Load(path), "Distance")));
-            ProcessSettings.DataProcess.ProcessSpeed = "v500";
+            Host.PickProcess("Dispense lean");
+            Host.Find<ComboBox>("cmbSpeedProcess").SelectedItem = "v500";
             Main3DP.PathTuneSettings.DistanceFilterMinDist = 0.004;
             Host.Modal(() => Host.Press("LoadSettings"), Host.FileDialog(path));
 
+            Assert.Equal("Extrude", Host.Station.ActiveTask.ActiveProcessDefinition.Name);
+            Host.Press("ProcessSettings");   // the Process window shows the loaded process, speed kept
             Assert.Equal("v100", ProcessSettings.DataProcess.ProcessSpeed);
             Assert.Equal(0.002, Main3DP.PathTuneSettings.DistanceFilterMinDist);
             Assert.Contains("3DP - settings loaded.", Host.Log);

@@ -27,11 +27,11 @@ namespace RS_3DP.Tests
         public void ProcessWindowSetsActiveProcessSpeedAndZoneThatReachTheExportedMainModule()
         {
             OpenTests.StartAndImportGcode();
-            ChooseProcess("ExtrudeL", "v50", "z5");
+            ChooseProcess("Extrude", "v50", "z5");
             Host.Find<ComboBox>("cmbSpeedVia").SelectedItem = "v500";
 
             RsTask task = Host.Station.ActiveTask;
-            Assert.Equal("ExtrudeL", task.ActiveProcessDefinition.Name);
+            Assert.Equal("Extrude", task.ActiveProcessDefinition.Name);
             RsInstructionTemplate extrude = task.ActiveProcessDefinition.ActiveProcessTemplate.InstructionTemplates.Single(i => i.Name == "ExtrudeL");
             Assert.Equal(new[] { "v50", "z5" }, extrude.InstructionArguments.Skip(1).Select(a => a.Value));
 
@@ -52,7 +52,7 @@ namespace RS_3DP.Tests
             Host.Find<NumericTextBox>("numZone4").Value = 225;
             Click("btnClose");
 
-            ChooseProcess("ExtrudeL", "v50", "z5");
+            ChooseProcess("Extrude", "v50", "z5");
             string main = Host.Export("prog1");
             Assert.Contains("SetpointHeatZone1:=210;", main);
             Assert.Contains("SetpointHeatZone4:=225;", main);

@@ -53,7 +53,7 @@ namespace RS_3DP.Tests
             Host.Find<NumericTextBox>("numYcount").Value = 4;
             Host.Find<Button>("btnCreate").PerformClick();
             Assert.Equal(16, Main3DP.Filtered3DPdData.Count);
-            Host.PickProcess("CalibL");
+            Host.PickProcess("Calibrate");
             Host.Export("grid");
             string calibFile = Path.Combine(Host.Root, "Controller1", "HOME", "3DP_EXPORT", "grid", "Calib3DP", "CalibFile.3dp");
             List<string> nominal = File.ReadAllLines(calibFile).Where(l => l.StartsWith("Nom_")).ToList();

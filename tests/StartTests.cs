@@ -34,8 +34,8 @@ namespace RS_3DP.Tests
             Assert.NotNull(tab.Groups["gcode"].Controls["LoadFile"]);
             Assert.IsType<Main3DP>(RS_3DP.Window3DP.Control);
             Assert.Contains(RS_3DP.Window3DP, UIEnvironment.Windows);
-            Assert.Contains("PrintL", station.ActiveTask.ProcessDefinitions.Select(d => d.Name));
-            Assert.True(new Data3DPinstructionTemplate(station.ActiveTask.ProcessDefinitions["PrintL"]).Valid3DPprocess());
+            Assert.Contains("Dispense lean", station.ActiveTask.ProcessDefinitions.Select(d => d.Name));
+            Assert.True(new Data3DPinstructionTemplate(station.ActiveTask.ProcessDefinitions["Dispense lean"]).Valid3DPprocess());
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using ABB.Robotics.Math;
@@ -63,9 +64,11 @@ namespace RS_3DP.Tests
         }
 
         [Fact]
-        public void HelpLogsMissingDocumentationAndAboutShowsVersion()
+        public void HelpLogsWhenThePageCannotBeOpenedAndAboutShowsVersion()
         {
             Host.Start();
+            // the pages ship, but Mono's Process.Start does not hand a document to the desktop: the job logs that
+            Assert.True(File.Exists(Path.Combine(Path.GetDirectoryName(typeof(RS_3DP).Assembly.Location), "Documentation", "ApplicationManual", "ApplicationManual.html")));
             Assert.True(Host.Press("helpDoc"));
             Assert.True(Host.Press("helpReleaseNotes"));
             Assert.Equal(2, Host.Log.Split('\n').Count(l => l == "Documentation not found."));

@@ -210,7 +210,6 @@ namespace RS_3DP
 
                 }
 
-                Dispose();
                 Close();
 
             }

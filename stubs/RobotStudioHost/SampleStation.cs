@@ -76,15 +76,7 @@ namespace RobotStudioHost
             task.ProcessDefinitions.Add(move);
             task.ActiveProcessDefinition = move;
 
-            // The RAPID data of the 3DP system modules that the add-in reads.
-            var data = controller.Connection.RobData.Values;
-            data["RAPID/T_ROB1/T_ROB1_HEAT_CONTROL_3DP/option3DPextrudeHeat"] = "TRUE";
-            data["RAPID/T_GUI/T_GUI_3DP/optionFanControl"] = "TRUE";
-            data["RAPID/T_GUI/T_GUI_3DP/optionPrintBedControl"] = "TRUE";
-            data["RAPID/T_ROB1/T_X_BED_SETUP_4/nPrintBedsCount"] = "4";
-            data["RAPID/T_ROB1/T_ROB_1_COMMON_3DP/version3DP"] = "3.1";
-            data["RAPID/T_ROB1/T_ROB_1_COMMON_3DP/stFolderName"] = "\"\"";
-            data["RAPID/T_ROB1/" + tool.Name] = "[TRUE,[[0,0,100],[1,0,0,0]],[1,[0,0,50],[1,0,0,0],0,0,0]]";
+            controller.Connection.RobData.Values["RAPID/T_ROB1/" + tool.Name] = "[TRUE,[[0,0,100],[1,0,0,0]],[1,[0,0,50],[1,0,0,0],0,0,0]]";
 
             NewController(station, root, "Controller2", false);
             station.ActiveTask = task;
@@ -97,6 +89,14 @@ namespace RobotStudioHost
             Directory.CreateDirectory(Path.Combine(systemPath, "HOME", "3DP_EXPORT"));
             Directory.CreateDirectory(Path.Combine(systemPath, "HOME", "3DP_RAPID"));
             var controller = new RsIrc5Controller(name, systemPath);
+            // The RAPID data of the 3DP system modules that the add-in reads: both are 3DP controllers.
+            var data = controller.Connection.RobData.Values;
+            data["RAPID/T_ROB1/T_ROB1_HEAT_CONTROL_3DP/option3DPextrudeHeat"] = "TRUE";
+            data["RAPID/T_GUI/T_GUI_3DP/optionFanControl"] = "TRUE";
+            data["RAPID/T_GUI/T_GUI_3DP/optionPrintBedControl"] = "TRUE";
+            data["RAPID/T_ROB1/T_X_BED_SETUP_4/nPrintBedsCount"] = "4";
+            data["RAPID/T_ROB1/T_ROB_1_COMMON_3DP/version3DP"] = "3.1";
+            data["RAPID/T_ROB1/T_ROB_1_COMMON_3DP/stFolderName"] = "\"\"";
             if (inStation) station.Irc5Controllers.Add(controller);
             ControllerManager.ControllerReferences.Add(new ControllerObjectReference(controller.Connection, inStation));
             return controller;

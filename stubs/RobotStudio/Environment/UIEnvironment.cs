@@ -393,16 +393,11 @@ namespace ABB.Robotics.RobotStudio.Environment
             if (commandId != null && host != null) s_commands[commandId] = host;
         }
 
-        /// <summary>Creates the tool control (its default constructor) and shows it in the command's tool host;
-        /// a tool of the same type already shown there stays as it is.</summary>
+        /// <summary>Creates the tool control (its default constructor) and shows it in the command's tool host,
+        /// closing the tool control shown there before.</summary>
         public static ToolControlBase ShowTool(Type toolType, string commandId)
         {
             ToolHost host = commandId != null && s_commands.TryGetValue(commandId, out var h) ? h : FindToolHost("ElementBrowser");
-            if (host.ActiveTool != null && host.ActiveTool.GetType() == toolType)
-            {
-                LastHost = host;
-                return host.ActiveTool;
-            }
             ToolControlBase tool;
             try { tool = (ToolControlBase)Activator.CreateInstance(toolType); }
             catch (System.Reflection.TargetInvocationException ex) when (ex.InnerException != null)
