@@ -96,6 +96,12 @@ namespace RS_3DP.Tests
             Host.Press("ExtAxTools");
             Coordinate(0, "rdbOffset_2", ("numExtAxOffset", -1.0), ("numMinMovement", 0), ("numExAxOffsetMin", -1.1), ("numStartInterpolate", 0.002), ("numEndInterpolate", 0.008));
             Assert.All(Targets(Export("dynamic")), t => Assert.Equal(200 + t[0][0] - 10 * t[0][1], t[1][0], 6));
+
+            // Min Movement 40 mm: the track holds, then ramps over the path travelled since; the first ramp as the same one later
+            OpenTests.Import(OpenTests.OpenImportWindow(Gcode("G21\nG90\nM82\nG0 X100 Y0 Z0.3 F6000\nG1 X100 Y10 E0.5 F1200\nG1 X100 Y30 E1.5\nG1 X150 Y30 E2.0\nG1 X150 Y40 E2.5\nG1 X150 Y60 E3.5\nG1 X200 Y60 E4.0"), ImportTools.FileType.gcode));
+            Host.Press("ExtAxTools");
+            Coordinate(0, "rdbOffset", ("numExtAxOffset", -1.0), ("numMinMovement", 0.04));
+            Assert.Equal(new double[] { 300, 305, 315, 350, 355, 365, 400 }, Targets(Export("minimum")).Take(7).Select(t => t[1][0]));
         }
 
         [Fact]

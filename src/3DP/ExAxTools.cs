@@ -2096,8 +2096,8 @@ namespace RS_3DP
                     if (j > 0)
                     {
                         distTravelled += Math.Abs(vecPoint.Distance(vecPointOld));
-                        vecPointOld = vecPoint;
                     }
+                    vecPointOld = vecPoint;
                     double dblNewExAx = 0;
 
                     //get logical number
