@@ -133,6 +133,14 @@ namespace RS_3DP.Tests
             Host.Find<NumericTextBox>("numRotationRatio").Value = 10;
             Host.Find<Button>("btnApply").PerformClick();
             Assert.All(Targets(Export("dynamic")), t => Assert.Equal(t[2][2] == 1 ? 0 : 72, t[2][4]));
+
+            // backward 8 rev/m over the last 4 mm before process off: a point is added 4 mm before it, only that part runs backward
+            Host.Press("ExtruderTools");
+            Host.Find<RadioButton>("rdbFixed").Checked = true;
+            Host.Find<NumericTextBox>("numRotationRatioBWD").Value = 8;
+            Host.Find<NumericTextBox>("numDistRotOff").Value = 0.004;
+            Host.Find<Button>("btnApply").PerformClick();
+            Assert.Equal(new[] { 0, 36, 36, 36, 21.6, -11.52 }, Targets(Export("rewind")).Take(6).Select(t => t[2][4]));
         }
 
         [Fact]

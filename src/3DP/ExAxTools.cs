@@ -1102,11 +1102,11 @@ namespace RS_3DP
                                     }
                                     else
                                     {
-                                        double distTargetBefafter = Math.Abs(pointAfterVector.Distance(actVectorTarget));
+                                        double distTargetBefafter = Math.Abs(pointAfterVector.Distance(prevVectorTarget));
                                         if (distTargetBefafter > pathDistance)
                                         {
-                                            Vector3 newTargetVector = actVectorTarget + (pointAfterVector - actVectorTarget).Normalized() * (pathDistance);
-                                            double distNewTargetOld = Math.Abs(newTargetVector.Distance(actVectorTarget));
+                                            Vector3 newTargetVector = prevVectorTarget + (pointAfterVector - prevVectorTarget).Normalized() * (pathDistance);
+                                            double distNewTargetOld = Math.Abs(newTargetVector.Distance(prevVectorTarget));
                                             double distNewTargetAfter = Math.Abs(newTargetVector.Distance(pointAfterVector));
                                             if ((distNewTargetOld > Main3DP.PathTuneSettings.DistanceFilterMinDist * 1000) &&
                                                 (distNewTargetAfter > Main3DP.PathTuneSettings.DistanceFilterMinDist * 1000) ||
