@@ -156,6 +156,17 @@ namespace RS_3DP.Tests
             for (int i = 1; i < targets.Count; i++)
                 if (targets[i][2][2] == 0)
                     Assert.Equal(0, Math.IEEERemainder(targets[i][1][2] + 10 + Math.Atan2(targets[i][0][1] - targets[i - 1][0][1], targets[i][0][0] - targets[i - 1][0][0]) * 180 / Math.PI, 360), 6);
+
+            // a fixed angle, then the nozzle axis unticked: the next export is back at 0
+            Host.Press("AlignedNozzle");
+            Host.Find<RadioButton>("rdbFixed").Checked = true;
+            Host.Find<NumericTextBox>("numAngle").Value = Math.PI / 6;
+            Host.Find<Button>("btnApply").PerformClick();
+            Assert.All(Targets(Export("fixed")), t => Assert.Equal(30, t[1][2], 6));
+            Host.Press("AlignedNozzle");
+            Host.Find<CheckBox>("chkActive").Checked = false;
+            Host.Find<Button>("btnApply").PerformClick();
+            Assert.All(Targets(Export("off")), t => Assert.Equal(0, t[1][2]));
         }
 
         [Fact]

@@ -50,13 +50,13 @@ namespace RS_3DP
 			double LayerHeight = data.LayerHeight;
 
 			int Process = data.Process;
-			double[] ExtAxes = data.ExtAxes;
-			double[] ExtAxesGcode = data.ExtAxesGcode;
+			double[] ExtAxes = data.ExtAxes.Clone() as double[];
+			double[] ExtAxesGcode = data.ExtAxesGcode.Clone() as double[];
 			bool Zeroing = data.Zeroing;
 			bool BwdExtruder = data.BwdExtruder;
 			bool OrientVector = data.OrientVector;
-			bool[] FanNo = data.FanNo;
-			int[] FanSpeed = data.FanSpeed;
+			bool[] FanNo = data.FanNo.Clone() as bool[];
+			int[] FanSpeed = data.FanSpeed.Clone() as int[];
 			int UserEvent = data.UserEvent;
 
 			target.X = X;
