@@ -65,6 +65,11 @@ namespace RS_3DP.Tests
 
             OpenTests.Import(OpenTests.OpenImportWindow(Host.WriteGcode(), ImportTools.FileType.gcode));
             Host.PickProcess("Move");
+            // "Calibrate" ticked with no file chosen yet: the export keeps the print as it is
+            Assert.True(Host.Press("CalibPrint"));
+            Host.Find<CheckBox>("chkCalibrate").Checked = true;
+            Host.Export("nofile");
+            Assert.Contains("[[[10,10,0.3],", File.ReadAllText(Path.Combine(Host.Root, "Controller1", "HOME", "3DP_EXPORT", "nofile", "Mod_3DP_1.mod")));
             ((CheckBox)RS_3DP.Window3DP.Control.Controls.Find("chkFrames", true).Single()).Checked = true;
             CalibrationTools.CalibrationFilePath = Path.GetDirectoryName(calibFile);
             CalibrationTools.CalibrationFile = Path.GetFileName(calibFile);

@@ -39,8 +39,8 @@ namespace RS_3DP
             List<Data3DP> list3DPcalibPath = new List<Data3DP>();
             try
             {
-                List<Data3DP> list3DPcal = listFromFile(Path.Combine(CalibrationFilePath, CalibrationFile), true);
-                List<Data3DP> list3DPnom = listFromFile(Path.Combine(CalibrationFilePath, CalibrationFile), false);
+                List<Data3DP> list3DPcal = listFromFile(CalibrationFilePath + Path.DirectorySeparatorChar + CalibrationFile, true);
+                List<Data3DP> list3DPnom = listFromFile(CalibrationFilePath + Path.DirectorySeparatorChar + CalibrationFile, false);
 
                 for (int i = 0; i < listToCalibrate.Count; i++)
                 {
