@@ -96,6 +96,12 @@ namespace RS_3DP.Tests
             Host.Press("ExtAxTools");
             Coordinate(0, "rdbOffset_2", ("numExtAxOffset", -1.0), ("numMinMovement", 0), ("numExAxOffsetMin", -1.1), ("numStartInterpolate", 0.002), ("numEndInterpolate", 0.008));
             Assert.All(Targets(Export("dynamic")), t => Assert.Equal(200 + t[0][0] - 10 * t[0][1], t[1][0], 6));
+
+            // Min Movement 40 mm: the track holds, then ramps over the path travelled since; the first ramp as the same one later
+            OpenTests.Import(OpenTests.OpenImportWindow(Gcode("G21\nG90\nM82\nG0 X100 Y0 Z0.3 F6000\nG1 X100 Y10 E0.5 F1200\nG1 X100 Y30 E1.5\nG1 X150 Y30 E2.0\nG1 X150 Y40 E2.5\nG1 X150 Y60 E3.5\nG1 X200 Y60 E4.0"), ImportTools.FileType.gcode));
+            Host.Press("ExtAxTools");
+            Coordinate(0, "rdbOffset", ("numExtAxOffset", -1.0), ("numMinMovement", 0.04));
+            Assert.Equal(new double[] { 300, 305, 315, 350, 355, 365, 400 }, Targets(Export("minimum")).Take(7).Select(t => t[1][0]));
         }
 
         [Fact]
@@ -127,6 +133,14 @@ namespace RS_3DP.Tests
             Host.Find<NumericTextBox>("numRotationRatio").Value = 10;
             Host.Find<Button>("btnApply").PerformClick();
             Assert.All(Targets(Export("dynamic")), t => Assert.Equal(t[2][2] == 1 ? 0 : 72, t[2][4]));
+
+            // backward 8 rev/m over the last 4 mm before process off: a point is added 4 mm before it, only that part runs backward
+            Host.Press("ExtruderTools");
+            Host.Find<RadioButton>("rdbFixed").Checked = true;
+            Host.Find<NumericTextBox>("numRotationRatioBWD").Value = 8;
+            Host.Find<NumericTextBox>("numDistRotOff").Value = 0.004;
+            Host.Find<Button>("btnApply").PerformClick();
+            Assert.Equal(new[] { 0, 36, 36, 36, 21.6, -11.52 }, Targets(Export("rewind")).Take(6).Select(t => t[2][4]));
         }
 
         [Fact]
@@ -142,6 +156,17 @@ namespace RS_3DP.Tests
             for (int i = 1; i < targets.Count; i++)
                 if (targets[i][2][2] == 0)
                     Assert.Equal(0, Math.IEEERemainder(targets[i][1][2] + 10 + Math.Atan2(targets[i][0][1] - targets[i - 1][0][1], targets[i][0][0] - targets[i - 1][0][0]) * 180 / Math.PI, 360), 6);
+
+            // a fixed angle, then the nozzle axis unticked: the next export is back at 0
+            Host.Press("AlignedNozzle");
+            Host.Find<RadioButton>("rdbFixed").Checked = true;
+            Host.Find<NumericTextBox>("numAngle").Value = Math.PI / 6;
+            Host.Find<Button>("btnApply").PerformClick();
+            Assert.All(Targets(Export("fixed")), t => Assert.Equal(30, t[1][2], 6));
+            Host.Press("AlignedNozzle");
+            Host.Find<CheckBox>("chkActive").Checked = false;
+            Host.Find<Button>("btnApply").PerformClick();
+            Assert.All(Targets(Export("off")), t => Assert.Equal(0, t[1][2]));
         }
 
         [Fact]
