@@ -84,7 +84,8 @@ namespace ABB.Robotics.RobotStudio.Environment
                 foreach (RibbonGroup group in active.Groups)
                 {
                     var box = new GroupBox { Text = group.Caption, AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, Height = 100 };
-                    var row = new FlowLayoutPanel { Dock = DockStyle.Fill, AutoSize = true, WrapContents = false };
+                    // placed, not docked: a docked child does not grow an AutoSize GroupBox under Mono
+                    var row = new FlowLayoutPanel { Location = new Point(3, 16), AutoSize = true, AutoSizeMode = AutoSizeMode.GrowAndShrink, WrapContents = false };
                     box.Controls.Add(row);
                     foreach (CommandBarControl c in group.Controls)
                         row.Controls.Add(MakeControl(c));
