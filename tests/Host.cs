@@ -20,10 +20,11 @@ namespace RS_3DP.Tests
         public static string Root { get; private set; }
         public static Station Station { get; private set; }
 
-        /// <summary>The station built as the example builds it, AddinMain, then the start behind the licence.</summary>
-        public static Station Start()
+        /// <summary>The station built as the example builds it, AddinMain, then the start behind the licence;
+        /// given the root of an earlier start, the program starts again on its controllers and settings.</summary>
+        public static Station Start(string root = null)
         {
-            Root = Path.Combine(Path.GetTempPath(), "RS_3DP_Tests", Guid.NewGuid().ToString("N"));
+            Root = root ?? Path.Combine(Path.GetTempPath(), "RS_3DP_Tests", Guid.NewGuid().ToString("N"));
             foreach (RibbonTab tab in UIEnvironment.RibbonTabs.Where(t => t.Id == "rt3DP").ToList()) UIEnvironment.RibbonTabs.Remove(tab);
             ToolControlServices.CloseActiveToolControl();
             Logger.Messages.Clear();

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Windows.Forms;
 using ABB.Robotics.RobotStudio;
 using ABB.Robotics.RobotStudio.Environment;
 using ABB.Robotics.RobotStudio.Stations;
@@ -36,6 +37,18 @@ namespace RS_3DP.Tests
             Assert.Contains(RS_3DP.Window3DP, UIEnvironment.Windows);
             Assert.Contains("Dispense lean", station.ActiveTask.ProcessDefinitions.Select(d => d.Name));
             Assert.True(new Data3DPinstructionTemplate(station.ActiveTask.ProcessDefinitions["Dispense lean"]).Valid3DPprocess());
+
+            // the process saved at close is active again after the next start, and the Process window shows it
+            OpenTests.Import(OpenTests.OpenImportWindow(Host.WriteGcode(), ImportTools.FileType.gcode));
+            Host.PickProcess("Extrude");
+            Host.Find<ComboBox>("cmbSpeedProcess").SelectedItem = "v100";
+            Assert.True(Host.Press("Close"));
+            station = Host.Start(Host.Root);
+            Assert.Equal("Extrude", station.ActiveTask.ActiveProcessDefinition.Name);
+            OpenTests.Import(OpenTests.OpenImportWindow(Host.WriteGcode(), ImportTools.FileType.gcode));
+            Assert.True(Host.Press("ProcessSettings"));
+            Assert.Equal("Extrude", ((Data3DPinstructionTemplate)Host.Find<ComboBox>("cmbProcess").SelectedItem).PrintProcessTemplate.Name);
+            Assert.Equal("v100", Host.Find<ComboBox>("cmbSpeedProcess").SelectedItem);
         }
     }
 }

@@ -139,8 +139,8 @@ namespace RS_3DP
             UIEnvironment.Windows.AddDocked(Window3DP, DockStyle.Right);
             ImportTools.FullSimSpeed_RS = Simulator.FullSpeed;
             Simulator.StateChanged += new EventHandler(Simulator_StateChanged);
-            ReadWriteXML.Load3DPsettingsFromXML(true);
             ProcessTemplatesLoad();
+            ReadWriteXML.Load3DPsettingsFromXML(true);
         }
 
         private static async void ProcessTemplatesLoad()
