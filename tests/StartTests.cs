@@ -41,14 +41,14 @@ namespace RS_3DP.Tests
             // the process saved at close is active again after the next start, and the Process window shows it
             OpenTests.Import(OpenTests.OpenImportWindow(Host.WriteGcode(), ImportTools.FileType.gcode));
             Host.PickProcess("Extrude");
-            Host.Find<ComboBox>("cmbSpeedProcess").SelectedItem = "v100";
+            Host.Find<ComboBox>("cmbSpeedProcess").SelectedItem = "v200";
             Assert.True(Host.Press("Close"));
             station = Host.Start(Host.Root);
             Assert.Equal("Extrude", station.ActiveTask.ActiveProcessDefinition.Name);
             OpenTests.Import(OpenTests.OpenImportWindow(Host.WriteGcode(), ImportTools.FileType.gcode));
             Assert.True(Host.Press("ProcessSettings"));
             Assert.Equal("Extrude", ((Data3DPinstructionTemplate)Host.Find<ComboBox>("cmbProcess").SelectedItem).PrintProcessTemplate.Name);
-            Assert.Equal("v100", Host.Find<ComboBox>("cmbSpeedProcess").SelectedItem);
+            Assert.Equal("v200", Host.Find<ComboBox>("cmbSpeedProcess").SelectedItem);
         }
     }
 }
