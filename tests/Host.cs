@@ -39,12 +39,9 @@ namespace RS_3DP.Tests
             Station = SampleStation.Build(Root);
             Project.ActiveProject = Station;
             RS_3DP.AddinMain();
-            Start3DP();
+            typeof(RS_3DP).GetMethod("Start3DP", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
             return Station;
         }
-
-        /// <summary>The start behind the licence.</summary>
-        public static void Start3DP() { typeof(RS_3DP).GetMethod("Start3DP", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null); }
 
         public static RsIrc5Controller Controller => (RsIrc5Controller)Station.ActiveTask.Parent;
 
