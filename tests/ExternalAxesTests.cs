@@ -112,7 +112,13 @@ namespace RS_3DP.Tests
             Host.Station.ActiveTask.ActiveWorkObject.UserFrameProgrammed = false;
             Host.Press("ExtAxTools");
             Coordinate(1, "rdbOffset", ("numExtAxOffsetRot", Math.PI / 18), ("numMinRotation", 0));
-            Assert.All(Targets(Export("positioner")), t => Assert.Equal(10 - Math.Atan2(t[0][1], t[0][0]) * 180 / Math.PI, t[1][1], 1));
+            string modules = Export("positioner");
+            Assert.All(Targets(modules), t => Assert.Equal(10 - Math.Atan2(t[0][1], t[0][0]) * 180 / Math.PI, t[1][1], 1));
+
+            // the same targets when the positioner's mechanism name is shorter than six characters
+            Host.Controller.MechanicalUnits.Cast<RsMechanicalUnit>().Single(m => m.Name == "STN_1").Mechanism.Name = "STN";
+            IEnumerable<string> Lines(string text) => text.Split('\n').Where(l => l.Contains("[[["));
+            Assert.Equal(Lines(modules), Lines(Export("short")));
         }
 
         [Fact]
@@ -141,6 +147,13 @@ namespace RS_3DP.Tests
             Host.Find<NumericTextBox>("numDistRotOff").Value = 0.004;
             Host.Find<Button>("btnApply").PerformClick();
             Assert.Equal(new[] { 0, 36, 36, 36, 21.6, -11.52 }, Targets(Export("rewind")).Take(6).Select(t => t[2][4]));
+
+            // a straight 6 mm bead of three moves is shorter than 8 mm: none of it runs backward
+            OpenTests.Import(OpenTests.OpenImportWindow(Gcode("G21\nG90\nM82\nG0 X0 Y0 Z0.3 F6000\nG1 X2 Y0 E0.1 F1200\nG1 X4 Y0 E0.2\nG1 X6 Y0 E0.3"), ImportTools.FileType.gcode));
+            Host.Press("ExtruderTools");
+            Host.Find<NumericTextBox>("numDistRotOff").Value = 0.008;
+            Host.Find<Button>("btnApply").PerformClick();
+            Assert.Equal(new[] { 0, 7.2, 7.2, 7.2 }, Targets(Export("short")).Take(4).Select(t => t[2][4]));
         }
 
         [Fact]

@@ -87,7 +87,7 @@ namespace RS_3DP
                             }
                             // If this is a Robot, add the IRBP floating joint
                             if (Main3DP.Filtered3DPdData.Count > 0 && rsmuMechUnit.MechanicalUnitType == MechanicalUnitType.Robot &&
-                                !Extruder && !Gcode && rsmuMechUnit.Mechanism.Name.Substring(0, 6) == "IRBP_A" && Main3DP.Filtered3DPdData[0].OrientVector)
+                                !Extruder && !Gcode && rsmuMechUnit.Mechanism.Name.PadRight(6).Substring(0, 6) == "IRBP_A" && Main3DP.Filtered3DPdData[0].OrientVector)
                             {
                                 Data3DPexternalJoint ExtJoint = new Data3DPexternalJoint();
                                 ExtJoint.MechUnit = rsmuMechUnit;
@@ -199,20 +199,17 @@ namespace RS_3DP
                     if (som.MechanicalUnitType != MechanicalUnitType.Tool && som.MechanicalUnitType != MechanicalUnitType.Undefined)
                     {
                         JointType[] jointTypes = som?.Mechanism.GetJointTypes();
+                        double[] values = som.Mechanism.GetJointValues();
                         for (int i = 0; i < jointTypes.Length; i++)
                         {
                             if (jointTypes[i] == JointType.Rotational || 
                                 !ExtAxCoordinated.BaseFrameMovedbyMech(som)
                                )
                             {
-                                double[] values = som.Mechanism.GetJointValues();
-                                for (int j = 0; j < jointTypes.Length; j++)
-                                {
-                                    values[j] = 0;
-                                }
-                                som.Mechanism.SetJointValues(values, true);
+                                values[i] = 0;
                             }
                         }
+                        som.Mechanism.SetJointValues(values, true);
                     }
                 }
             }
@@ -434,7 +431,7 @@ namespace RS_3DP
             for (i = 0; i < ExternalAxesList.Count; i++)
             {
                 Data3DPexternalAxis actExAx = ExternalAxesList[i];
-                string mechColName = actExAx.MechUnit.Mechanism.Name.Substring(0,6);
+                string mechColName = actExAx.MechUnit.Mechanism.Name.PadRight(6).Substring(0,6);
                 if (actExAx.JointType == JointType.Rotational)
                 {
                     if (actExAx.CalculationType == 3 && actExAx.JointNumber == actExAx.MechUnit.Mechanism.NumActiveJoints - 1)//check last rot axis
@@ -1049,6 +1046,7 @@ namespace RS_3DP
                             Data3DP prevPoint = exportList[j];
                             Vector3 prevVectorTarget = new Vector3(prevPoint.X, prevPoint.Y, prevPoint.Z);
                             pathDistance += Math.Abs(actVectorTarget.Distance(prevVectorTarget));
+                            actVectorTarget = prevVectorTarget;
                             if (prevPoint.Process == 1)
                             {
                                 if ((pathDistance) >= (dataExtruderRotation.PreDistRewind * 1000))
@@ -1066,6 +1064,7 @@ namespace RS_3DP
                         if (bDistanceOK)
                         {
                             pathDistance = 0;
+                            actVectorTarget = new Vector3(actPoint.X, actPoint.Y, actPoint.Z);
                             actPoint.BwdExtruder = true;
                             //The distance between the point print and the previous point in the path is [ > distance]
                             //Need to Loop in reverse path until distance of X from point print is reach, then insert that target
@@ -1842,7 +1841,7 @@ namespace RS_3DP
                     Data3DPexternalAxis actExAx = ExternalAxesList[k];
                     actManip = actExAx.MechUnit;
                     int i = actExAx.JointNumber;
-                    string mechColName = actExAx.MechUnit.Mechanism.Name.Substring(0, 6);
+                    string mechColName = actExAx.MechUnit.Mechanism.Name.PadRight(6).Substring(0, 6);
                     if ((actWobj.UserFrameMechanicalUnit == actManip.Name &&
                         !actWobj.UserFrameProgrammed &&
                         actExAx.CalculationType == 1 &&
@@ -2019,7 +2018,7 @@ namespace RS_3DP
             }
             catch (Exception ex) 
             {
-                Console.WriteLine(ex.Message);
+                Logger.AddMessage(new LogMessage(ex.Message, LogMessageSeverity.Error));
             }            
         }
 
@@ -2461,14 +2460,14 @@ namespace RS_3DP
                             {
                                 if (vectorPoint_old.x != vectPoint.x || vectorPoint_old.y != vectPoint.y)
                                 {
-                                    double numGaps = maxDist - 10;
+                                    double numGaps = maxDist + 10;
                                     int numGapsInt = (int)Math.Ceiling(distance / maxDist);
-                                    while (numGaps < maxDist)
+                                    while (numGaps > maxDist)
                                     {
                                         numGaps = distance / numGapsInt;
-                                        if (numGaps < maxDist)
+                                        if (numGaps > maxDist)
                                         {
-                                            numGapsInt--;
+                                            numGapsInt++;
                                         }
                                     }
                                     
