@@ -1229,7 +1229,7 @@ namespace RS_3DP
             List<Data3DP> listPrintData = new List<Data3DP>();
             int lastLayer = 1;
             var lastdata3DP = list3DPdata[list3DPdata.Count - 1];
-            for (int i = 0; i < list3DPdata.Count - 1; i++)
+            for (int i = 0; i < list3DPdata.Count; i++)
             {
                 Data3DP Data3DP = Data3DP.Clone(list3DPdata[i]);
 
@@ -1681,9 +1681,9 @@ namespace RS_3DP
                     mats = matWobj * mats;
                     PntPos = mats.Translation;
 
-                    if (i > 0 && i < list3DPdata.Count - 1)
+                    if (i > 0)
                     {
-                        Data3DP PrevPoint = list3DPdata[i + 1];
+                        Data3DP PrevPoint = list3DPdata[i - 1];
                         Vector3 PrevPntPos = VecPos(PrevPoint.X, PrevPoint.Y, PrevPoint.Z);
                         Matrix4 mats2 = new Matrix4(PrevPntPos);
                         mats2 = matWobj * mats2;
@@ -1920,8 +1920,8 @@ namespace RS_3DP
                 }
             }
 
-            if (lhsCount < lhs.Length - 1) { return 1; }
-            if (rhsCount < rhs.Length - 1) { return -1; }
+            if (lhsCount < lhs.Length) { return 1; }
+            if (rhsCount < rhs.Length) { return -1; }
             return 0;
         }
 
@@ -1955,7 +1955,7 @@ namespace RS_3DP
             return strZoneDataList;
         }
 
-        private static async void GetSpeedDataList(List<string> listSpeedData)
+        private static void GetSpeedDataList(List<string> listSpeedData)
         {
             try
             {
@@ -1973,7 +1973,7 @@ namespace RS_3DP
                     return;
                 }
                 RobSer.RapidTaskContext taskCtx = RobSer::Language.ControllerSymbolManager.GetTaskContext(controller.ControllerConnection.RobConnection as RobApi.RobControllerConnection, activeTask.Name);
-                await taskCtx.BaseSymbolTableComplete;
+                taskCtx.BaseSymbolTableComplete.GetAwaiter().GetResult();
                 var symbols = taskCtx.SymbolTable.GetVisibleDataDeclarations(taskCtx.TaskUrl, "speeddata");
                 listSpeedData.Clear();
                 foreach (var symbo in symbols)
@@ -1991,7 +1991,7 @@ namespace RS_3DP
                 Logger.AddMessage(new LogMessage(e.Message, LogMessageSeverity.Error));
             }
         }
-        private static async void GetZoneDataList(List<string> listZoneData)
+        private static void GetZoneDataList(List<string> listZoneData)
         {
             try
             {
@@ -2010,7 +2010,7 @@ namespace RS_3DP
                 }
 
                 RobSer.RapidTaskContext taskCtx = RobSer::Language.ControllerSymbolManager.GetTaskContext(controller.ControllerConnection.RobConnection as RobApi.RobControllerConnection, activeTask.Name);
-                await taskCtx.BaseSymbolTableComplete;
+                taskCtx.BaseSymbolTableComplete.GetAwaiter().GetResult();
                 var symbols = taskCtx.SymbolTable.GetVisibleDataDeclarations(taskCtx.TaskUrl, "zonedata");
                 listZoneData.Clear();
                 foreach (var symbo in symbols)
@@ -2067,7 +2067,7 @@ namespace RS_3DP
                 string pgNameString = await (controller.ControllerConnection.RobConnection as RobApi.RobControllerConnection).RobData?.TryGetValue(aKey);
                 if (pgNameString != null)
                 {
-                    returnValue = Convert.ToDouble(pgNameString);
+                    returnValue = Convert.ToDouble(pgNameString, System.Globalization.CultureInfo.InvariantCulture.NumberFormat);
                 }
                 return returnValue;
             }
