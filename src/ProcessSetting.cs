@@ -170,7 +170,7 @@ namespace RS_3DP
 		}
 		private void Project_ProjectObjectChanged(object sender, ProjectObjectChangedEventArgs e)
 		{
-			if (Station.ActiveStation == null) return;
+			if (Station.ActiveStation?.ActiveTask == null) return;
 			if (Simulator.State == SimulationState.Running) return;
 			if (_cmbProcess)
 			{
@@ -206,7 +206,7 @@ namespace RS_3DP
 					{
 						if (!(active_motion_type == MotionType.Linear && instructionTemplate.Name == "MoveL"))
 						{
-							if (!(active_motion_type == MotionType.Joint && instructionTemplate.Name == "MoveC"))
+							if (!(active_motion_type == MotionType.Circular && instructionTemplate.Name == "MoveC"))
 							{
 								for (int i = 1; i < instructionTemplate.InstructionArguments.Count; i++)
 								{
@@ -396,7 +396,7 @@ namespace RS_3DP
 						}
 				}
 				chkIgnoreDispOff.Checked = DataProcess.IgnoreDispOff;
-				if (!processFound)
+				if (!processFound && cmbProcess.Items.Count > 0)
 				{
 					cmbProcess.SelectedIndex = 0;
 					Data3DPinstructionTemplate newActiveTemplate = (Data3DPinstructionTemplate)cmbProcess.SelectedItem;

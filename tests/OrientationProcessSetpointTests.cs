@@ -40,6 +40,12 @@ namespace RS_3DP.Tests
             Assert.Contains("z3DPprocess:= z5;", main);
             Assert.Contains("v3DPvia:= v500;", main);
             Assert.Contains("nProcess:=4;", main);
+
+            // a task without 3DP process definitions: the window opens with an empty process list and the rest set up
+            foreach (RsProcessDefinition definition in task.ProcessDefinitions.ToList()) task.ProcessDefinitions.Remove(definition);
+            Assert.True(Host.Press("ProcessSettings"));
+            Assert.Empty(Host.Find<ComboBox>("cmbProcess").Items);
+            Assert.Equal("fine", Host.Find<ComboBox>("cmbProcessZoneOnOff").SelectedItem);
         }
 
         [Fact]
