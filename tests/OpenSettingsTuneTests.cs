@@ -140,6 +140,12 @@ namespace RS_3DP.Tests
             Assert.Equal("v100", ProcessSettings.DataProcess.ProcessSpeed);
             Assert.Equal(0.002, Main3DP.PathTuneSettings.DistanceFilterMinDist);
             Assert.Contains("3DP - settings loaded.", Host.Log);
+
+            // loaded while the station has no active task: the settings that need none still come back
+            Main3DP.PathTuneSettings.DistanceFilterMinDist = 0.004;
+            Host.Station.ActiveTask = null;
+            Host.Modal(() => Host.Press("LoadSettings"), Host.FileDialog(path));
+            Assert.Equal(0.002, Main3DP.PathTuneSettings.DistanceFilterMinDist);
         }
 
         [Fact]

@@ -484,7 +484,6 @@ namespace RS_3DP
                 c1.Add(b1);
                 xDoc.Add(c1);
 
-                xDoc.Add(c1);
                 a1 = new System.Xml.Linq.XAttribute("Name", "DynamicFlowFactor");
                 b1 = new System.Xml.Linq.XElement("Value", System.Convert.ToString(ExternalAxisTools.ExtruderData.FlowFactor));
                 c1 = new System.Xml.Linq.XElement("Setting");
@@ -1230,17 +1229,20 @@ namespace RS_3DP
 
                     //Process template
                     //Find process definitions with the active task
-                    foreach (var pd in ABB.Robotics.RobotStudio.Stations.Station.ActiveStation?.ActiveTask?.ProcessDefinitions)
+                    if (ABB.Robotics.RobotStudio.Stations.Station.ActiveStation?.ActiveTask != null)
                     {
-                        //Does the process definition have the same name as the process type
-                        if (pd.Name == ProcessSettings.DataProcess.ProcessType)
+                        foreach (var pd in ABB.Robotics.RobotStudio.Stations.Station.ActiveStation.ActiveTask.ProcessDefinitions)
                         {
-                            //Set as active process definition
-                            ABB.Robotics.RobotStudio.Stations.Station.ActiveStation.ActiveTask.ActiveProcessDefinition = pd;
-                            //Update the process speed and zone
-                            ProcessSettings.UpdateProcessTemplate(pd.ActiveProcessTemplate,
-                            ProcessSettings.DataProcess.ProcessSpeed,
-                            ProcessSettings.DataProcess.ProcessZone);
+                            //Does the process definition have the same name as the process type
+                            if (pd.Name == ProcessSettings.DataProcess.ProcessType)
+                            {
+                                //Set as active process definition
+                                ABB.Robotics.RobotStudio.Stations.Station.ActiveStation.ActiveTask.ActiveProcessDefinition = pd;
+                                //Update the process speed and zone
+                                ProcessSettings.UpdateProcessTemplate(pd.ActiveProcessTemplate,
+                                ProcessSettings.DataProcess.ProcessSpeed,
+                                ProcessSettings.DataProcess.ProcessZone);
+                            }
                         }
                     }
 
@@ -1331,7 +1333,7 @@ namespace RS_3DP
 
 
                     //Extruder orientation
-                    if (ABB.Robotics.RobotStudio.Stations.Station.ActiveStation.ActiveTask?.Parent is ABB.Robotics.RobotStudio.Stations.RsIrc5Controller irc5Controller)
+                    if (ABB.Robotics.RobotStudio.Stations.Station.ActiveStation?.ActiveTask?.Parent is ABB.Robotics.RobotStudio.Stations.RsIrc5Controller irc5Controller)
                     {
                         foreach (var mu in irc5Controller.MechanicalUnits)
                         {
