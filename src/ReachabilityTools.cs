@@ -93,6 +93,8 @@ namespace RS_3DP
                 if (activeProcDef == null || activeProcDef.ActiveProcessTemplate == null || activeProcDef.Name == "MoveAbs" || activeProcDef.Name == "MoveExt")
                 {
                     MessageBox.Show("Reachability check failed!\n\nMake sure a valid Motion Template is selected in the active Instruction Template.", "Reachability", MessageBoxButtons.OK);
+                    Cursor.Current = Cursors.Default;
+                    Main3DP.ReachabilityActive = false;
                     return;
                 }
 
@@ -339,6 +341,7 @@ namespace RS_3DP
                     }
                     catch (Exception e)
                     {
+                        Logger.AddMessage(new LogMessage(e.Message, LogMessageSeverity.Error));
                         return;
                     }
                 }

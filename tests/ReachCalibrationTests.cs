@@ -38,6 +38,17 @@ namespace RS_3DP.Tests
             Assert.Equal(declarations, task.DataDeclarations.Count);
             Assert.Equal(MechanicalUnitActivationMode.Activated, positioner.ActivationMode);
             Assert.Equal(15, Main3DP.Filtered3DPdData.Count);
+
+            // refused without an active process definition; the preview follows Path Tune again afterwards
+            RsProcessDefinition process = task.ActiveProcessDefinition;
+            task.ActiveProcessDefinition = null;
+            Assert.Contains("Reachability check failed!\n\nMake sure a valid Motion Template is selected in the active Instruction Template.",
+                Host.Modal(() => Host.Press("Reachability")));
+            task.ActiveProcessDefinition = process;
+            List<TemporaryGraphic> preview = Host.Station.TemporaryGraphics.Items.ToList();
+            Assert.True(Host.Press("Filter"));
+            Host.Find<NumericTextBox>("numDistance").Value = 0.012;
+            Assert.NotEqual(preview, Host.Station.TemporaryGraphics.Items);
         }
 
         [Fact]
