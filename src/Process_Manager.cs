@@ -47,15 +47,21 @@ namespace RS_3DP {
                     if (ProcessSettings.SupportedProcesses.Contains(proc.Name)) {
                         string template = ProcessTemplateXML(proc.Name);
                         if (template.Length > 1) {
-                            var newDefs = InstructionDefinitionDocument.FromXml(XDocument.Load(template));
-                            newDefs.Apply(task, true);
+                            try {
+                                var newDefs = InstructionDefinitionDocument.FromXml(XDocument.Load(template));
+                                newDefs.Apply(task, true);
+                            }
+                            catch (Exception ex)  // Continue with the next template
+                            {
+                                Logger.AddMessage(new LogMessage("3DP - Process Template " + proc.Name + " not loaded. " + ex.Message, LogMessageSeverity.Warning));
+                            }
                         }
                     }
                 }
             }
-            catch  // Continue if file not found
+            catch (Exception ex)
             {
-                Logger.AddMessage(new LogMessage("3DP - Process Template(s) not found.", LogMessageSeverity.Warning));
+                Logger.AddMessage(new LogMessage("3DP - Process Templates not loaded. " + ex.Message, LogMessageSeverity.Warning));
             }
         }
 

@@ -117,7 +117,7 @@ namespace RS_3DP
             catch (Exception ex)
             {
                 Logger.AddMessage(new LogMessage(ex.Message, LogMessageSeverity.Error));
-                return list3DPcalibPath;
+                return listToCalibrate;
             }
         }
 
@@ -153,7 +153,7 @@ namespace RS_3DP
             catch (Exception ex)
             {
                 Logger.AddMessage(new LogMessage(ex.Message, LogMessageSeverity.Error));
-                return list3DP;
+                return new List<Data3DP>();
             }
         }
 
@@ -293,7 +293,7 @@ namespace RS_3DP
                 string relPath = Main3DP.OutDataFolderName;
                 calibrationFilePath = Path.Combine(relPath, @"Calib3DP");
                 Directory.CreateDirectory(calibrationFilePath);
-                StreamWriter calibrationFile = new StreamWriter(calibrationFilePath + @"//" + "CalibFile" + @".3dp", false);
+                using StreamWriter calibrationFile = new StreamWriter(calibrationFilePath + @"//" + "CalibFile" + @".3dp", false);
                 // Write header
                 calibrationFile.WriteLine("!*****************************************************************************");
                 calibrationFile.WriteLine("!*");
