@@ -200,7 +200,8 @@ namespace RS_3DP
             {
                 Logger.AddMessage(new LogMessage(e.Message, LogMessageSeverity.Error));
                 Logger.AddMessage(new LogMessage("arrAdaOnefileValues"));
-                return arrAdaOnefileValues;
+                // a file read partway is no toolpath: the caller gets the failure, not the points read so far
+                throw;
             }
 
         }

@@ -52,7 +52,9 @@ namespace RS_3DP
 
                 //Read G-code file!!
                 s_gcode3DPdata = ReadGcodeFile();
-                if (s_gcode3DPdata[s_gcode3DPdata.Count-1].LayerHeight > 0)
+                // the last point sets the layer limits and labels (an empty point when the file gave none)
+                Data3DP lastPoint = s_gcode3DPdata.Count > 0 ? s_gcode3DPdata[s_gcode3DPdata.Count - 1] : new Data3DP();
+                if (lastPoint.LayerHeight > 0)
                 {
                     chkZeroZ.Checked = true;
                 }
@@ -60,21 +62,24 @@ namespace RS_3DP
                 // Set Max Values
                 numFromPoints.Maximum = s_gcode3DPdata.Count;
                 numToPoints.Maximum = s_gcode3DPdata.Count;
-                numFromLayer.Maximum = s_gcode3DPdata[s_gcode3DPdata.Count - 1].Layer;
-                numToLayer.Maximum = s_gcode3DPdata[s_gcode3DPdata.Count - 1].Layer;
+                numFromLayer.Maximum = lastPoint.Layer;
+                numToLayer.Maximum = lastPoint.Layer;
                 // Set default values
                 numToPoints.Value = s_gcode3DPdata.Count;
-                numToLayer.Value = s_gcode3DPdata[s_gcode3DPdata.Count - 1].Layer;
+                numToLayer.Value = lastPoint.Layer;
 
                 //Update UI
                 lblLines.Text = s_gcode3DPdata.Count.ToString("N0", CultureInfo.CurrentUICulture);
-                if (s_gcode3DPdata[s_gcode3DPdata.Count - 1].Layer > 0)
-                    lblLayers.Text = s_gcode3DPdata[s_gcode3DPdata.Count - 1].Layer.ToString("N0", CultureInfo.CurrentUICulture);
+                if (lastPoint.Layer > 0)
+                    lblLayers.Text = lastPoint.Layer.ToString("N0", CultureInfo.CurrentUICulture);
                 else lblLayers.Text = "-----";
                 
             }
 			catch(Exception ex)
 			{
+				// nothing to import: drop the points of the file read before
+				s_gcode3DPdata.Clear();
+				btnImportFile.Enabled = false;
 				Logger.AddMessage(new LogMessage("3DP: Error: Could not read file from disk. Original error: " + ex.Message, LogMessageSeverity.Error));
 			}
         }
@@ -89,24 +94,29 @@ namespace RS_3DP
             ProgressBar3DP myProgressBar = new ProgressBar3DP();
             myProgressBar.Show();
 
-            switch (ImportTools.ActFileType)
+            try
             {
-                case ImportTools.FileType.gcode:
-                    data3DP = ImportFormats.GcodeData3DP(_fullFilePath);
-                    break;
+                switch (ImportTools.ActFileType)
+                {
+                    case ImportTools.FileType.gcode:
+                        data3DP = ImportFormats.GcodeData3DP(_fullFilePath);
+                        break;
 
-                case ImportTools.FileType.cls:
-                case ImportTools.FileType.aptsource:
-                    data3DP = ImportFormats.GOTOdata3DP(_fullFilePath);
-                    break;
+                    case ImportTools.FileType.cls:
+                    case ImportTools.FileType.aptsource:
+                        data3DP = ImportFormats.GOTOdata3DP(_fullFilePath);
+                        break;
 
-                case ImportTools.FileType.ada3dp:
-                    data3DP = ImportAdaOne.AdaOneData3DP(_fullFilePath);
-                    break;
+                    case ImportTools.FileType.ada3dp:
+                        data3DP = ImportAdaOne.AdaOneData3DP(_fullFilePath);
+                        break;
+                }
             }
-
-            myProgressBar.Close();
-            Cursor.Current = Cursors.Default;
+            finally
+            {
+                myProgressBar.Close();
+                Cursor.Current = Cursors.Default;
+            }
             return data3DP;
         }
 
