@@ -101,6 +101,9 @@ namespace RS_3DP
 
 		private void UpdateCalculationType()
 		{
+			if (cmbExtAxJoints.Items.Count < 1)
+				return;
+
 			foreach (Data3DPexternalAxis data in ExternalAxisTools.ExternalAxesList)
 			{
 				if (data.MechUnit == ExternalAxisTools.ExternalJointsList[cmbExtAxJoints.SelectedIndex].MechUnit && data.JointNumber == ExternalAxisTools.ExternalJointsList[cmbExtAxJoints.SelectedIndex].JointNumber)
@@ -355,7 +358,7 @@ namespace RS_3DP
 				_actJointType = ExternalAxisTools.GetJointType(ExternalAxisTools.ExternalAxisData.MechUnit, ExternalAxisTools.ExternalAxisData.JointNumber);
 			}
 
-			int[] jointparameter = ExternalAxisTools.ExternalAxisData.MechUnit.Mechanism.GetActiveJoints();
+			int[] jointparameter = ExternalAxisTools.ExternalAxisData.MechUnit?.Mechanism.GetActiveJoints();
 
 			if (ExternalAxisTools.ExternalAxisData.MechUnit == null || (_actJointType == JointType.Undefined && ExternalAxisTools.ExternalAxisData.JointNumber < jointparameter.Length))
 			{
@@ -490,7 +493,7 @@ namespace RS_3DP
 				numEndInterpolate.Enabled = false;
 				numMinMovement.Enabled = false;
 
-				if (Main3DP.Filtered3DPdData[0].OrientVector)
+				if (Main3DP.Filtered3DPdData.Count > 0 && Main3DP.Filtered3DPdData[0].OrientVector)
 				{
 					rdbOffset_2.Enabled = true;
 					rdbOffset_2.Text = AngleTCPRot;

@@ -251,6 +251,8 @@ namespace RS_3DP
 		public override string ToString()
 		{
 			JointType[] jointType = MechUnit?.Mechanism?.GetJointTypes();
+			if (jointType == null)
+				return "undefined";
 			JointType jt = 0;
 			if (JointNumber < jointType.Length)
 				jt = jointType[JointNumber];
