@@ -445,6 +445,8 @@ namespace RS_3DP
                 GetLayerValue();
 
 
+                // attached once: InitTrace runs again at the simulation start when the trace was made inactive
+                Simulator.Tick -= Simulator_Tick1;
                 Simulator.Tick += Simulator_Tick1;
 
                 if (chkActive.Checked)
@@ -549,19 +551,23 @@ namespace RS_3DP
 
                     vectorLastWritenPoint = matFlangeWRWorld.Translation;
 
+                    bool bPointAdded = false;
                     if (Math.Abs(vectorLastWritenPoint.Distance(_previousPointVector)) >= MinDistance || s_firstTimeStep)
                     {
                         _pointsList.Add(vectorLastWritenPoint);
                         _previousPointVector = vectorLastWritenPoint;
                         s_firstTimeStep = false;
+                        bPointAdded = true;
                     }
 
 
                     bool bAngleStop = false;
-                    if (_pointsList.Count > 1)
+                    // this step's move starts at the last point before it: the one before last once this step's point is added
+                    int lastPoint = _pointsList.Count - (bPointAdded ? 2 : 1);
+                    if (lastPoint > 0)
                     {
-                        Vector3 v1 = _pointsList[_pointsList.Count - 1] - _pointsList[_pointsList.Count - 2];
-                        Vector3 v2 = vectorLastWritenPoint - _pointsList[_pointsList.Count - 1];
+                        Vector3 v1 = _pointsList[lastPoint] - _pointsList[lastPoint - 1];
+                        Vector3 v2 = vectorLastWritenPoint - _pointsList[lastPoint];
                         v1.Normalize();
                         v2.Normalize();
                         if (v1.Dot(v2) < -0.1)

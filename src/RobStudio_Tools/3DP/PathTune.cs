@@ -226,6 +226,9 @@ namespace RS_3DP
                 Main3DP.PathTuneSettings.DistanceFilterMinDist = Main3DP.PathTuneSettings.DistanceFilterMaxDist;
                 numDistance.Value = Main3DP.PathTuneSettings.DistanceFilterMinDist;
             }
+            // the max distance bounds the points that the aligned via points filter removes
+            if (chkDistFilter.Checked || chkLinearFilter.Checked)
+                (RS_3DP.Window3DP?.Control as Main3DP)?.FilterCalculations(true, false);
         }
 
         private void ChkDistFilter_CheckedChanged(object sender, EventArgs e)
