@@ -83,37 +83,21 @@ namespace RS_3DP.Tests
             List<double[][]> targets = Targets(Export("coordinated"));
             Assert.NotEmpty(targets);
             Assert.All(targets, t => Assert.Equal(new double[] { 500, 30, 0, 0, 0, 0 }, t[1].Select(v => Math.Round(v, 6))));
-        }
 
-        [Fact]
-        public void CoordinatedAxesShowARotationalJointWhenNoPointsWereImported()
-        {
-            Host.Start();
+            // a partial import of layers 3 to 2 takes no points: the positioner's rotational joint still shows
             LoadFile window = OpenTests.OpenImportWindow(Host.WriteGcode(), ImportTools.FileType.gcode);
-            // a partial import of layers 3 to 2 takes no points
             ((CheckBox)window.Controls.Find("chkPartialImport", true).Single()).Checked = true;
             ((NumericUpDown)window.Controls.Find("numFromLayer", true).Single()).Value = 3;
             ((NumericUpDown)window.Controls.Find("numToLayer", true).Single()).Value = 2;
             OpenTests.Import(window);
             Host.Press("ExtAxTools");
-
             Host.Find<ComboBox>("cmbExtAxJoints").SelectedIndex = 1;
-
             Assert.False(Host.Find<RadioButton>("rdbOffset_2").Enabled);
-        }
 
-        [Fact]
-        public void CoordinatedAxesOpenWithSettingsAppliedOnAStationWithoutExternalJoints()
-        {
-            StartImportAndPick("Dispense lean");
-            Host.Press("ExtAxTools");
-            Coordinate(0, "rdbFixed");
-            // the applied setting stays; the station's track and positioner go
+            // the applied settings stay when the station's track and positioner go: the window still opens
             foreach (RsMechanicalUnit unit in Host.Controller.MechanicalUnits.Where(m => m.Name == "TRACK_1" || m.Name == "STN_1").ToList())
                 Host.Controller.MechanicalUnits.Remove(unit);
-
             Assert.True(Host.Press("ExtAxTools"));
-
             Assert.IsType<ExtAxCoordinated>(Host.Tool);
             Assert.False(Host.Find<ComboBox>("cmbExtAxJoints").Enabled);
         }

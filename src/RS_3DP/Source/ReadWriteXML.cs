@@ -1229,20 +1229,17 @@ namespace RS_3DP
 
                     //Process template
                     //Find process definitions with the active task
-                    if (ABB.Robotics.RobotStudio.Stations.Station.ActiveStation?.ActiveTask != null)
+                    foreach (var pd in ABB.Robotics.RobotStudio.Stations.Station.ActiveStation?.ActiveTask?.ProcessDefinitions ?? Enumerable.Empty<ABB.Robotics.RobotStudio.Stations.RsProcessDefinition>())
                     {
-                        foreach (var pd in ABB.Robotics.RobotStudio.Stations.Station.ActiveStation.ActiveTask.ProcessDefinitions)
+                        //Does the process definition have the same name as the process type
+                        if (pd.Name == ProcessSettings.DataProcess.ProcessType)
                         {
-                            //Does the process definition have the same name as the process type
-                            if (pd.Name == ProcessSettings.DataProcess.ProcessType)
-                            {
-                                //Set as active process definition
-                                ABB.Robotics.RobotStudio.Stations.Station.ActiveStation.ActiveTask.ActiveProcessDefinition = pd;
-                                //Update the process speed and zone
-                                ProcessSettings.UpdateProcessTemplate(pd.ActiveProcessTemplate,
-                                ProcessSettings.DataProcess.ProcessSpeed,
-                                ProcessSettings.DataProcess.ProcessZone);
-                            }
+                            //Set as active process definition
+                            ABB.Robotics.RobotStudio.Stations.Station.ActiveStation.ActiveTask.ActiveProcessDefinition = pd;
+                            //Update the process speed and zone
+                            ProcessSettings.UpdateProcessTemplate(pd.ActiveProcessTemplate,
+                            ProcessSettings.DataProcess.ProcessSpeed,
+                            ProcessSettings.DataProcess.ProcessZone);
                         }
                     }
 
