@@ -77,6 +77,12 @@ namespace RS_3DP.Tests
             Assert.Equal(1.21, second.GlobalMatrix.t.x, 6);
             Assert.Equal(0.5003, second.GlobalMatrix.t.z, 6);
             Assert.Contains("3DP - 15 targets created.", Host.Log);
+
+            // a longer suffix (set once the Export window, which sets its own, is open) is kept whole in the target names
+            string suffix = new string('S', 20);
+            Host.Modal(() => Host.Press("Export"), f => { Main3DP.Suffix3DP = suffix; Host.ExportDialog("", false, false)(f); }, Host.Answer(DialogResult.Yes));
+            Assert.Equal(Enumerable.Range(1, 15).Select(i => "p" + suffix + "_" + i),
+                task.PathProcedures.Single(p => p.Name == "Path_" + suffix + "_1").Instructions.Cast<RsMoveInstruction>().Select(m => m.ToPointName));
         }
 
         [Fact]

@@ -340,12 +340,14 @@ namespace RS_3DP
                 module = "Mod_" + strSuffix + "_" + Convert.ToString(intModCount);
 
                 int intpathnr = 0;
-                foreach (RsPathProcedure pathL in ast.ActiveTask.PathProcedures)
+                string pathBase = path;
+                for (int i = 0; i < ast.ActiveTask.PathProcedures.Count; i++)
                 {
-                    if (path.Equals(pathL.Name, StringComparison.OrdinalIgnoreCase) == true)
+                    if (path.Equals(ast.ActiveTask.PathProcedures[i].Name, StringComparison.OrdinalIgnoreCase) == true)
                     {
                         intpathnr++;
-                        path += Convert.ToString(intpathnr);
+                        path = pathBase + Convert.ToString(intpathnr);
+                        i = -1;
                     }
                 }
                 if (path.Length > 32)
@@ -388,7 +390,7 @@ namespace RS_3DP
                     String newname = "p" + strSuffix + "_";
 
                     String saa = Convert.ToString(intTargetCount);
-                    int yaa = newname.Length + strSuffix.Length;
+                    int yaa = newname.Length + saa.Length;
                     yaa = yaa - 30;
                     if (yaa > 0)
                     {
