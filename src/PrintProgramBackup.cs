@@ -47,8 +47,13 @@ namespace RS_3DP
         {
             try
             {
+                int intController = cmbControllers.SelectedIndex;
                 RobFileInfo[] progFolder = await FileTransferTools.GetProgramFolders(
-                                 FileTransferTools.GetController(cmbControllers.Items[cmbControllers.SelectedIndex].ToString()));
+                                 FileTransferTools.GetController(cmbControllers.Items[intController].ToString()));
+                if (intController != cmbControllers.SelectedIndex)
+                {
+                    return;     // another controller was selected meanwhile: its own query fills the list
+                }
 
                 cmbFolders.Items.Clear();
                 cmbFolders.Text = "";

@@ -119,6 +119,9 @@ namespace RS_3DP {
                 Directory.Delete(backupFolder, true);
             } catch(Exception ex) {
                 Logger.AddMessage(new LogMessage("3DP - Print Program \"" + backupFileName + "\" restore failed." + ex.Message , LogMessageSeverity.Warning));
+                if(Directory.Exists(backupFolder)) {
+                    Directory.Delete(backupFolder, true);
+                }
             }
         }
 

@@ -365,6 +365,7 @@ namespace RS_3DP
 
             Graphics g = this.CreateGraphics();
             double ScaleSize = (float)g.DpiY / dpiDefault;
+            g.Dispose();
 
             //View existing folder list
             if (!groupFolders.Visible)  //set to true

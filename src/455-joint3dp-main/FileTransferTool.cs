@@ -85,6 +85,7 @@ namespace RS_3DP
             }
             catch (Exception e)
             {
+                Logger.AddMessage(new LogMessage("RemoveProgramFolder: " + e.Message));
                 return false;
             }
         }

@@ -775,7 +775,7 @@ namespace RS_3DP
             string strActTool = act3Dpsolution.ActiveTask.ActiveTool.Name + ";";
             string strActWobj = act3Dpsolution.ActiveTask.ActiveWorkObject.Name + ";";
 
-            StreamWriter actSW = new StreamWriter(Main3DP.OutDataFolderName + "//_T_ROB_load_me.mod", false);
+            using StreamWriter actSW = new StreamWriter(Main3DP.OutDataFolderName + "//_T_ROB_load_me.mod", false);
             actSW.WriteLine("MODULE T_ROB1_" + strSuffix);
             actSW.WriteLine("!****************************************************************************");
             actSW.WriteLine("!*");

@@ -153,7 +153,10 @@ namespace RS_3DP
 
             if (Project.ActiveProject != null)
             {
-                (Project.ActiveProject as Station).Closed += new EventHandler(actStn_Closed);
+                if (Project.ActiveProject is Station)
+                {
+                    (Project.ActiveProject as Station).Closed += new EventHandler(actStn_Closed);
+                }
                 if (s_rg3DP is null)
                 {
                     AddRibbonGroup();
@@ -900,6 +903,7 @@ namespace RS_3DP
             var gr = myExport.CreateGraphics();
             var defaultDpi = 96f;
             var dpiRatio = gr.DpiY / defaultDpi;
+            gr.Dispose();
 
             // Calculate window size
             int wSize = (int)System.Math.Round(wndSize[0] * dpiRatio, 0);
@@ -909,6 +913,7 @@ namespace RS_3DP
             myExport.StartPosition = FormStartPosition.CenterScreen;
             myExport.ControlBox = false;
             myExport.ShowDialog();
+            myExport.Dispose();
         }
 
         private static void BtnLoadFile_ExecuteCommand(object sender, ExecuteCommandEventArgs e)
