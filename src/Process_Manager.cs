@@ -149,7 +149,7 @@ namespace RS_3DP {
 
 
 		// Orders setpoints, keeping zones per layer
-		public static List<Data3DPsetpoint> SortSetpoinsLayerAscending( List<Data3DPsetpoint> sortList ) {
+		public static List<Data3DPsetpoint> SortSetpointsLayerAscending( List<Data3DPsetpoint> sortList ) {
 
 			List<Data3DPsetpoint> list = sortList;
 

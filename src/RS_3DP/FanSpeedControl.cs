@@ -82,7 +82,7 @@ namespace RS_3DP
                 newSetpoint.Overwrite = chkOverwrite.Checked;
                 GlobalData.FansSetpointList.Add(newSetpoint);
             }
-            ProcessTools.SortSetpoinsLayerAscending(GlobalData.FansSetpointList);
+            ProcessTools.SortSetpointsLayerAscending(GlobalData.FansSetpointList);
             UpdateLabels();
         }
 

@@ -119,7 +119,7 @@ namespace RS_3DP
                     newSetpoint.Overwrite = chkOverwrite.Checked;
                     GlobalData.PrintBedZonesSetpointList.Add(newSetpoint);
                 }
-                ProcessTools.SortSetpoinsLayerAscending(GlobalData.PrintBedZonesSetpointList);
+                ProcessTools.SortSetpointsLayerAscending(GlobalData.PrintBedZonesSetpointList);
 
                 lblLayer.Text = ProcessTools.UpdateSetpointsListLabel(GlobalData.PrintBedZonesSetpointList, 1);
                 lblZone.Text = ProcessTools.UpdateSetpointsListLabel(GlobalData.PrintBedZonesSetpointList, 2);
