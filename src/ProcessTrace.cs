@@ -209,7 +209,7 @@ namespace RS_3DP
             }
             else if (Simulator.State == SimulationState.Stopped)
             {
-                Simulator.Tick -= Simulator_Tick1;
+                Simulator.Tick -= Simulator_Tick;
                 s_gunOn = false;
                 _pointsList.Clear();
                 s_grcgTrace = null;
@@ -446,15 +446,15 @@ namespace RS_3DP
 
 
                 // attached once: InitTrace runs again at the simulation start when the trace was made inactive
-                Simulator.Tick -= Simulator_Tick1;
-                Simulator.Tick += Simulator_Tick1;
+                Simulator.Tick -= Simulator_Tick;
+                Simulator.Tick += Simulator_Tick;
 
                 if (chkActive.Checked)
                     s_tubeActive = true;
             }
         }
 
-        private void Simulator_Tick1(object sender, EventArgs e)
+        private void Simulator_Tick(object sender, EventArgs e)
         {
             try
             {
