@@ -54,7 +54,7 @@ namespace RS_3DP
             this.numLayerMinSpeed = new System.Windows.Forms.NumericUpDown();
             this.label4 = new System.Windows.Forms.Label();
             this.numFirstLayerSpeed = new System.Windows.Forms.NumericUpDown();
-            this.chkFixedPRocessSpeed = new System.Windows.Forms.CheckBox();
+            this.chkFixedProcessSpeed = new System.Windows.Forms.CheckBox();
             this.rdbMinTime = new System.Windows.Forms.RadioButton();
             this.rdbGcode = new System.Windows.Forms.RadioButton();
             this.toolTipProcessSettings = new System.Windows.Forms.ToolTip(this.components);
@@ -344,7 +344,7 @@ namespace RS_3DP
             this.groupBox3.Controls.Add(this.numLayerMinSpeed);
             this.groupBox3.Controls.Add(this.label4);
             this.groupBox3.Controls.Add(this.numFirstLayerSpeed);
-            this.groupBox3.Controls.Add(this.chkFixedPRocessSpeed);
+            this.groupBox3.Controls.Add(this.chkFixedProcessSpeed);
             this.groupBox3.Controls.Add(this.rdbMinTime);
             this.groupBox3.Controls.Add(this.rdbGcode);
             this.groupBox3.Controls.Add(this.lblSpeed);
@@ -414,16 +414,16 @@ namespace RS_3DP
             0,
             0});
             // 
-            // chkFixedPRocessSpeed
+            // chkFixedProcessSpeed
             // 
-            this.chkFixedPRocessSpeed.AutoSize = true;
-            this.chkFixedPRocessSpeed.Location = new System.Drawing.Point(7, 18);
-            this.chkFixedPRocessSpeed.Name = "chkFixedPRocessSpeed";
-            this.chkFixedPRocessSpeed.Size = new System.Drawing.Size(68, 17);
-            this.chkFixedPRocessSpeed.TabIndex = 5;
-            this.chkFixedPRocessSpeed.Text = "Constant";
-            this.toolTipProcessSettings.SetToolTip(this.chkFixedPRocessSpeed, "Checked for constant TCP speed data.");
-            this.chkFixedPRocessSpeed.UseVisualStyleBackColor = true;
+            this.chkFixedProcessSpeed.AutoSize = true;
+            this.chkFixedProcessSpeed.Location = new System.Drawing.Point(7, 18);
+            this.chkFixedProcessSpeed.Name = "chkFixedProcessSpeed";
+            this.chkFixedProcessSpeed.Size = new System.Drawing.Size(68, 17);
+            this.chkFixedProcessSpeed.TabIndex = 5;
+            this.chkFixedProcessSpeed.Text = "Constant";
+            this.toolTipProcessSettings.SetToolTip(this.chkFixedProcessSpeed, "Checked for constant TCP speed data.");
+            this.chkFixedProcessSpeed.UseVisualStyleBackColor = true;
             // 
             // rdbMinTime
             // 
@@ -603,7 +603,7 @@ namespace RS_3DP
 		private System.Windows.Forms.GroupBox groupBox1;
 		private System.Windows.Forms.RadioButton rdbMinTime;
 		private System.Windows.Forms.RadioButton rdbGcode;
-		private System.Windows.Forms.CheckBox chkFixedPRocessSpeed;
+		private System.Windows.Forms.CheckBox chkFixedProcessSpeed;
 		private System.Windows.Forms.Label label4;
 		private System.Windows.Forms.NumericUpDown numFirstLayerSpeed;
 		private System.Windows.Forms.ToolTip toolTipProcessSettings;

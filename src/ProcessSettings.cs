@@ -50,7 +50,7 @@ namespace RS_3DP
 			cmbZoneVia.SelectedIndexChanged += new System.EventHandler(this.CmbZoneVia_SelectedIndexChanged);
 			chkIgnoreDispOff.CheckedChanged += new System.EventHandler(this.ChkIgnoreDispOff_CheckedChanged);
 			chkDynamicProcessSpeed.CheckedChanged += new System.EventHandler(this.ChkDynamicProcessSpeed_CheckedChanged);
-			chkFixedPRocessSpeed.CheckedChanged += (s, e) => { chkDynamicProcessSpeed.Checked = !chkFixedPRocessSpeed.Checked; };
+			chkFixedProcessSpeed.CheckedChanged += (s, e) => { chkDynamicProcessSpeed.Checked = !chkFixedProcessSpeed.Checked; };
 			numLayerMinTime.ValueChanged += new System.EventHandler(this.NumLayerMinTime_ValueChanged);
 			numLayerMaxSpeed.ValueChanged += new System.EventHandler(this.NumLayerMaxSpeed_ValueChanged);
 			numLayerMinSpeed.ValueChanged += new System.EventHandler(this.NumLayerMinSpeed_ValueChanged);
@@ -112,7 +112,7 @@ namespace RS_3DP
 		}
 		private void ChkDynamicProcessSpeed_CheckedChanged(object sender, EventArgs e)
 		{
-			chkFixedPRocessSpeed.Checked = !chkDynamicProcessSpeed.Checked;
+			chkFixedProcessSpeed.Checked = !chkDynamicProcessSpeed.Checked;
 			DataProcess.DynamicSpeed = chkDynamicProcessSpeed.Checked;
 			numLayerMinTime.Enabled = chkDynamicProcessSpeed.Checked;
 			numLayerMaxSpeed.Enabled = chkDynamicProcessSpeed.Checked;
@@ -422,7 +422,7 @@ namespace RS_3DP
 					}
 				}
 				chkDynamicProcessSpeed.Checked = DataProcess.DynamicSpeed;
-				chkFixedPRocessSpeed.Checked = !DataProcess.DynamicSpeed;
+				chkFixedProcessSpeed.Checked = !DataProcess.DynamicSpeed;
 				rdbGcode.Checked = DataProcess.SpeedFromGcode;
 				rdbMinTime.Checked = !DataProcess.SpeedFromGcode;
 				rdbGcode.Enabled = DataProcess.DynamicSpeed;
