@@ -158,22 +158,22 @@ namespace RS_3DP
 
             for (int i = 0; i < list3DPdata.Count; i++)
             {
-                Data3DP Data5Warw = list3DPdata[i];
+                Data3DP currentData = list3DPdata[i];
                 if (i == 0)
                 {
-                    FinalPos = VecPos(Data5Warw.X, Data5Warw.Y, Data5Warw.Z);
-                    listPrintData.Add(Data5Warw);
+                    FinalPos = VecPos(currentData.X, currentData.Y, currentData.Z);
+                    listPrintData.Add(currentData);
                 }
                 else
                 {
                     if (!countPoints)
                     {
-                        OriginPos = VecPos(Data5Warw.X, Data5Warw.Y, Data5Warw.Z);
+                        OriginPos = VecPos(currentData.X, currentData.Y, currentData.Z);
                         countPoints = true;
                     }
                     else
                     {
-                        nextPos = VecPos(Data5Warw.X, Data5Warw.Y, Data5Warw.Z);
+                        nextPos = VecPos(currentData.X, currentData.Y, currentData.Z);
 
                         MathFunctions.ThreePointCircle(FinalPos, OriginPos, nextPos, out dblRadius, out CenterPos, out var _);
                         var data3DP = list3DPdata[i - 1];
@@ -198,7 +198,7 @@ namespace RS_3DP
                     }
                     if (i == list3DPdata.Count - 1)
                     {
-                        listPrintData.Add(Data5Warw);
+                        listPrintData.Add(currentData);
                     }
                 }
             }
@@ -921,17 +921,17 @@ namespace RS_3DP
         public static List<Data3DP> LayerLength(List<Data3DP> list3DPdata)
 
         {
-            List<Data3DP> listPrintData1 = list3DPdata;
+            List<Data3DP> listPrintData = list3DPdata;
             Vector3 FinalPos = new Vector3(0);
             Vector3 NextPos = new Vector3(0);
 
             int currentLayer = 0;
             int lenToLayer = 0;
-            double CurrentLayerLegth = 0;
+            double CurrentLayerLength = 0;
 
-            for (int i = 0; i < listPrintData1.Count; i++)
+            for (int i = 0; i < listPrintData.Count; i++)
             {
-                Data3DP Data3DP = listPrintData1[i];
+                Data3DP Data3DP = listPrintData[i];
                 if (i == 0)
                 {
                     FinalPos = VecPos(Data3DP.X, Data3DP.Y, Data3DP.Z);
@@ -940,21 +940,21 @@ namespace RS_3DP
                 else
                 {
                     NextPos = VecPos(Data3DP.X, Data3DP.Y, Data3DP.Z);
-                    CurrentLayerLegth = CurrentLayerLegth + Math.Abs(NextPos.Distance(FinalPos));
+                    CurrentLayerLength = CurrentLayerLength + Math.Abs(NextPos.Distance(FinalPos));
                     if (Data3DP.Layer > currentLayer || i == list3DPdata.Count - 1)
                     {
                         currentLayer = Data3DP.Layer;
                         for (int j = lenToLayer; j < i; j++)
                         {
-                            listPrintData1[j].LayerLength = CurrentLayerLegth * 1000;
+                            listPrintData[j].LayerLength = CurrentLayerLength * 1000;
                         }
                         lenToLayer = i;
-                        CurrentLayerLegth = 0;
+                        CurrentLayerLength = 0;
                     }
                     FinalPos = NextPos;
                 }
             }
-            return listPrintData1;
+            return listPrintData;
         }
 
         public static double PathLength(List<Data3DP> list3DPdata)
@@ -1370,7 +1370,7 @@ namespace RS_3DP
         }
         public static MeshPart CreateTubeMeshPart(Vector3[] inputVertices, int precision, double radius, Color meshColor)
         {
-            var eyecatchass = 0.00001;
+            var reversalOffset = 0.00001;
             List<Vector3> tempList = new List<Vector3>((int)(inputVertices.Length * 1.1));
             tempList.Add(inputVertices[0]);
             tempList.Add(inputVertices[1]);
@@ -1381,8 +1381,8 @@ namespace RS_3DP
                 var dotProduct = v1.Dot(v2);
                 if (Math.Abs(dotProduct - (-1)) < 0.1)
                 {
-                    Vector3 eyecatchasspos = inputVertices[i - 1] + eyecatchass * v1.Normal();
-                    tempList.Add(eyecatchasspos);
+                    Vector3 reversalOffsetPos = inputVertices[i - 1] + reversalOffset * v1.Normal();
+                    tempList.Add(reversalOffsetPos);
                 }
 
                 tempList.Add(inputVertices[i]);
