@@ -521,7 +521,7 @@ namespace RS_3DP
                     }
                     if (s_grcgTrace == null) return;
 
-                    Vector3 vectorLastWritenPoint = new Vector3();
+                    Vector3 vectorLastWrittenPoint = new Vector3();
 
                     Vector3 vectorFlangeOffset = posFlangeOffset.Value;
                     Matrix4 matFlangeWRWorld = new Matrix4();
@@ -549,13 +549,13 @@ namespace RS_3DP
 
                     matFlangeWRWorld = matObjWRWobj;
 
-                    vectorLastWritenPoint = matFlangeWRWorld.Translation;
+                    vectorLastWrittenPoint = matFlangeWRWorld.Translation;
 
                     bool bPointAdded = false;
-                    if (Math.Abs(vectorLastWritenPoint.Distance(_previousPointVector)) >= MinDistance || s_firstTimeStep)
+                    if (Math.Abs(vectorLastWrittenPoint.Distance(_previousPointVector)) >= MinDistance || s_firstTimeStep)
                     {
-                        _pointsList.Add(vectorLastWritenPoint);
-                        _previousPointVector = vectorLastWritenPoint;
+                        _pointsList.Add(vectorLastWrittenPoint);
+                        _previousPointVector = vectorLastWrittenPoint;
                         s_firstTimeStep = false;
                         bPointAdded = true;
                     }
@@ -567,7 +567,7 @@ namespace RS_3DP
                     if (lastPoint > 0)
                     {
                         Vector3 v1 = _pointsList[lastPoint] - _pointsList[lastPoint - 1];
-                        Vector3 v2 = vectorLastWritenPoint - _pointsList[lastPoint];
+                        Vector3 v2 = vectorLastWrittenPoint - _pointsList[lastPoint];
                         v1.Normalize();
                         v2.Normalize();
                         if (v1.Dot(v2) < -0.1)

@@ -192,8 +192,8 @@ namespace RS_3DP
             string strReturn = "NA";
             try
             {
-                string strFilenNme = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ABB", "RobotStudio", "3DP.xml");
-                var xDoc = System.Xml.Linq.XElement.Load(strFilenNme);
+                string strFileName = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "ABB", "RobotStudio", "3DP.xml");
+                var xDoc = System.Xml.Linq.XElement.Load(strFileName);
                 if (xDoc != null)
                 {
                     var settings = from settingDetails in xDoc.Descendants("Setting") select settingDetails;
