@@ -1271,7 +1271,7 @@ namespace RS_3DP
 
             for (int i = 0; i < list3DPdata.Count; i++)
             {
-                if (bInvisible && (decimal)skipCounter != decVisibleInterval - 1 && i != 0 && i != list3DPdata.Count - 1)
+                if (bInvisible && skipCounter != decVisibleInterval - 1 && i != 0 && i != list3DPdata.Count - 1)
                 {
                     skipCounter++;
                     continue;
@@ -1352,7 +1352,7 @@ namespace RS_3DP
             int skipCounter = 0;
             for (int i = 0; i < list3DPdata.Count; i++)
             {
-                if ((decimal)skipCounter != decVisibleInterval - 1 && i != 0 && i != list3DPdata.Count - 1)
+                if (skipCounter != decVisibleInterval - 1 && i != 0 && i != list3DPdata.Count - 1)
                 {
                     skipCounter++;
                     continue;

@@ -430,7 +430,7 @@ namespace RS_3DP
 				numLayerMinTime.Value = (decimal)DataProcess.MinLayerTime;
 				numLayerMaxSpeed.Value = (decimal)DataProcess.MaxTCPspeed;
 				numLayerMinSpeed.Value = (decimal)DataProcess.MinTCPspeed;
-				numFirstLayerSpeed.Value = (decimal)DataProcess.FirstLayerSpeed;
+				numFirstLayerSpeed.Value = DataProcess.FirstLayerSpeed;
 				cmbSpeedProcess.Enabled = !chkDynamicProcessSpeed.Checked;
 				numLayerMinTime.Enabled = chkDynamicProcessSpeed.Checked;
 				numLayerMaxSpeed.Enabled = chkDynamicProcessSpeed.Checked;

@@ -75,13 +75,13 @@ namespace RS_3DP
             List<Data3DP> pos = new List<Data3DP>();
             if (Main3DP.FramePreviewActive)
             {
-                pos = ImportTools.PreviewFrames(Main3DP.Filtered3DPdData, (decimal)Main3DP.FrameVisibilityInterval);
+                pos = ImportTools.PreviewFrames(Main3DP.Filtered3DPdData, Main3DP.FrameVisibilityInterval);
             }
 
-            (((ABB.Robotics.RobotStudio.Environment.Window)RS_3DP.Window3DP)?.Control as Main3DP)?.UpdateInfoText(pos);
+            (RS_3DP.Window3DP?.Control as Main3DP)?.UpdateInfoText(pos);
             SetTempFrame(true);
 
-            (((ABB.Robotics.RobotStudio.Environment.Window)RS_3DP.Window3DP)?.Control as Main3DP)?.RefreshExtAxList(ExternalAxisTools.ExternalAxesList, ExternalAxisTools.ExtruderData, ExternalAxisTools.AlignedNozzleData, ExternalAxisTools.AlignedTargetsData);
+            (RS_3DP.Window3DP?.Control as Main3DP)?.RefreshExtAxList(ExternalAxisTools.ExternalAxesList, ExternalAxisTools.ExtruderData, ExternalAxisTools.AlignedNozzleData, ExternalAxisTools.AlignedTargetsData);
 
             Cursor.Current = Cursors.Default;
         }
