@@ -105,7 +105,7 @@ namespace RS_3DP
 		{
 			MechUnit = null;
 			JointNumber = 0;
-			JointType = (JointType)2;
+			JointType = JointType.Undefined;
 			StartOffset = 0;
 			MinMovement = 0;
 			CalculationType = 0;
@@ -169,7 +169,7 @@ namespace RS_3DP
 		{
 			MechUnit = null;
 			JointNumber = 0;
-			JointType = (JointType)2;
+			JointType = JointType.Undefined;
 			ExtruderRotation = 0;
 			ExtruderRotationBWD = 0;
 			ExtruderRewind = 0;
@@ -199,7 +199,7 @@ namespace RS_3DP
 		{
 			MechUnit = null;
 			JointNumber = 0;
-			JointType = (JointType)2;
+			JointType = JointType.Undefined;
 			MaxDistance = 0.2;
 			ReorientDistance = 0.02;
 			Angle = 0;
@@ -260,10 +260,10 @@ namespace RS_3DP
 			string jointTypeText = "undefined";
 			switch (jt)
 			{
-				case (JointType)0:
+				case JointType.Rotational:
 					jointTypeText = "rotational";
 					break;
-				case (JointType)1:
+				case JointType.Linear:
 					jointTypeText = "linear";
 					break;
 			}

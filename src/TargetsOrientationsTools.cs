@@ -99,7 +99,7 @@ namespace RS_3DP
             if (RobCtrl == null) { return list3DP; }
             RsMechanicalUnit rob1 = null;
 
-            foreach (RsMechanicalUnit m in (RobCtrl != null ? RobCtrl.MechanicalUnits.Where(m => m.MechanicalUnitType == (MechanicalUnitType)1) : null))
+            foreach (RsMechanicalUnit m in (RobCtrl != null ? RobCtrl.MechanicalUnits.Where(m => m.MechanicalUnitType == MechanicalUnitType.Robot) : null))
             {
                 rob1 = m;
                 if (rob1.Name == "ROB_1") { break; }
@@ -118,7 +118,7 @@ namespace RS_3DP
                 }
                 else
                 {
-                    if ((int)ExtAx.JointType == 0 && Station.ActiveStation.ActiveTask.ActiveWorkObject.UserFrameMechanicalUnit == ExtAx.MechUnit.Name && !Station.ActiveStation.ActiveTask.ActiveWorkObject.UserFrameProgrammed)
+                    if (ExtAx.JointType == JointType.Rotational && Station.ActiveStation.ActiveTask.ActiveWorkObject.UserFrameMechanicalUnit == ExtAx.MechUnit.Name && !Station.ActiveStation.ActiveTask.ActiveWorkObject.UserFrameProgrammed)
                     {
                         ufExtAx = ExtAx;
                     }
