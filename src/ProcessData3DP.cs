@@ -35,53 +35,29 @@ namespace RS_3DP
 		{
 			Data3DP target = new Data3DP();
 
-			double X = data.X;
-			double Y = data.Y;
-			double Z = data.Z;
-			double RX = data.RX;
-			double RY = data.RY;
-			double RZ = data.RZ;
+			target.X = data.X;
+			target.Y = data.Y;
+			target.Z = data.Z;
+			target.RX = data.RX;
+			target.RY = data.RY;
+			target.RZ = data.RZ;
 
-			double ExtruderPos = data.ExtruderPos;
-			double ExtrusionLength = data.ExtrusionLength;
-			double Speed = data.Speed;
-			int Layer = data.Layer;
-			double LayerLength = data.LayerLength;
-			double LayerHeight = data.LayerHeight;
+			target.ExtruderPos = data.ExtruderPos;
+			target.ExtrusionLength = data.ExtrusionLength;
+			target.Speed = data.Speed;
+			target.Layer = data.Layer;
+			target.LayerLength = data.LayerLength;
+			target.LayerHeight = data.LayerHeight;
 
-			int Process = data.Process;
-			double[] ExtAxes = data.ExtAxes.Clone() as double[];
-			double[] ExtAxesGcode = data.ExtAxesGcode.Clone() as double[];
-			bool Zeroing = data.Zeroing;
-			bool BwdExtruder = data.BwdExtruder;
-			bool OrientVector = data.OrientVector;
-			bool[] FanNo = data.FanNo.Clone() as bool[];
-			int[] FanSpeed = data.FanSpeed.Clone() as int[];
-			int UserEvent = data.UserEvent;
-
-			target.X = X;
-			target.Y = Y;
-			target.Z = Z;
-			target.RX = RX;
-			target.RY = RY;
-			target.RZ = RZ;
-
-			target.ExtruderPos = ExtruderPos;
-			target.ExtrusionLength = ExtrusionLength;
-			target.Speed = Speed;
-			target.Layer = Layer;
-			target.LayerLength = LayerLength;
-			target.LayerHeight = LayerHeight;
-
-			target.Process = Process;
-			target.ExtAxes = ExtAxes;
-			target.ExtAxesGcode = ExtAxesGcode;
-			target.Zeroing = Zeroing;
-			target.BwdExtruder = BwdExtruder;
-			target.OrientVector = OrientVector;
-			target.FanNo = FanNo;
-			target.FanSpeed = FanSpeed;
-			target.UserEvent = UserEvent;
+			target.Process = data.Process;
+			target.ExtAxes = data.ExtAxes.Clone() as double[];
+			target.ExtAxesGcode = data.ExtAxesGcode.Clone() as double[];
+			target.Zeroing = data.Zeroing;
+			target.BwdExtruder = data.BwdExtruder;
+			target.OrientVector = data.OrientVector;
+			target.FanNo = data.FanNo.Clone() as bool[];
+			target.FanSpeed = data.FanSpeed.Clone() as int[];
+			target.UserEvent = data.UserEvent;
 
 			return target;
 		}
@@ -120,29 +96,18 @@ namespace RS_3DP
 		{
 			Data3DPexternalAxis target = new Data3DPexternalAxis()
 ;
-			RsMechanicalUnit MechUnit = data.MechUnit;
-			int JointNumber = data.JointNumber;
-			JointType JointType = data.JointType;
-			double StartOffset = data.StartOffset;
-			double MinMovement = data.MinMovement;
-			int CalculationType = data.CalculationType;
-			double MinOffset = data.MinOffset;
-			double StartInterpolate = data.StartInterpolate;
-			double EndInterpolate = data.EndInterpolate;
-			bool SmoothInterpolation = data.SmoothInterpolation;
-			int GcodeExtAx = data.GcodeExtAx;
 
-			target.MechUnit = MechUnit;
-			target.JointNumber = JointNumber;
-			target.JointType = JointType;
-			target.StartOffset = StartOffset;
-			target.MinMovement = MinMovement;
-			target.CalculationType = CalculationType;
-			target.MinOffset = MinOffset;
-			target.StartInterpolate = StartInterpolate;
-			target.EndInterpolate = EndInterpolate;
-			target.SmoothInterpolation = SmoothInterpolation;
-			target.GcodeExtAx = GcodeExtAx;
+			target.MechUnit = data.MechUnit;
+			target.JointNumber = data.JointNumber;
+			target.JointType = data.JointType;
+			target.StartOffset = data.StartOffset;
+			target.MinMovement = data.MinMovement;
+			target.CalculationType = data.CalculationType;
+			target.MinOffset = data.MinOffset;
+			target.StartInterpolate = data.StartInterpolate;
+			target.EndInterpolate = data.EndInterpolate;
+			target.SmoothInterpolation = data.SmoothInterpolation;
+			target.GcodeExtAx = data.GcodeExtAx;
 
 			return target;
 		}
