@@ -245,7 +245,7 @@ namespace RS_3DP
 				joint = MechUnit.Name + ": J" + temp.ToString() + " ( " + jointTypeText + " )";
 			}
 
-			return (joint).ToString();
+			return joint;
 		}
 	}
 
@@ -401,7 +401,7 @@ namespace RS_3DP
 				s = ProcessName + " (Template: " + ProcessTemplateName + ")";
 			}
 
-			return (s).ToString();
+			return s;
 		}
 	}
 
