@@ -488,7 +488,7 @@ namespace RS_3DP
             {
                 if (AlignedNozzleData.Aligned)
                 {
-                    listExportRet = RotateNozzleCoordWobbj(listExportRet, AlignedNozzleData);
+                    listExportRet = RotateNozzleCoordWobj(listExportRet, AlignedNozzleData);
                 }
 
                 listExportRet = ApplyNozzleAngle(listExportRet, AlignedNozzleData);
@@ -1910,7 +1910,7 @@ namespace RS_3DP
         /// <param name="list3DPdata">List of modified 3DP points</param>
         /// <param name="NozzleAxis">Struct with the nozzle data</param>
         /// <returns>list of modified 3DP points with modified nozzle joint angle</returns>
-        public static List<Data3DP> RotateNozzleCoordWobbj(List<Data3DP> list3DPdata, Data3DPNozzleAxis NozzleAxis)
+        public static List<Data3DP> RotateNozzleCoordWobj(List<Data3DP> list3DPdata, Data3DPNozzleAxis NozzleAxis)
         {
             List<Data3DP> list3DPpoints = new List<Data3DP>(list3DPdata);
             try
