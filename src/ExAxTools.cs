@@ -60,7 +60,7 @@ namespace RS_3DP
 
                 foreach (RsMechanicalUnit rsmuMechUnit in controller.MechanicalUnits)
                 {
-                    Transform transBaseFraneMus = rsmuMechUnit.BaseFrame;
+                    Transform transBaseFrameMus = rsmuMechUnit.BaseFrame;
                     if (rsmuMechUnit.MechanicalUnitType == MechanicalUnitType.Positioner ||
                         (rsmuMechUnit.MechanicalUnitType == MechanicalUnitType.Robot && !Extruder)
                         )
@@ -74,10 +74,10 @@ namespace RS_3DP
                                 ExtJoint.MechUnit = rsmuMechUnit;
                                 ExtJoint.JointNumber = i;
 
-                                if ((!Extruder && (transBaseFraneMus.X != 0 || transBaseFraneMus.Y != 0 || transBaseFraneMus.Z != 0)) || 
+                                if ((!Extruder && (transBaseFrameMus.X != 0 || transBaseFrameMus.Y != 0 || transBaseFrameMus.Z != 0)) || 
                                     (!Extruder && (GetJointType(rsmuMechUnit, i) == JointType.Linear)) ||
                                     (!Extruder && (rsmuMechUnit.MechanicalUnitType == MechanicalUnitType.Robot)) ||
-                                    (Extruder && (transBaseFraneMus.X == 0 && transBaseFraneMus.Y == 0 && transBaseFraneMus.Z == 0) && GetJointType(rsmuMechUnit, i) == JointType.Rotational))
+                                    (Extruder && (transBaseFrameMus.X == 0 && transBaseFrameMus.Y == 0 && transBaseFrameMus.Z == 0) && GetJointType(rsmuMechUnit, i) == JointType.Rotational))
                                 {
                                     if (GetJointType(rsmuMechUnit, i) != JointType.Undefined)
                                     {
@@ -691,14 +691,14 @@ namespace RS_3DP
             double dblDistToolMoved = 0.0;
             Vector3 vectorPoint_old = new Vector3(actPoint.X, actPoint.Y, actPoint.Z);
             bool bExtrudingMoves = false;
-            double dblDistToolMoveTota = 0.0;
+            double dblDistToolMoveTotal = 0.0;
             bool bFirstPrintMovePerLayer = true;
             bool bZeroExtruderNextLayer = false;
             int intBwdStart = 1; //Assume layer at 0 is forward extrude
-            double dblDistToolMoveLenght = 0.0;
+            double dblDistToolMoveLength = 0.0;
 
             dblDistToolMoved = 0.0;
-            dblDistToolMoveLenght = 0.0;
+            dblDistToolMoveLength = 0.0;
 
 
             for (int j = 0; j < exportList.Count; j++)
@@ -713,7 +713,7 @@ namespace RS_3DP
                 {
                     bExtrudingMoves = true;
                     bFirstPrintMovePerLayer = true;
-                    dblDistToolMoveTota = 0.0;
+                    dblDistToolMoveTotal = 0.0;
                 }
                 else
                 {
@@ -738,31 +738,31 @@ namespace RS_3DP
                         {
                             if (actPoint.ExtrusionLength >= prevPoint.ExtrusionLength)
                             {
-                                dblDistToolMoveLenght = actPoint.ExtrusionLength - prevPoint.ExtrusionLength;
+                                dblDistToolMoveLength = actPoint.ExtrusionLength - prevPoint.ExtrusionLength;
                                 if (!actPoint.BwdExtruder)
                                 {
-                                    dblDistToolMoveTota = dblDistToolMoveLenght * dataExtruderRotation.FlowFactor;
+                                    dblDistToolMoveTotal = dblDistToolMoveLength * dataExtruderRotation.FlowFactor;
                                 }
                                 else
                                 {
-                                    dblDistToolMoveTota = dblDistToolMoveLenght * dataExtruderRotation.FlowFactorBWD;
+                                    dblDistToolMoveTotal = dblDistToolMoveLength * dataExtruderRotation.FlowFactorBWD;
                                 }
                             }
                             else
                             {
                                 if (!actPoint.BwdExtruder)
                                 {
-                                    dblDistToolMoveTota = (dataExtruderRotation.ExtruderRotation * 360 * (dblDistToolMoved / 1000));
+                                    dblDistToolMoveTotal = (dataExtruderRotation.ExtruderRotation * 360 * (dblDistToolMoved / 1000));
                                 }
                                 else
                                 {
-                                    dblDistToolMoveTota = (dataExtruderRotation.ExtruderRotationBWD * 360 * (dblDistToolMoved / 1000));
+                                    dblDistToolMoveTotal = (dataExtruderRotation.ExtruderRotationBWD * 360 * (dblDistToolMoved / 1000));
                                 }
                             }
                         }
                         else
                         {
-                            dblDistToolMoveTota = 0.0;
+                            dblDistToolMoveTotal = 0.0;
                         }
 
                         if (actPoint.Process == 2)
@@ -789,7 +789,7 @@ namespace RS_3DP
                     }
                     else
                     {
-                        dblDistToolMoveTota = 0.0;
+                        dblDistToolMoveTotal = 0.0;
                     }
                 }
 
@@ -797,11 +797,11 @@ namespace RS_3DP
                 vectorPoint_old = vectPoint;
                 if (!exportList[j].BwdExtruder)
                 {
-                    exportList[j].ExtruderPos = Math.Round(dblDistToolMoveTota, 3);
+                    exportList[j].ExtruderPos = Math.Round(dblDistToolMoveTotal, 3);
                 }
                 else
                 {
-                    exportList[j].ExtruderPos = Math.Round(-dblDistToolMoveTota, 3);
+                    exportList[j].ExtruderPos = Math.Round(-dblDistToolMoveTotal, 3);
                 }
             }
             return exportList;
