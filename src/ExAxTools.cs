@@ -834,23 +834,23 @@ namespace RS_3DP
                         Matrix4 matrix4 = Station.ActiveStation.ActiveTask.ActiveWorkObject.ObjectFrame.GlobalMatrix;
                         Vector3 pos = new Vector3(actPoint.X / 1000, actPoint.Y / 1000, actPoint.Z / 1000);
                         matrix4.Translation = pos;
-                        Vector3 blupos = new Vector3(nextPoint.X / 1000, nextPoint.Y / 1000, nextPoint.Z / 1000);
+                        Vector3 nextPos = new Vector3(nextPoint.X / 1000, nextPoint.Y / 1000, nextPoint.Z / 1000);
                         Vector3 rootpos = matrix4.Translation;
                         rootpos.z += 1;
                         if (actPoint.Process == 3 || nextPoint.Process == 3)
                         {
                             if (!Main3DP.PathTuneSettings.WipeFwd)
                             {
-                                matrix4 = Matrix4.FromTwoPointXZ(blupos, pos, rootpos);
+                                matrix4 = Matrix4.FromTwoPointXZ(nextPos, pos, rootpos);
                             }
                             else
                             {
-                                matrix4 = Matrix4.FromTwoPointXZ(pos, blupos, rootpos);
+                                matrix4 = Matrix4.FromTwoPointXZ(pos, nextPos, rootpos);
                             }
                         }
                         else
                         {
-                            matrix4 = Matrix4.FromTwoPointXZ(pos, blupos, rootpos);
+                            matrix4 = Matrix4.FromTwoPointXZ(pos, nextPos, rootpos);
                         }
                         vecOrient = matrix4.EulerZYX;
                     }
@@ -960,30 +960,30 @@ namespace RS_3DP
                         Matrix4 matrix4 = Station.ActiveStation.ActiveTask.ActiveWorkObject.ObjectFrame.GlobalMatrix;
                         Vector3 pos = new Vector3(actPoint.X / 1000, actPoint.Y / 1000, actPoint.Z / 1000);
                         matrix4.Translation = pos;
-                        Vector3 blupos = new Vector3(prevPoint.X / 1000, prevPoint.Y / 1000, prevPoint.Z / 1000);
+                        Vector3 prevPos = new Vector3(prevPoint.X / 1000, prevPoint.Y / 1000, prevPoint.Z / 1000);
                         Vector3 rootpos = matrix4.Translation;
                         rootpos.z += 1;
 
                         double dblAngleZglob = dblAngleZoldglob;
-                        if (pos.x != blupos.x || pos.y != blupos.y)
+                        if (pos.x != prevPos.x || pos.y != prevPos.y)
                         {
                             if (bPrinting || actPoint.Process > 1)
                             {
                                 if (actPoint.Process == 1 || nextPoint.Process == 1 || 
                                     (actPoint.Process == 3 && !Main3DP.PathTuneSettings.WipeFwd) || i == 0)
                                 {
-                                    matrix4 = Matrix4.FromTwoPointXY(pos, blupos, rootpos);
+                                    matrix4 = Matrix4.FromTwoPointXY(pos, prevPos, rootpos);
                                 }
                                 else
                                 {
-                                    matrix4 = Matrix4.FromTwoPointXY(blupos, pos, rootpos);
+                                    matrix4 = Matrix4.FromTwoPointXY(prevPos, pos, rootpos);
                                 }
                                 dblAngleZglob = ABB.Robotics.Math.Globals.RadToDeg(matrix4.EulerZYX.z);
                                 dblAngleZglob += ABB.Robotics.Math.Globals.RadToDeg(dataNozzleAlign.Angle);
 
                                 //Now calculate local alignment of angle
-                                Matrix4 baaa = ImportTools.PointCalc(new Vector3(actPoint.X,actPoint.Y,actPoint.Z),actPoint.RX, actPoint.RY, actPoint.RZ, actPoint.OrientVector);
-                                dblAngleZglob -= ABB.Robotics.Math.Globals.RadToDeg(baaa.EulerZYX.z);
+                                Matrix4 pointMatrix = ImportTools.PointCalc(new Vector3(actPoint.X,actPoint.Y,actPoint.Z),actPoint.RX, actPoint.RY, actPoint.RZ, actPoint.OrientVector);
+                                dblAngleZglob -= ABB.Robotics.Math.Globals.RadToDeg(pointMatrix.EulerZYX.z);
 
                                 int m = 1;
                                 dblAngleZglob = Math.Round(dblAngleZglob, 3);
@@ -1793,10 +1793,10 @@ namespace RS_3DP
                             double ax4 = extAxes[logAxes[i] - 7];
                             matrix4Pos.Rotate(matrix4Pos.Translation, rotationAxis, Globals.DegToRad(-ax4));
 
-                            Vector3 aaa = matrix4Pos.EulerZYX;
-                            tempData.RX = aaa.x;
-                            tempData.RY = aaa.y;
-                            tempData.RZ = aaa.z;
+                            Vector3 eulerAngles = matrix4Pos.EulerZYX;
+                            tempData.RX = eulerAngles.x;
+                            tempData.RY = eulerAngles.y;
+                            tempData.RZ = eulerAngles.z;
 
                             //Calculate nozzle orientation axis 
                             if (NozzleAxis.Valid && NozzleAxis.Aligned)
