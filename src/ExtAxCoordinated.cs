@@ -79,7 +79,7 @@ namespace RS_3DP
 			chkSoftMin.CheckedChanged += new System.EventHandler(this.ChkSoftMin_CheckedChanged);
 
 			rdbFixed.CheckedChanged += new System.EventHandler(this.RdbFixed_CheckedChanged);
-            this.Deactivate += new System.EventHandler(this.FrmExtAxTools_Deactivate);
+            this.Deactivate += new System.EventHandler(this.ExtAxCoordinated_Deactivate);
             #endregion
 
             UpdateCalculationType();
@@ -283,7 +283,7 @@ namespace RS_3DP
             UpdateUI();
         }
 
-        private void FrmExtAxTools_Deactivate(object sender, EventArgs e)
+        private void ExtAxCoordinated_Deactivate(object sender, EventArgs e)
 		{
 			foreach (TemporaryGraphic tgExtAx in s_tgExtAxesList)
 				tgExtAx.Delete();
@@ -333,8 +333,8 @@ namespace RS_3DP
 				{
 					if (mecUnit.MechanicalUnitType == MechanicalUnitType.Robot)
 					{
-						RsMechanicalUnit basframemovedby = mecUnit.GetBaseFrameMovedBy();
-						if (mech == basframemovedby)
+						RsMechanicalUnit baseFrameMovedBy = mecUnit.GetBaseFrameMovedBy();
+						if (mech == baseFrameMovedBy)
 						{
 							retVal = true;
 							break;
@@ -976,25 +976,25 @@ namespace RS_3DP
 			}
 			else
 			{
-				bool ExtAxisExsist = false;
+				bool ExtAxisExists = false;
 
 				for (int i = 0; i < ExternalAxisTools.ExternalAxesList.Count; i++)
 				{
-					Data3DPexternalAxis _3DPresourceLine1 = ExternalAxisTools.ExternalAxesList[i];
+					Data3DPexternalAxis existingAxis = ExternalAxisTools.ExternalAxesList[i];
 
-					if (_3DPresourceLine1.MechUnit == ExternalAxisTools.ExternalAxisData.MechUnit && _3DPresourceLine1.JointNumber == ExternalAxisTools.ExternalAxisData.JointNumber)
+					if (existingAxis.MechUnit == ExternalAxisTools.ExternalAxisData.MechUnit && existingAxis.JointNumber == ExternalAxisTools.ExternalAxisData.JointNumber)
 					{
 						ExternalAxisTools.ExternalAxesList[i] = data;
 
-						if (_3DPresourceLine1.JointNumber == 3 && _3DPresourceLine1.MechUnit.Mechanism.Name.StartsWith("IRBP_A", StringComparison.Ordinal))
+						if (existingAxis.JointNumber == 3 && existingAxis.MechUnit.Mechanism.Name.StartsWith("IRBP_A", StringComparison.Ordinal))
 						{
 							for (int j = 0; j < ExternalAxisTools.ExternalAxesList.Count; j++)
 							{
-								Data3DPexternalAxis _3DPresourceLine2 = ExternalAxisTools.ExternalAxesList[j];
+								Data3DPexternalAxis otherAxis = ExternalAxisTools.ExternalAxesList[j];
 
-								if (_3DPresourceLine2.MechUnit == data.MechUnit && _3DPresourceLine2.JointNumber < 3)
+								if (otherAxis.MechUnit == data.MechUnit && otherAxis.JointNumber < 3)
 								{
-									ExternalAxisTools.ExternalAxesList.Remove(_3DPresourceLine2);
+									ExternalAxisTools.ExternalAxesList.Remove(otherAxis);
 									j--;
 								}
 							}
@@ -1004,32 +1004,32 @@ namespace RS_3DP
 						{
 							for (int j = 0; j < ExternalAxisTools.ExternalAxesList.Count; j++)
 							{
-								Data3DPexternalAxis _3DPresourceLine2 = ExternalAxisTools.ExternalAxesList[j];
+								Data3DPexternalAxis otherAxis = ExternalAxisTools.ExternalAxesList[j];
 
-								if (_3DPresourceLine2.MechUnit == data.MechUnit && _3DPresourceLine1.MechUnit.Mechanism.Name.StartsWith("IRBP_A", StringComparison.Ordinal) && _3DPresourceLine2.JointNumber == 3)
+								if (otherAxis.MechUnit == data.MechUnit && existingAxis.MechUnit.Mechanism.Name.StartsWith("IRBP_A", StringComparison.Ordinal) && otherAxis.JointNumber == 3)
 								{
-									ExternalAxisTools.ExternalAxesList.Remove(_3DPresourceLine2);
+									ExternalAxisTools.ExternalAxesList.Remove(otherAxis);
 									break;
 								}
 							}
 						}
 
-						ExtAxisExsist = true;
+						ExtAxisExists = true;
 					}
 				}
 
-				if (!ExtAxisExsist)
+				if (!ExtAxisExists)
 					ExternalAxisTools.ExternalAxesList.Add(data);
 
 				if (data.JointNumber == 3 && data.MechUnit.Mechanism.Name.StartsWith("IRBP_A", StringComparison.Ordinal))
 				{
 					for (int j = 0; j < ExternalAxisTools.ExternalAxesList.Count; j++)
 					{
-						Data3DPexternalAxis _3DPresourceLine2 = ExternalAxisTools.ExternalAxesList[j];
+						Data3DPexternalAxis otherAxis = ExternalAxisTools.ExternalAxesList[j];
 
-						if (_3DPresourceLine2.MechUnit == data.MechUnit && _3DPresourceLine2.JointNumber < 3)
+						if (otherAxis.MechUnit == data.MechUnit && otherAxis.JointNumber < 3)
 						{
-							ExternalAxisTools.ExternalAxesList.Remove(_3DPresourceLine2);
+							ExternalAxisTools.ExternalAxesList.Remove(otherAxis);
 							j--;
 						}
 					}
@@ -1039,10 +1039,10 @@ namespace RS_3DP
 				{
 					for (int j = 0; j < ExternalAxisTools.ExternalAxesList.Count; j++)
 					{
-						Data3DPexternalAxis _3DPresourceLine2 = ExternalAxisTools.ExternalAxesList[j];
-						if (_3DPresourceLine2.MechUnit == data.MechUnit && _3DPresourceLine2.MechUnit.Mechanism.Name.StartsWith("IRBP_A", StringComparison.Ordinal) && _3DPresourceLine2.JointNumber == 3)
+						Data3DPexternalAxis otherAxis = ExternalAxisTools.ExternalAxesList[j];
+						if (otherAxis.MechUnit == data.MechUnit && otherAxis.MechUnit.Mechanism.Name.StartsWith("IRBP_A", StringComparison.Ordinal) && otherAxis.JointNumber == 3)
 						{
-							ExternalAxisTools.ExternalAxesList.Remove(_3DPresourceLine2);
+							ExternalAxisTools.ExternalAxesList.Remove(otherAxis);
 							break;
 						}
 					}
