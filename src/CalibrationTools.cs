@@ -39,8 +39,8 @@ namespace RS_3DP
             List<Data3DP> list3DPcalibPath = new List<Data3DP>();
             try
             {
-                List<Data3DP> list3DPcal = listFromFile(CalibrationFilePath + Path.DirectorySeparatorChar + CalibrationFile, true);
-                List<Data3DP> list3DPnom = listFromFile(CalibrationFilePath + Path.DirectorySeparatorChar + CalibrationFile, false);
+                List<Data3DP> list3DPnom = listFromFile(CalibrationFilePath + Path.DirectorySeparatorChar + CalibrationFile, true);
+                List<Data3DP> list3DPcal = listFromFile(CalibrationFilePath + Path.DirectorySeparatorChar + CalibrationFile, false);
 
                 for (int i = 0; i < listToCalibrate.Count; i++)
                 {
@@ -59,32 +59,32 @@ namespace RS_3DP
                         matPrintPoint.Rotate(matPrintPoint.Translation, matPrintPoint.UpperLeft.x, data3DP.RX);
                         pntPrint = matPrintPoint.Translation;
 
-                        for (int j = 0; j < list3DPcal.Count; j++)
+                        for (int j = 0; j < list3DPnom.Count; j++)
                         {
-                            if (list3DPcal[j].X / 1000 > pntPrint.x)
+                            if (list3DPnom[j].X / 1000 > pntPrint.x)
                             {
                                 for (int n = j - 1; n >= 0; n--)
                                 {
-                                    if (list3DPcal[n].Y / 1000 < pntPrint.y)
+                                    if (list3DPnom[n].Y / 1000 < pntPrint.y)
                                     {
-                                        Vector3 pntCal_1 = new Vector3(list3DPcal[n].X / 1000, list3DPcal[n].Y / 1000,
-                                                                                               list3DPcal[n].Z / 1000);
                                         Vector3 pntNom_1 = new Vector3(list3DPnom[n].X / 1000, list3DPnom[n].Y / 1000,
                                                                                                list3DPnom[n].Z / 1000);
-                                        Vector3 pntCal_2 = new Vector3(list3DPcal[n + 1].X / 1000, list3DPcal[n + 1].Y / 1000,
-                                                                                                   list3DPcal[n + 1].Z / 1000);
+                                        Vector3 pntCal_1 = new Vector3(list3DPcal[n].X / 1000, list3DPcal[n].Y / 1000,
+                                                                                               list3DPcal[n].Z / 1000);
                                         Vector3 pntNom_2 = new Vector3(list3DPnom[n + 1].X / 1000, list3DPnom[n + 1].Y / 1000,
                                                                                                    list3DPnom[n + 1].Z / 1000);
-                                        for (int m = n + 1; m < list3DPcal.Count; m++)
+                                        Vector3 pntCal_2 = new Vector3(list3DPcal[n + 1].X / 1000, list3DPcal[n + 1].Y / 1000,
+                                                                                                   list3DPcal[n + 1].Z / 1000);
+                                        for (int m = n + 1; m < list3DPnom.Count; m++)
                                         {
-                                            if (list3DPcal[m].Y / 1000 == pntCal_1.y && list3DPcal[m].X / 1000 > pntCal_1.x)
+                                            if (list3DPnom[m].Y / 1000 == pntNom_1.y && list3DPnom[m].X / 1000 > pntNom_1.x)
                                             {
-                                                Vector3 pntCal_3 = new Vector3(list3DPcal[m].X / 1000, list3DPcal[m].Y / 1000,
-                                                                                                       list3DPcal[m].Z / 1000);
                                                 Vector3 pntNom_3 = new Vector3(list3DPnom[m].X / 1000, list3DPnom[m].Y / 1000,
                                                                                                        list3DPnom[m].Z / 1000);
-                                                matPrintPoint = PointRecalculate(matPrintPoint, pntCal_1, pntCal_3, pntCal_2,
-                                                                                        pntNom_1, pntNom_3, pntNom_2,
+                                                Vector3 pntCal_3 = new Vector3(list3DPcal[m].X / 1000, list3DPcal[m].Y / 1000,
+                                                                                                       list3DPcal[m].Z / 1000);
+                                                matPrintPoint = PointRecalculate(matPrintPoint, pntNom_1, pntNom_3, pntNom_2,
+                                                                                        pntCal_1, pntCal_3, pntCal_2,
                                                                                         compFullZ, compEndZ, i);
                                                 data3DP.Z = matPrintPoint.Translation.z * 1000;
                                                 Matrix4 matChangeTargetFrame = Station.ActiveStation.ActiveTask.ActiveWorkObject.ObjectFrame.Matrix.Inverse() * matPrintPoint;
