@@ -46,7 +46,7 @@ namespace RS_3DP
             try
             {
                 RsIrc5Controller controller = 
-                    ((RsTask)Station.ActiveStation.ActiveTask).Parent as RsIrc5Controller;
+                    Station.ActiveStation.ActiveTask.Parent as RsIrc5Controller;
                 if (controller == null)
                 {
                     return listExternalJoints;
@@ -119,7 +119,7 @@ namespace RS_3DP
             try
             {
                 RsIrc5Controller controller =
-                    ((RsTask)((Station)Project.ActiveProject).ActiveTask).Parent as RsIrc5Controller;
+                    ((Station)Project.ActiveProject).ActiveTask.Parent as RsIrc5Controller;
                 if (controller == null)
                 {
                     return numJoints;
@@ -160,7 +160,7 @@ namespace RS_3DP
         /// <returns>Mechanical unit</returns>
         public static RsMechanicalUnit DefineActMech(ComboBox cmbMechUnit)
         {
-            RsIrc5Controller controller = ((RsTask)Station.ActiveStation.ActiveTask).Parent as RsIrc5Controller;
+            RsIrc5Controller controller = Station.ActiveStation.ActiveTask.Parent as RsIrc5Controller;
             RsMechanicalUnit rsmuActMech = null;
             if (controller == null)
             {
@@ -188,7 +188,7 @@ namespace RS_3DP
         {
             try
             {
-                RsIrc5Controller controller = ((RsTask)((Station)(object)Project.ActiveProject).ActiveTask).Parent as RsIrc5Controller;
+                RsIrc5Controller controller = ((Station)Project.ActiveProject).ActiveTask.Parent as RsIrc5Controller;
                 if (controller == null)
                 {
                     return;
@@ -664,8 +664,8 @@ namespace RS_3DP
                             else
                             {
                                 dataExtruderRotationOut.E_valuePerMeter = 0.0;
-                                dataExtruderRotationOut.FlowFactor = (double)0.0;
-                                dataExtruderRotationOut.FlowFactorBWD = (double)0.0;
+                                dataExtruderRotationOut.FlowFactor = 0.0;
+                                dataExtruderRotationOut.FlowFactorBWD = 0.0;
                                 return;
                             }
 
@@ -2009,7 +2009,7 @@ namespace RS_3DP
             try
             {
                 RobControllerConnection robControllerConnection = 
-                    (((RsTask)Station.ActiveStation.ActiveTask).Parent as RsIrc5Controller)?.ControllerConnection
+                    (Station.ActiveStation.ActiveTask.Parent as RsIrc5Controller)?.ControllerConnection
                     .RobConnection as RobControllerConnection;
                 if (robControllerConnection != null)
                 {

@@ -931,19 +931,19 @@ namespace RS_3DP
 
 			if (jointType == JointType.Linear)
 			{
-				data.StartOffset = Convert.ToDouble(numExtAxOffset.Value);
-				data.MinMovement = Convert.ToDouble(numMinMovement.Value);
+				data.StartOffset = numExtAxOffset.Value;
+				data.MinMovement = numMinMovement.Value;
 			}
 
 			else if (jointType == JointType.Rotational)
 			{
-				data.StartOffset = Convert.ToDouble(numExtAxOffsetRot.Value);
-				data.MinMovement = Convert.ToDouble(numMinRotation.Value);
+				data.StartOffset = numExtAxOffsetRot.Value;
+				data.MinMovement = numMinRotation.Value;
 			}
 			else if (data.MechUnit.Mechanism.Name.StartsWith("IRBP_A", StringComparison.Ordinal))
 			{
-				data.StartOffset = Convert.ToDouble(numExtAxOffsetRot.Value);
-				data.MinMovement = Convert.ToDouble(numMinRotation.Value);
+				data.StartOffset = numExtAxOffsetRot.Value;
+				data.MinMovement = numMinRotation.Value;
 			}
 
 			if (rdbFixed.Checked == true)
@@ -964,9 +964,9 @@ namespace RS_3DP
 			}
 
 			data.CalculationType = s_CalculationType;
-			data.MinOffset = Convert.ToDouble(numExAxOffsetMin.Value);
-			data.StartInterpolate = Convert.ToDouble(numStartInterpolate.Value);
-			data.EndInterpolate = Convert.ToDouble(numEndInterpolate.Value);
+			data.MinOffset = numExAxOffsetMin.Value;
+			data.StartInterpolate = numStartInterpolate.Value;
+			data.EndInterpolate = numEndInterpolate.Value;
 			data.SmoothInterpolation = true;
 
 

@@ -80,11 +80,11 @@ namespace RS_3DP
             };
             numDynamicFactor.ValueChanged += delegate
             {
-                ExternalAxisTools.ExtruderData.FlowFactor = (double)numDynamicFactor.Value;
+                ExternalAxisTools.ExtruderData.FlowFactor = numDynamicFactor.Value;
             };
             numDynamicFactorBWD.ValueChanged += delegate
             {
-                ExternalAxisTools.ExtruderData.FlowFactorBWD = (double)numDynamicFactorBWD.Value;
+                ExternalAxisTools.ExtruderData.FlowFactorBWD = numDynamicFactorBWD.Value;
             };
             rdbFixed.Checked = true;
             base.Caption = "Extruder Axis";

@@ -168,7 +168,7 @@ namespace RS_3DP
                     Main3DP.Filtered3DPdData = ImportTools.LayerLength(Main3DP.Filtered3DPdData);
                     Main3DP.Filtered3DPdData = ReachabilityCheckPoints(Main3DP.Filtered3DPdData, LayerInterval, CheckPointsTotal, CheckPointsMaxDistance);
                 }
-                ((RS_3DP.Window3DP as ABB.Robotics.RobotStudio.Environment.Window)?.Control as Main3DP)?.FilterCalculations(false, true);
+                (RS_3DP.Window3DP?.Control as Main3DP)?.FilterCalculations(false, true);
                 ImportTools.ClearTempTube();
 
                 //create targets and move instructions for all check points
@@ -269,8 +269,8 @@ namespace RS_3DP
                     ExternalAxisTools.ExternalAxesList.Add(Data3DPexternalAxis.Clone(backup_ExternalAxesList[i]));
                 }
                 ExternalAxisTools.ExternalAxesMoveHome();
-                ((RS_3DP.Window3DP as ABB.Robotics.RobotStudio.Environment.Window)?.Control as Main3DP)?.PreviewTube(false, false, false);
-                ((RS_3DP.Window3DP as ABB.Robotics.RobotStudio.Environment.Window)?.Control as Main3DP)?.FilterCalculations(true, true);
+                (RS_3DP.Window3DP?.Control as Main3DP)?.PreviewTube(false, false, false);
+                (RS_3DP.Window3DP?.Control as Main3DP)?.FilterCalculations(true, true);
 
                 backup_ExternalAxesList = null;
                 checkTargets = null;
