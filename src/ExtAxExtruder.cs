@@ -162,7 +162,7 @@ namespace RS_3DP
             }
             RsMechanicalUnit mechUnit = ExternalAxisTools.ExternalJointsList[cmbExtAxJoints.SelectedIndex].MechUnit;
             int jointNr = ExternalAxisTools.ExternalJointsList[cmbExtAxJoints.SelectedIndex].JointNumber;
-            if (ExternalAxisTools.GetJointType(mechUnit, jointNr) != 0 || (numRotationRatio.Value == 0.0 && !rdbDynamic.Checked))
+            if (ExternalAxisTools.GetJointType(mechUnit, jointNr) != JointType.Rotational || (numRotationRatio.Value == 0.0 && !rdbDynamic.Checked))
             {
                 ExternalAxisTools.ExtruderData.Clear();
                 (RS_3DP.Window3DP?.Control as Main3DP)?.RefreshExtAxList(ExternalAxisTools.ExternalAxesList, ExternalAxisTools.ExtruderData, ExternalAxisTools.AlignedNozzleData, ExternalAxisTools.AlignedTargetsData);
