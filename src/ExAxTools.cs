@@ -167,13 +167,13 @@ namespace RS_3DP
                 return rsmuActMech;
             }
 
-            foreach (RsMechanicalUnit som in controller?.MechanicalUnits)
+            foreach (RsMechanicalUnit rsmuMechUnit in controller?.MechanicalUnits)
             {
                 if (cmbMechUnit.SelectedItem != null)
                 {
-                    if (som.Name == cmbMechUnit.SelectedItem.ToString())
+                    if (rsmuMechUnit.Name == cmbMechUnit.SelectedItem.ToString())
                     {
-                        rsmuActMech = som;
+                        rsmuActMech = rsmuMechUnit;
                     }
                 }
             }
@@ -194,22 +194,22 @@ namespace RS_3DP
                     return;
                 }
 
-                foreach (RsMechanicalUnit som in controller?.MechanicalUnits)
+                foreach (RsMechanicalUnit rsmuMechUnit in controller?.MechanicalUnits)
                 {
-                    if (som.MechanicalUnitType != MechanicalUnitType.Tool && som.MechanicalUnitType != MechanicalUnitType.Undefined)
+                    if (rsmuMechUnit.MechanicalUnitType != MechanicalUnitType.Tool && rsmuMechUnit.MechanicalUnitType != MechanicalUnitType.Undefined)
                     {
-                        JointType[] jointTypes = som?.Mechanism.GetJointTypes();
-                        double[] values = som.Mechanism.GetJointValues();
+                        JointType[] jointTypes = rsmuMechUnit?.Mechanism.GetJointTypes();
+                        double[] values = rsmuMechUnit.Mechanism.GetJointValues();
                         for (int i = 0; i < jointTypes.Length; i++)
                         {
                             if (jointTypes[i] == JointType.Rotational || 
-                                !ExtAxCoordinated.BaseFrameMovedbyMech(som)
+                                !ExtAxCoordinated.BaseFrameMovedbyMech(rsmuMechUnit)
                                )
                             {
                                 values[i] = 0;
                             }
                         }
-                        som.Mechanism.SetJointValues(values, true);
+                        rsmuMechUnit.Mechanism.SetJointValues(values, true);
                     }
                 }
             }
