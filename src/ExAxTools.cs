@@ -46,7 +46,7 @@ namespace RS_3DP
             try
             {
                 RsIrc5Controller controller = 
-                    ((RsTask)Station.ActiveStation.ActiveTask).Parent as RsIrc5Controller;
+                    Station.ActiveStation.ActiveTask.Parent as RsIrc5Controller;
                 if (controller == null)
                 {
                     return listExternalJoints;
@@ -60,7 +60,7 @@ namespace RS_3DP
 
                 foreach (RsMechanicalUnit rsmuMechUnit in controller.MechanicalUnits)
                 {
-                    Transform transBaseFraneMus = rsmuMechUnit.BaseFrame;
+                    Transform transBaseFrameMus = rsmuMechUnit.BaseFrame;
                     if (rsmuMechUnit.MechanicalUnitType == MechanicalUnitType.Positioner ||
                         (rsmuMechUnit.MechanicalUnitType == MechanicalUnitType.Robot && !Extruder)
                         )
@@ -74,10 +74,10 @@ namespace RS_3DP
                                 ExtJoint.MechUnit = rsmuMechUnit;
                                 ExtJoint.JointNumber = i;
 
-                                if ((!Extruder && (transBaseFraneMus.X != 0 || transBaseFraneMus.Y != 0 || transBaseFraneMus.Z != 0)) || 
+                                if ((!Extruder && (transBaseFrameMus.X != 0 || transBaseFrameMus.Y != 0 || transBaseFrameMus.Z != 0)) || 
                                     (!Extruder && (GetJointType(rsmuMechUnit, i) == JointType.Linear)) ||
                                     (!Extruder && (rsmuMechUnit.MechanicalUnitType == MechanicalUnitType.Robot)) ||
-                                    (Extruder && (transBaseFraneMus.X == 0 && transBaseFraneMus.Y == 0 && transBaseFraneMus.Z == 0) && GetJointType(rsmuMechUnit, i) == JointType.Rotational))
+                                    (Extruder && (transBaseFrameMus.X == 0 && transBaseFrameMus.Y == 0 && transBaseFrameMus.Z == 0) && GetJointType(rsmuMechUnit, i) == JointType.Rotational))
                                 {
                                     if (GetJointType(rsmuMechUnit, i) != JointType.Undefined)
                                     {
@@ -119,7 +119,7 @@ namespace RS_3DP
             try
             {
                 RsIrc5Controller controller =
-                    ((RsTask)((Station)Project.ActiveProject).ActiveTask).Parent as RsIrc5Controller;
+                    ((Station)Project.ActiveProject).ActiveTask.Parent as RsIrc5Controller;
                 if (controller == null)
                 {
                     return numJoints;
@@ -160,20 +160,20 @@ namespace RS_3DP
         /// <returns>Mechanical unit</returns>
         public static RsMechanicalUnit DefineActMech(ComboBox cmbMechUnit)
         {
-            RsIrc5Controller controller = ((RsTask)Station.ActiveStation.ActiveTask).Parent as RsIrc5Controller;
+            RsIrc5Controller controller = Station.ActiveStation.ActiveTask.Parent as RsIrc5Controller;
             RsMechanicalUnit rsmuActMech = null;
             if (controller == null)
             {
                 return rsmuActMech;
             }
 
-            foreach (RsMechanicalUnit som in controller?.MechanicalUnits)
+            foreach (RsMechanicalUnit rsmuMechUnit in controller?.MechanicalUnits)
             {
                 if (cmbMechUnit.SelectedItem != null)
                 {
-                    if (som.Name == cmbMechUnit.SelectedItem.ToString())
+                    if (rsmuMechUnit.Name == cmbMechUnit.SelectedItem.ToString())
                     {
-                        rsmuActMech = som;
+                        rsmuActMech = rsmuMechUnit;
                     }
                 }
             }
@@ -188,28 +188,28 @@ namespace RS_3DP
         {
             try
             {
-                RsIrc5Controller controller = ((RsTask)((Station)(object)Project.ActiveProject).ActiveTask).Parent as RsIrc5Controller;
+                RsIrc5Controller controller = ((Station)Project.ActiveProject).ActiveTask.Parent as RsIrc5Controller;
                 if (controller == null)
                 {
                     return;
                 }
 
-                foreach (RsMechanicalUnit som in controller?.MechanicalUnits)
+                foreach (RsMechanicalUnit rsmuMechUnit in controller?.MechanicalUnits)
                 {
-                    if (som.MechanicalUnitType != MechanicalUnitType.Tool && som.MechanicalUnitType != MechanicalUnitType.Undefined)
+                    if (rsmuMechUnit.MechanicalUnitType != MechanicalUnitType.Tool && rsmuMechUnit.MechanicalUnitType != MechanicalUnitType.Undefined)
                     {
-                        JointType[] jointTypes = som?.Mechanism.GetJointTypes();
-                        double[] values = som.Mechanism.GetJointValues();
+                        JointType[] jointTypes = rsmuMechUnit?.Mechanism.GetJointTypes();
+                        double[] values = rsmuMechUnit.Mechanism.GetJointValues();
                         for (int i = 0; i < jointTypes.Length; i++)
                         {
                             if (jointTypes[i] == JointType.Rotational || 
-                                !ExtAxCoordinated.BaseFrameMovedbyMech(som)
+                                !ExtAxCoordinated.BaseFrameMovedbyMech(rsmuMechUnit)
                                )
                             {
                                 values[i] = 0;
                             }
                         }
-                        som.Mechanism.SetJointValues(values, true);
+                        rsmuMechUnit.Mechanism.SetJointValues(values, true);
                     }
                 }
             }
@@ -488,7 +488,7 @@ namespace RS_3DP
             {
                 if (AlignedNozzleData.Aligned)
                 {
-                    listExportRet = RotateNozzleCoordWobbj(listExportRet, AlignedNozzleData);
+                    listExportRet = RotateNozzleCoordWobj(listExportRet, AlignedNozzleData);
                 }
 
                 listExportRet = ApplyNozzleAngle(listExportRet, AlignedNozzleData);
@@ -664,8 +664,8 @@ namespace RS_3DP
                             else
                             {
                                 dataExtruderRotationOut.E_valuePerMeter = 0.0;
-                                dataExtruderRotationOut.FlowFactor = (double)0.0;
-                                dataExtruderRotationOut.FlowFactorBWD = (double)0.0;
+                                dataExtruderRotationOut.FlowFactor = 0.0;
+                                dataExtruderRotationOut.FlowFactorBWD = 0.0;
                                 return;
                             }
 
@@ -691,14 +691,14 @@ namespace RS_3DP
             double dblDistToolMoved = 0.0;
             Vector3 vectorPoint_old = new Vector3(actPoint.X, actPoint.Y, actPoint.Z);
             bool bExtrudingMoves = false;
-            double dblDistToolMoveTota = 0.0;
+            double dblDistToolMoveTotal = 0.0;
             bool bFirstPrintMovePerLayer = true;
             bool bZeroExtruderNextLayer = false;
             int intBwdStart = 1; //Assume layer at 0 is forward extrude
-            double dblDistToolMoveLenght = 0.0;
+            double dblDistToolMoveLength = 0.0;
 
             dblDistToolMoved = 0.0;
-            dblDistToolMoveLenght = 0.0;
+            dblDistToolMoveLength = 0.0;
 
 
             for (int j = 0; j < exportList.Count; j++)
@@ -713,7 +713,7 @@ namespace RS_3DP
                 {
                     bExtrudingMoves = true;
                     bFirstPrintMovePerLayer = true;
-                    dblDistToolMoveTota = 0.0;
+                    dblDistToolMoveTotal = 0.0;
                 }
                 else
                 {
@@ -738,31 +738,31 @@ namespace RS_3DP
                         {
                             if (actPoint.ExtrusionLength >= prevPoint.ExtrusionLength)
                             {
-                                dblDistToolMoveLenght = actPoint.ExtrusionLength - prevPoint.ExtrusionLength;
+                                dblDistToolMoveLength = actPoint.ExtrusionLength - prevPoint.ExtrusionLength;
                                 if (!actPoint.BwdExtruder)
                                 {
-                                    dblDistToolMoveTota = dblDistToolMoveLenght * dataExtruderRotation.FlowFactor;
+                                    dblDistToolMoveTotal = dblDistToolMoveLength * dataExtruderRotation.FlowFactor;
                                 }
                                 else
                                 {
-                                    dblDistToolMoveTota = dblDistToolMoveLenght * dataExtruderRotation.FlowFactorBWD;
+                                    dblDistToolMoveTotal = dblDistToolMoveLength * dataExtruderRotation.FlowFactorBWD;
                                 }
                             }
                             else
                             {
                                 if (!actPoint.BwdExtruder)
                                 {
-                                    dblDistToolMoveTota = (dataExtruderRotation.ExtruderRotation * 360 * (dblDistToolMoved / 1000));
+                                    dblDistToolMoveTotal = (dataExtruderRotation.ExtruderRotation * 360 * (dblDistToolMoved / 1000));
                                 }
                                 else
                                 {
-                                    dblDistToolMoveTota = (dataExtruderRotation.ExtruderRotationBWD * 360 * (dblDistToolMoved / 1000));
+                                    dblDistToolMoveTotal = (dataExtruderRotation.ExtruderRotationBWD * 360 * (dblDistToolMoved / 1000));
                                 }
                             }
                         }
                         else
                         {
-                            dblDistToolMoveTota = 0.0;
+                            dblDistToolMoveTotal = 0.0;
                         }
 
                         if (actPoint.Process == 2)
@@ -789,7 +789,7 @@ namespace RS_3DP
                     }
                     else
                     {
-                        dblDistToolMoveTota = 0.0;
+                        dblDistToolMoveTotal = 0.0;
                     }
                 }
 
@@ -797,11 +797,11 @@ namespace RS_3DP
                 vectorPoint_old = vectPoint;
                 if (!exportList[j].BwdExtruder)
                 {
-                    exportList[j].ExtruderPos = Math.Round(dblDistToolMoveTota, 3);
+                    exportList[j].ExtruderPos = Math.Round(dblDistToolMoveTotal, 3);
                 }
                 else
                 {
-                    exportList[j].ExtruderPos = Math.Round(-dblDistToolMoveTota, 3);
+                    exportList[j].ExtruderPos = Math.Round(-dblDistToolMoveTotal, 3);
                 }
             }
             return exportList;
@@ -834,23 +834,23 @@ namespace RS_3DP
                         Matrix4 matrix4 = Station.ActiveStation.ActiveTask.ActiveWorkObject.ObjectFrame.GlobalMatrix;
                         Vector3 pos = new Vector3(actPoint.X / 1000, actPoint.Y / 1000, actPoint.Z / 1000);
                         matrix4.Translation = pos;
-                        Vector3 blupos = new Vector3(nextPoint.X / 1000, nextPoint.Y / 1000, nextPoint.Z / 1000);
+                        Vector3 nextPos = new Vector3(nextPoint.X / 1000, nextPoint.Y / 1000, nextPoint.Z / 1000);
                         Vector3 rootpos = matrix4.Translation;
                         rootpos.z += 1;
                         if (actPoint.Process == 3 || nextPoint.Process == 3)
                         {
                             if (!Main3DP.PathTuneSettings.WipeFwd)
                             {
-                                matrix4 = Matrix4.FromTwoPointXZ(blupos, pos, rootpos);
+                                matrix4 = Matrix4.FromTwoPointXZ(nextPos, pos, rootpos);
                             }
                             else
                             {
-                                matrix4 = Matrix4.FromTwoPointXZ(pos, blupos, rootpos);
+                                matrix4 = Matrix4.FromTwoPointXZ(pos, nextPos, rootpos);
                             }
                         }
                         else
                         {
-                            matrix4 = Matrix4.FromTwoPointXZ(pos, blupos, rootpos);
+                            matrix4 = Matrix4.FromTwoPointXZ(pos, nextPos, rootpos);
                         }
                         vecOrient = matrix4.EulerZYX;
                     }
@@ -960,30 +960,30 @@ namespace RS_3DP
                         Matrix4 matrix4 = Station.ActiveStation.ActiveTask.ActiveWorkObject.ObjectFrame.GlobalMatrix;
                         Vector3 pos = new Vector3(actPoint.X / 1000, actPoint.Y / 1000, actPoint.Z / 1000);
                         matrix4.Translation = pos;
-                        Vector3 blupos = new Vector3(prevPoint.X / 1000, prevPoint.Y / 1000, prevPoint.Z / 1000);
+                        Vector3 prevPos = new Vector3(prevPoint.X / 1000, prevPoint.Y / 1000, prevPoint.Z / 1000);
                         Vector3 rootpos = matrix4.Translation;
                         rootpos.z += 1;
 
                         double dblAngleZglob = dblAngleZoldglob;
-                        if (pos.x != blupos.x || pos.y != blupos.y)
+                        if (pos.x != prevPos.x || pos.y != prevPos.y)
                         {
                             if (bPrinting || actPoint.Process > 1)
                             {
                                 if (actPoint.Process == 1 || nextPoint.Process == 1 || 
                                     (actPoint.Process == 3 && !Main3DP.PathTuneSettings.WipeFwd) || i == 0)
                                 {
-                                    matrix4 = Matrix4.FromTwoPointXY(pos, blupos, rootpos);
+                                    matrix4 = Matrix4.FromTwoPointXY(pos, prevPos, rootpos);
                                 }
                                 else
                                 {
-                                    matrix4 = Matrix4.FromTwoPointXY(blupos, pos, rootpos);
+                                    matrix4 = Matrix4.FromTwoPointXY(prevPos, pos, rootpos);
                                 }
                                 dblAngleZglob = ABB.Robotics.Math.Globals.RadToDeg(matrix4.EulerZYX.z);
                                 dblAngleZglob += ABB.Robotics.Math.Globals.RadToDeg(dataNozzleAlign.Angle);
 
                                 //Now calculate local alignment of angle
-                                Matrix4 baaa = ImportTools.PointCalc(new Vector3(actPoint.X,actPoint.Y,actPoint.Z),actPoint.RX, actPoint.RY, actPoint.RZ, actPoint.OrientVector);
-                                dblAngleZglob -= ABB.Robotics.Math.Globals.RadToDeg(baaa.EulerZYX.z);
+                                Matrix4 pointMatrix = ImportTools.PointCalc(new Vector3(actPoint.X,actPoint.Y,actPoint.Z),actPoint.RX, actPoint.RY, actPoint.RZ, actPoint.OrientVector);
+                                dblAngleZglob -= ABB.Robotics.Math.Globals.RadToDeg(pointMatrix.EulerZYX.z);
 
                                 int m = 1;
                                 dblAngleZglob = Math.Round(dblAngleZglob, 3);
@@ -1793,10 +1793,10 @@ namespace RS_3DP
                             double ax4 = extAxes[logAxes[i] - 7];
                             matrix4Pos.Rotate(matrix4Pos.Translation, rotationAxis, Globals.DegToRad(-ax4));
 
-                            Vector3 aaa = matrix4Pos.EulerZYX;
-                            tempData.RX = aaa.x;
-                            tempData.RY = aaa.y;
-                            tempData.RZ = aaa.z;
+                            Vector3 eulerAngles = matrix4Pos.EulerZYX;
+                            tempData.RX = eulerAngles.x;
+                            tempData.RY = eulerAngles.y;
+                            tempData.RZ = eulerAngles.z;
 
                             //Calculate nozzle orientation axis 
                             if (NozzleAxis.Valid && NozzleAxis.Aligned)
@@ -1910,7 +1910,7 @@ namespace RS_3DP
         /// <param name="list3DPdata">List of modified 3DP points</param>
         /// <param name="NozzleAxis">Struct with the nozzle data</param>
         /// <returns>list of modified 3DP points with modified nozzle joint angle</returns>
-        public static List<Data3DP> RotateNozzleCoordWobbj(List<Data3DP> list3DPdata, Data3DPNozzleAxis NozzleAxis)
+        public static List<Data3DP> RotateNozzleCoordWobj(List<Data3DP> list3DPdata, Data3DPNozzleAxis NozzleAxis)
         {
             List<Data3DP> list3DPpoints = new List<Data3DP>(list3DPdata);
             try
@@ -2009,7 +2009,7 @@ namespace RS_3DP
             try
             {
                 RobControllerConnection robControllerConnection = 
-                    (((RsTask)Station.ActiveStation.ActiveTask).Parent as RsIrc5Controller)?.ControllerConnection
+                    (Station.ActiveStation.ActiveTask.Parent as RsIrc5Controller)?.ControllerConnection
                     .RobConnection as RobControllerConnection;
                 if (robControllerConnection != null)
                 {

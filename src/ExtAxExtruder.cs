@@ -80,11 +80,11 @@ namespace RS_3DP
             };
             numDynamicFactor.ValueChanged += delegate
             {
-                ExternalAxisTools.ExtruderData.FlowFactor = (double)numDynamicFactor.Value;
+                ExternalAxisTools.ExtruderData.FlowFactor = numDynamicFactor.Value;
             };
             numDynamicFactorBWD.ValueChanged += delegate
             {
-                ExternalAxisTools.ExtruderData.FlowFactorBWD = (double)numDynamicFactorBWD.Value;
+                ExternalAxisTools.ExtruderData.FlowFactorBWD = numDynamicFactorBWD.Value;
             };
             rdbFixed.Checked = true;
             base.Caption = "Extruder Axis";
@@ -162,7 +162,7 @@ namespace RS_3DP
             }
             RsMechanicalUnit mechUnit = ExternalAxisTools.ExternalJointsList[cmbExtAxJoints.SelectedIndex].MechUnit;
             int jointNr = ExternalAxisTools.ExternalJointsList[cmbExtAxJoints.SelectedIndex].JointNumber;
-            if (ExternalAxisTools.GetJointType(mechUnit, jointNr) != 0 || (numRotationRatio.Value == 0.0 && !rdbDynamic.Checked))
+            if (ExternalAxisTools.GetJointType(mechUnit, jointNr) != JointType.Rotational || (numRotationRatio.Value == 0.0 && !rdbDynamic.Checked))
             {
                 ExternalAxisTools.ExtruderData.Clear();
                 (RS_3DP.Window3DP?.Control as Main3DP)?.RefreshExtAxList(ExternalAxisTools.ExternalAxesList, ExternalAxisTools.ExtruderData, ExternalAxisTools.AlignedNozzleData, ExternalAxisTools.AlignedTargetsData);
