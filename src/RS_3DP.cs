@@ -190,17 +190,14 @@ namespace RS_3DP
             UIEnvironment.RibbonTabs[Rt3DP.Id].Groups.Add(rgGCode);
             // Add button for loading G-code file
             CommandBarButton btnLoadFile = new CommandBarButton("LoadFile", "Open");
+            btnLoadFile.HelpText = "Select G-code file for importing into the 3DP PowerPac.";
+            btnLoadFile.Image = Properties.Resources.Open;
+            rgGCode.Controls.Add(btnLoadFile);
+            btnLoadFile.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = btnLoadFile;
-                withBlock.HelpText = "Select G-code file for importing into the 3DP PowerPac.";
-                withBlock.Image = Properties.Resources.Open;
-                rgGCode.Controls.Add(withBlock);
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnLoadFile_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station;
+            };
+            btnLoadFile.ExecuteCommand += new ExecuteCommandEventHandler(BtnLoadFile_ExecuteCommand);
 
             ToolControlManager.RegisterToolCommand(btnLoadFile.Id, ToolControlManager.FindToolHost("ElementBrowser"));
 
@@ -211,236 +208,185 @@ namespace RS_3DP
             CommandBarSeparator sep3DP = new CommandBarSeparator();
             // Save/Load Settings Gallery
             CommandBarGalleryPopup gpSettingsTool = new CommandBarGalleryPopup("Save/Load Settings");
-            {
-                var withBlock = gpSettingsTool;
-                withBlock.HelpText = "Save current 3DP settings to file, or load a saved 3DP settings file.";
-                withBlock.GalleryTextPosition = GalleryTextPosition.Right;
-                withBlock.Image = Resources.LoadSaveSettings;
-                withBlock.NumberOfColumns = 1;
-                rg3DPsettings.Controls.Add(withBlock);
-            }
+            gpSettingsTool.HelpText = "Save current 3DP settings to file, or load a saved 3DP settings file.";
+            gpSettingsTool.GalleryTextPosition = GalleryTextPosition.Right;
+            gpSettingsTool.Image = Resources.LoadSaveSettings;
+            gpSettingsTool.NumberOfColumns = 1;
+            rg3DPsettings.Controls.Add(gpSettingsTool);
             // Save 3DP settings button
             CommandBarButton saveSettings = new CommandBarButton("SaveSettings", "Save");
+            saveSettings.HelpText = "Save 3DP Settings";
+            saveSettings.Image = Resources.SaveSettings;
+            gpSettingsTool.GalleryControls.Add(saveSettings);
+            saveSettings.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = saveSettings;
-                withBlock.HelpText = "Save 3DP Settings";
-                withBlock.Image = Resources.SaveSettings;
-                gpSettingsTool.GalleryControls.Add(withBlock);
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnSaveSettings_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
+            };
+            saveSettings.ExecuteCommand += new ExecuteCommandEventHandler(BtnSaveSettings_ExecuteCommand);
             // Load 3DP settings button
             CommandBarButton loadSettings = new CommandBarButton("LoadSettings", "Load");
+            loadSettings.HelpText = "Load 3DP Settings";
+            loadSettings.Image = Resources.LoadSettings;
+            gpSettingsTool.GalleryControls.Add(loadSettings);
+            loadSettings.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = loadSettings;
-                withBlock.HelpText = "Load 3DP Settings";
-                withBlock.Image = Resources.LoadSettings;
-                gpSettingsTool.GalleryControls.Add(withBlock);
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnLoadSettings_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
+            };
+            loadSettings.ExecuteCommand += new ExecuteCommandEventHandler(BtnLoadSettings_ExecuteCommand);
             rg3DPsettings.Controls.Add(sep3DP);
 
             // Path Tune button
             CommandBarButton modify = new CommandBarButton("Filter", "Path Tune");
+            modify.HelpText = "Opens the Tune window for optimizing the printing path.";
+            modify.Image = Properties.Resources.PathTune;
+            rg3DPsettings.Controls.Add(modify);
+            modify.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = modify;
-                withBlock.HelpText = "Opens the Tune window for optimizing the printing path.";
-                withBlock.Image = Properties.Resources.PathTune;
-                rg3DPsettings.Controls.Add(withBlock);
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnModify_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
+            };
+            modify.ExecuteCommand += new ExecuteCommandEventHandler(BtnModify_ExecuteCommand);
             ToolControlManager.RegisterToolCommand(modify.Id, ToolControlManager.FindToolHost("ElementBrowser"));
 
             // Targets Orientation button
             CommandBarButton rotate = new CommandBarButton("Rotate", "Targets Orientation");
+            rotate.HelpText = "Set the target's orientation.";
+            rotate.Image = Properties.Resources.Orientation;
+            rg3DPsettings.Controls.Add(rotate);
+            rotate.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = rotate;
-                withBlock.HelpText = "Set the target's orientation.";
-                withBlock.Image = Properties.Resources.Orientation;
-                rg3DPsettings.Controls.Add(withBlock);
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnRotate_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
+            };
+            rotate.ExecuteCommand += new ExecuteCommandEventHandler(BtnRotate_ExecuteCommand);
             ToolControlManager.RegisterToolCommand(rotate.Id, ToolControlManager.FindToolHost("ElementBrowser"));
 
             // Input process settings button
             CommandBarGalleryPopup gpProcessSettings = new CommandBarGalleryPopup("Process");
-            {
-                var withBlock = gpProcessSettings;
-                withBlock.HelpText = "Process Settings";
-                withBlock.GalleryTextPosition = GalleryTextPosition.Right;
-                withBlock.Image = Resources.ProcessSettings;
-                withBlock.NumberOfColumns = 1;
-                rg3DPsettings.Controls.Add(withBlock);
-            }
+            gpProcessSettings.HelpText = "Process Settings";
+            gpProcessSettings.GalleryTextPosition = GalleryTextPosition.Right;
+            gpProcessSettings.Image = Resources.ProcessSettings;
+            gpProcessSettings.NumberOfColumns = 1;
+            rg3DPsettings.Controls.Add(gpProcessSettings);
             CommandBarButton processSettings = new CommandBarButton("ProcessSettings", "Process");
+            processSettings.HelpText = "Select process and define parameters.";
+            processSettings.Image = Resources.ProcessSettings;
+            gpProcessSettings.GalleryControls.Add(processSettings);
+            gpProcessSettings.ClickButton = processSettings;
+            processSettings.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = processSettings;
-                withBlock.HelpText = "Select process and define parameters.";
-                withBlock.Image = Resources.ProcessSettings;
-                gpProcessSettings.GalleryControls.Add(withBlock);
-                gpProcessSettings.ClickButton = withBlock;
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnProcessSettings_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
+            };
+            processSettings.ExecuteCommand += new ExecuteCommandEventHandler(BtnProcessSettings_ExecuteCommand);
             ToolControlManager.RegisterToolCommand(processSettings.Id, ToolControlManager.FindToolHost("ElementBrowser"));
             // Extruder Heat Settings button
             var extruderHeatSettings = new CommandBarButton("ExtruderHeat", "Extruder Heat Settings");
+            extruderHeatSettings.HelpText = "Define extruder heat zones settings.";
+            extruderHeatSettings.Image = Properties.Resources.ExtruderHeat_2;
+            gpProcessSettings.GalleryControls.Add(extruderHeatSettings);
+            extruderHeatSettings.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = extruderHeatSettings;
-                withBlock.HelpText = "Define extruder heat zones settings.";
-                withBlock.Image = Properties.Resources.ExtruderHeat_2;
-                gpProcessSettings.GalleryControls.Add(withBlock);
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station && EnableSettingButtons && option3DPextrudeHeat;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnExtruderHeatSettings_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station && EnableSettingButtons && option3DPextrudeHeat;
+            };
+            extruderHeatSettings.ExecuteCommand += new ExecuteCommandEventHandler(BtnExtruderHeatSettings_ExecuteCommand);
             ToolControlManager.RegisterToolCommand(extruderHeatSettings.Id, ToolControlManager.FindToolHost("ElementBrowser"));
 
             // Input fan control data button
             var fanSpeedSettings = new CommandBarButton("FanSpeed", "Fans Layer Setpoints");
+            fanSpeedSettings.HelpText = "Add layer setpoints for cooling fans.";
+            fanSpeedSettings.Image = Properties.Resources.fan_green_32;
+            gpProcessSettings.GalleryControls.Add(fanSpeedSettings);
+            fanSpeedSettings.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = fanSpeedSettings;
-                withBlock.HelpText = "Add layer setpoints for cooling fans.";
-                withBlock.Image = Properties.Resources.fan_green_32;
-                gpProcessSettings.GalleryControls.Add(withBlock);
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station && EnableSettingButtons && optionFanControl;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnFanSpeedSettings_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station && EnableSettingButtons && optionFanControl;
+            };
+            fanSpeedSettings.ExecuteCommand += new ExecuteCommandEventHandler(BtnFanSpeedSettings_ExecuteCommand);
             ToolControlManager.RegisterToolCommand(fanSpeedSettings.Id, ToolControlManager.FindToolHost("ElementBrowser"));
 
             // Input print bed heat settings button
             var printBedSettings = new CommandBarButton("PrintBedHeat", "Print Bed Layer Setpoints");
+            printBedSettings.HelpText = "Add layer setpoints for print bed heat zones.";
+            printBedSettings.Image = Properties.Resources.PrintBedHeat_2;
+            gpProcessSettings.GalleryControls.Add(printBedSettings);
+            printBedSettings.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = printBedSettings;
-                withBlock.HelpText = "Add layer setpoints for print bed heat zones.";
-                withBlock.Image = Properties.Resources.PrintBedHeat_2;
-                gpProcessSettings.GalleryControls.Add(withBlock);
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station && EnableSettingButtons && optionPrintBedControl;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnPrintBedSettings_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station && EnableSettingButtons && optionPrintBedControl;
+            };
+            printBedSettings.ExecuteCommand += new ExecuteCommandEventHandler(BtnPrintBedSettings_ExecuteCommand);
             ToolControlManager.RegisterToolCommand(printBedSettings.Id, ToolControlManager.FindToolHost("ElementBrowser"));
 
             // Print bed calibration path button
             var calibPath = new CommandBarButton("CalibPath", "Print Bed Calibration Path");
+            calibPath.HelpText = "Create the measure path for the print bed calibration.";
+            calibPath.Image = Properties.Resources.Calibrate_create_measure_path;
+            gpProcessSettings.GalleryControls.Add(calibPath);
+            calibPath.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = calibPath;
-                withBlock.HelpText = "Create the measure path for the print bed calibration.";
-                withBlock.Image = Properties.Resources.Calibrate_create_measure_path;
-                gpProcessSettings.GalleryControls.Add(withBlock);
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnCalibPath_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
+            };
+            calibPath.ExecuteCommand += new ExecuteCommandEventHandler(BtnCalibPath_ExecuteCommand);
             ToolControlManager.RegisterToolCommand(calibPath.Id, ToolControlManager.FindToolHost("ElementBrowser"));
 
             // Print bed calibration button
             var calibPrint = new CommandBarButton("CalibPrint", "Print Bed Calibration");
+            calibPrint.HelpText = "Compensate the print path with the measured print bed calibration.";
+            calibPrint.Image = Properties.Resources.Calibrate_print_path_1;
+            gpProcessSettings.GalleryControls.Add(calibPrint);
+            calibPrint.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = calibPrint;
-                withBlock.HelpText = "Compensate the print path with the measured print bed calibration.";
-                withBlock.Image = Properties.Resources.Calibrate_print_path_1;
-                gpProcessSettings.GalleryControls.Add(withBlock);
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnCalib_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
+            };
+            calibPrint.ExecuteCommand += new ExecuteCommandEventHandler(BtnCalib_ExecuteCommand);
             ToolControlManager.RegisterToolCommand(calibPrint.Id, ToolControlManager.FindToolHost("ElementBrowser"));
 
             // External Axes gallery ----------------------------------------
             CommandBarGalleryPopup gpExtAx = new CommandBarGalleryPopup("External Axes");
-            {
-                var withBlock = gpExtAx;
-                withBlock.HelpText = "Select external axes options.";
-                withBlock.GalleryTextPosition = GalleryTextPosition.Right;
-                withBlock.Image = Resources.ExternalAxes;
-                withBlock.NumberOfColumns = 1;
-                rg3DPsettings.Controls.Add(withBlock);
-            }
+            gpExtAx.HelpText = "Select external axes options.";
+            gpExtAx.GalleryTextPosition = GalleryTextPosition.Right;
+            gpExtAx.Image = Resources.ExternalAxes;
+            gpExtAx.NumberOfColumns = 1;
+            rg3DPsettings.Controls.Add(gpExtAx);
             // Coordinated external Axes button
             CommandBarButton extAxTools = new CommandBarButton("ExtAxTools", "Coordinated Axes");
+            extAxTools.HelpText = "Set interpolation parameters for coordinated external axes.";
+            extAxTools.Image = Resources.CoordinatedAxis;
+            gpExtAx.GalleryControls.Add(extAxTools);
+            extAxTools.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = extAxTools;
-                withBlock.HelpText = "Set interpolation parameters for coordinated external axes.";
-                withBlock.Image = Resources.CoordinatedAxis;
-                gpExtAx.GalleryControls.Add(withBlock);
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnExtAxTools_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
+            };
+            extAxTools.ExecuteCommand += new ExecuteCommandEventHandler(BtnExtAxTools_ExecuteCommand);
             ToolControlManager.RegisterToolCommand(extAxTools.Id, ToolControlManager.FindToolHost("ElementBrowser"));
             // Extruder screw tool button
             CommandBarButton extAxExtruderTools = new CommandBarButton("ExtruderTools", "Extruder Axis");
+            extAxExtruderTools.HelpText = "Set extruder screw parameters.";
+            extAxExtruderTools.Image = Resources.ExtruderAxis;
+            gpExtAx.GalleryControls.Add(extAxExtruderTools);
+            extAxExtruderTools.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = extAxExtruderTools;
-                withBlock.HelpText = "Set extruder screw parameters.";
-                withBlock.Image = Resources.ExtruderAxis;
-                gpExtAx.GalleryControls.Add(withBlock);
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnExtAxExtruderTools_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
+            };
+            extAxExtruderTools.ExecuteCommand += new ExecuteCommandEventHandler(BtnExtAxExtruderTools_ExecuteCommand);
             ToolControlManager.RegisterToolCommand(extAxExtruderTools.Id, ToolControlManager.FindToolHost("ElementBrowser"));
             // Aligned nozzle axis tool button
             CommandBarButton alignedNozzle = new CommandBarButton("AlignedNozzle", "Aligned Nozzle Axis");
+            alignedNozzle.HelpText = "Align the nozzle in direction of the printing path.";
+            alignedNozzle.Image = Resources.AlignedNozzle;
+            gpExtAx.GalleryControls.Add(alignedNozzle);
+            alignedNozzle.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = alignedNozzle;
-                withBlock.HelpText = "Align the nozzle in direction of the printing path.";
-                withBlock.Image = Resources.AlignedNozzle;
-                gpExtAx.GalleryControls.Add(withBlock);
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnAlignedNozzle_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
+            };
+            alignedNozzle.ExecuteCommand += new ExecuteCommandEventHandler(BtnAlignedNozzle_ExecuteCommand);
             ToolControlManager.RegisterToolCommand(alignedNozzle.Id, ToolControlManager.FindToolHost("ElementBrowser"));
             // Gcode file conversion tool
             CommandBarButton extAxGcode = new CommandBarButton("ExtAxGcode", "From G-code");
+            extAxGcode.HelpText = "Read external axes values from G-code.";
+            extAxGcode.Image = Resources.ExtAxFromGcode;
+            gpExtAx.GalleryControls.Add(extAxGcode);
+            extAxGcode.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = extAxGcode;
-                withBlock.HelpText = "Read external axes values from G-code.";
-                withBlock.Image = Resources.ExtAxFromGcode;
-                gpExtAx.GalleryControls.Add(withBlock);
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnExtAxFromGcode_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
+            };
+            extAxGcode.ExecuteCommand += new ExecuteCommandEventHandler(BtnExtAxFromGcode_ExecuteCommand);
             ToolControlManager.RegisterToolCommand(extAxGcode.Id, ToolControlManager.FindToolHost("ElementBrowser"));
 
             // "Reach" ribbon ---------------------------------------------
@@ -448,31 +394,25 @@ namespace RS_3DP
             UIEnvironment.RibbonTabs[Rt3DP.Id].Groups.Add(rgReach);
             // Check Reach Button
             CommandBarButton btnReachability = new CommandBarButton("Reachability", "Check Reach");
+            btnReachability.HelpText = "Verify that the print area is inside reach for the robot.";
+            btnReachability.Image = Properties.Resources.Reach;
+            rgReach.Controls.Add(btnReachability);
+            btnReachability.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = btnReachability;
-                withBlock.HelpText = "Verify that the print area is inside reach for the robot.";
-                withBlock.Image = Properties.Resources.Reach;
-                rgReach.Controls.Add(withBlock);
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnReachability_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
+            };
+            btnReachability.ExecuteCommand += new ExecuteCommandEventHandler(BtnReachability_ExecuteCommand);
             ToolControlManager.RegisterToolCommand(btnReachability.Id, ToolControlManager.FindToolHost("ElementBrowser"));
             // Check Reach Points Button
             CommandBarButton btnReachCheckPoints = new CommandBarButton("ReachCheckPoints", "Check Reach Points");
+            btnReachCheckPoints.HelpText = "Verify that the points of the print path are inside reach for the robot.";
+            btnReachCheckPoints.Image = Properties.Resources.ReachPoints;
+            rgReach.Controls.Add(btnReachCheckPoints);
+            btnReachCheckPoints.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = btnReachCheckPoints;
-                withBlock.HelpText = "Verify that the points of the print path are inside reach for the robot.";
-                withBlock.Image = Properties.Resources.ReachPoints;
-                rgReach.Controls.Add(withBlock);
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnReachCheckPoints_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
+            };
+            btnReachCheckPoints.ExecuteCommand += new ExecuteCommandEventHandler(BtnReachCheckPoints_ExecuteCommand);
             ToolControlManager.RegisterToolCommand(btnReachCheckPoints.Id, ToolControlManager.FindToolHost("ElementBrowser"));
 
             // "Export" ribbon ---------------------------------------------
@@ -480,86 +420,68 @@ namespace RS_3DP
             UIEnvironment.RibbonTabs[Rt3DP.Id].Groups.Add(rgExport);
             // Export Button
             CommandBarButton btnExport = new CommandBarButton("Export", "Export");
+            btnExport.HelpText = "Export Print Path to RAPID Print Program in Virtual Controller.";
+            btnExport.Image = Properties.Resources.Export;
+            rgExport.Controls.Add(btnExport);
+            btnExport.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = btnExport;
-                withBlock.HelpText = "Export Print Path to RAPID Print Program in Virtual Controller.";
-                withBlock.Image = Properties.Resources.Export;
-                rgExport.Controls.Add(withBlock);
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnExport_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station && EnableSettingButtons;
+            };
+            btnExport.ExecuteCommand += new ExecuteCommandEventHandler(BtnExport_ExecuteCommand);
             ToolControlManager.RegisterToolCommand(btnExport.Id, ToolControlManager.FindToolHost("ElementBrowser"));
             // Transfer Button
             CommandBarButton btnTransfer = new CommandBarButton("Transfer", "Transfer");
+            btnTransfer.HelpText = "Transfer Print Program from Virtual Controller to Robot Controller.";
+            btnTransfer.Image = Properties.Resources.transfer_one_way;
+            rgExport.Controls.Add(btnTransfer);
+            btnTransfer.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = btnTransfer;
-                withBlock.HelpText = "Transfer Print Program from Virtual Controller to Robot Controller.";
-                withBlock.Image = Properties.Resources.transfer_one_way;
-                rgExport.Controls.Add(withBlock);
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnTransfer_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station;
+            };
+            btnTransfer.ExecuteCommand += new ExecuteCommandEventHandler(BtnTransfer_ExecuteCommand);
             ToolControlManager.RegisterToolCommand(btnTransfer.Id, ToolControlManager.FindToolHost("ElementBrowser"));
 
             // Backup Gallery ---------------------------------------------
             CommandBarGalleryPopup gpBackup = new CommandBarGalleryPopup("Pack Program");
-            {
-                var withBlock = gpBackup;
-                withBlock.HelpText = "Pack/Unpack Print Program";
-                withBlock.GalleryTextPosition = GalleryTextPosition.Right;
-                withBlock.Image = Resources.PackProgram;
-                withBlock.NumberOfColumns = 1;
-                rgExport.Controls.Add(withBlock);
-            }
+            gpBackup.HelpText = "Pack/Unpack Print Program";
+            gpBackup.GalleryTextPosition = GalleryTextPosition.Right;
+            gpBackup.Image = Resources.PackProgram;
+            gpBackup.NumberOfColumns = 1;
+            rgExport.Controls.Add(gpBackup);
             // Backup Button
             CommandBarButton backup = new CommandBarButton("pack", "Pack Print Program");
+            backup.HelpText = "Pack Print Program to file.";
+            backup.Image = Resources.PackProgram;
+            gpBackup.GalleryControls.Add(backup);
+            gpBackup.ClickButton = backup;
+            backup.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = backup;
-                withBlock.HelpText = "Pack Print Program to file.";
-                withBlock.Image = Resources.PackProgram;
-                gpBackup.GalleryControls.Add(withBlock);
-                gpBackup.ClickButton = withBlock;
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnBackup_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station;
+            };
+            backup.ExecuteCommand += new ExecuteCommandEventHandler(BtnBackup_ExecuteCommand);
             ToolControlManager.RegisterToolCommand(backup.Id, ToolControlManager.FindToolHost("ElementBrowser"));
             // Restore Button
             CommandBarButton restore = new CommandBarButton("unpack", "Unpack Print File");
+            restore.HelpText = "Unpack Print Program from file.";
+            restore.Image = Resources.UnPackProgram;
+            gpBackup.GalleryControls.Add(restore);
+            restore.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = restore;
-                withBlock.HelpText = "Unpack Print Program from file.";
-                withBlock.Image = Resources.UnPackProgram;
-                gpBackup.GalleryControls.Add(withBlock);
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnRestore_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station;
+            };
+            restore.ExecuteCommand += new ExecuteCommandEventHandler(BtnRestore_ExecuteCommand);
             ToolControlManager.RegisterToolCommand(restore.Id, ToolControlManager.FindToolHost("ElementBrowser"));
 
             // Delete Button
             CommandBarButton btnDelete = new CommandBarButton("Delete", "Delete");
+            btnDelete.HelpText = "Delete Print Program in controller (Virtual Controller or Robot Controller).";
+            btnDelete.Image = Properties.Resources.EditDelete_Large;
+            rgExport.Controls.Add(btnDelete);
+            btnDelete.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = btnDelete;
-                withBlock.HelpText = "Delete Print Program in controller (Virtual Controller or Robot Controller).";
-                withBlock.Image = Properties.Resources.EditDelete_Large;
-                rgExport.Controls.Add(withBlock);
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnDelete_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station;
+            };
+            btnDelete.ExecuteCommand += new ExecuteCommandEventHandler(BtnDelete_ExecuteCommand);
             ToolControlManager.RegisterToolCommand(btnDelete.Id, ToolControlManager.FindToolHost("ElementBrowser"));
 
             // Add Active RAPID ribbon
@@ -574,11 +496,8 @@ namespace RS_3DP
             if (menuFrame is object)
             {
                 RibbonGroup rgGraphics = new RibbonGroup(Rt3DP.Id, "Graphics");
-                {
-                    var withBlock = rgGraphics;
-                    withBlock.SetControlLayout(menuFrame, RibbonControlLayout.Standard);
-                    withBlock.Controls.Add(menuFrame);
-                }
+                rgGraphics.SetControlLayout(menuFrame, RibbonControlLayout.Standard);
+                rgGraphics.Controls.Add(menuFrame);
 
                 UIEnvironment.RibbonTabs[Rt3DP.Id].Groups.Add(rgGraphics);
             }
@@ -589,17 +508,14 @@ namespace RS_3DP
 
             // Process Trace button
             CommandBarButton tubeTrace = new CommandBarButton("TubeTrace", "Process Trace");
+            tubeTrace.HelpText = "Displays the process extrusion.";
+            tubeTrace.Image = Resources.Trace;
+            rgSimulation.Controls.Add(tubeTrace);
+            tubeTrace.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = tubeTrace;
-                withBlock.HelpText = "Displays the process extrusion.";
-                withBlock.Image = Resources.Trace;
-                rgSimulation.Controls.Add(withBlock);
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnTubeTrace_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station;
+            };
+            tubeTrace.ExecuteCommand += new ExecuteCommandEventHandler(BtnTubeTrace_ExecuteCommand);
             ToolControlManager.RegisterToolCommand(tubeTrace.Id, ToolControlManager.FindToolHost("ElementBrowser"));
 
             rgSimulation.Controls.Add(sep3DP);
@@ -620,47 +536,35 @@ namespace RS_3DP
 
             // Documentation Gallery ---------------------------------------------
             CommandBarGalleryPopup gpHelp = new CommandBarGalleryPopup("Help", "3DP Help");
-            {
-                var withBlock = gpHelp;
-                withBlock.GalleryTextPosition = GalleryTextPosition.Right;
-                withBlock.Image = Resources.Help;
-                rgHelp.Controls.Add(withBlock);
-            }
+            gpHelp.GalleryTextPosition = GalleryTextPosition.Right;
+            gpHelp.Image = Resources.Help;
+            rgHelp.Controls.Add(gpHelp);
             // Application Manual
             CommandBarButton helpDoc = new CommandBarButton("helpDoc", "Application Manual");
+            gpHelp.GalleryControls.Add(helpDoc);
+            helpDoc.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = helpDoc;
-                gpHelp.GalleryControls.Add(withBlock);
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnHelpDoc_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station;
+            };
+            helpDoc.ExecuteCommand += new ExecuteCommandEventHandler(BtnHelpDoc_ExecuteCommand);
 
             // Release Notes
             CommandBarButton helpReleaseNotes = new CommandBarButton("helpReleaseNotes", "Release Notes");
+            gpHelp.GalleryControls.Add(helpReleaseNotes);
+            helpReleaseNotes.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = helpReleaseNotes;
-                gpHelp.GalleryControls.Add(withBlock);
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnHelpReleaseNotes_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station;
+            };
+            helpReleaseNotes.ExecuteCommand += new ExecuteCommandEventHandler(BtnHelpReleaseNotes_ExecuteCommand);
 
             // About 
             CommandBarButton about = new CommandBarButton("About", "About 3DP");
+            gpHelp.GalleryControls.Add(about);
+            about.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = about;
-                gpHelp.GalleryControls.Add(withBlock);
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnAbout_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station;
+            };
+            about.ExecuteCommand += new ExecuteCommandEventHandler(BtnAbout_ExecuteCommand);
 
 
             // "Exit" Ribbon ------------------------------------------------
@@ -668,17 +572,14 @@ namespace RS_3DP
             UIEnvironment.RibbonTabs[Rt3DP.Id].Groups.Add(rgExit);
             // Close 3DP Button
             CommandBarButton closeBtn = new CommandBarButton("Close", "Close 3DP");
+            closeBtn.HelpText = "Deactivate the 3DP Add-In.";
+            closeBtn.Image = Properties.Resources.Close;
+            rgExit.Controls.Add(closeBtn);
+            closeBtn.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
             {
-                var withBlock = closeBtn;
-                withBlock.HelpText = "Deactivate the 3DP Add-In.";
-                withBlock.Image = Properties.Resources.Close;
-                rgExit.Controls.Add(withBlock);
-                withBlock.UpdateCommandUI += delegate (object s, UpdateCommandUIEventArgs e)
-                {
-                    e.Enabled = Project.ActiveProject is Station;
-                };
-                withBlock.ExecuteCommand += new ExecuteCommandEventHandler(BtnClose_ExecuteCommand);
-            }
+                e.Enabled = Project.ActiveProject is Station;
+            };
+            closeBtn.ExecuteCommand += new ExecuteCommandEventHandler(BtnClose_ExecuteCommand);
         }
 
         private static void BtnRestore_ExecuteCommand(object sender, ExecuteCommandEventArgs e)
