@@ -86,7 +86,7 @@ namespace RS_3DP
                 withBlock.ExecuteCommand += new ExecuteCommandEventHandler(btn3DP_ExecuteCommand);
             }
 
-            Project.ActiveProjectChanged += new EventHandler(Project_ActiveProjectChanged1);
+            Project.ActiveProjectChanged += new EventHandler(Project_ActiveProjectChanged);
         }
 
         // this event handler is called whenever the button needs to be updated
@@ -148,7 +148,7 @@ namespace RS_3DP
             await ProcessTemplates.LoadProcessTemplates();
         }
 
-        private static void Project_ActiveProjectChanged1(object sender, EventArgs e)
+        private static void Project_ActiveProjectChanged(object sender, EventArgs e)
         {
 
             if (Project.ActiveProject != null)
