@@ -131,7 +131,7 @@ namespace RS_3DP
                 parameters);
         }
 
-        // What the licence-protected Execute3DP starts (not called here: the licence stays in force)
+        // Starts the add-in: the 3DP tab, the 3DP window, the simulator hooks, the process templates and the saved settings
         private static void Start3DP()
         {
             AddRibbonTab();
