@@ -35,7 +35,7 @@ namespace RS_3DP
         private Label label6;
         private Label lblZone;
         private Label label7;
-        private Label lblMtionMode;
+        private Label lblMotionMode;
         private Label label3;
         private Label lblActTool;
         private Label label4;
@@ -196,7 +196,7 @@ namespace RS_3DP
 
                     if (rdbToFile.Checked)
                     {
-                        bLoadExportList = await Load3DPexporList();
+                        bLoadExportList = await Load3DPexportList();
                     }
 
 
@@ -253,7 +253,7 @@ namespace RS_3DP
         }
 
         //Header info and pointer to the export file to update the Export_list
-        protected async Task<bool> Load3DPexporList()
+        protected async Task<bool> Load3DPexportList()
         {
             try
             {
@@ -300,8 +300,8 @@ namespace RS_3DP
             try
             {
 
-                RsIrc5Controller robotStudioStation = Station.ActiveStation.ActiveTask?.Parent as RsIrc5Controller;
-                if (robotStudioStation == null)
+                RsIrc5Controller controller = Station.ActiveStation.ActiveTask?.Parent as RsIrc5Controller;
+                if (controller == null)
                 {
                     return Version3DP;
                 }
@@ -310,7 +310,7 @@ namespace RS_3DP
                 NumberFormatInfo nfi = CultureInfo.InvariantCulture.NumberFormat;
 
                 string variableURI = string.Format("RAPID/{0}/{1}/{2}", "T_ROB1", "T_ROB_1_COMMON_3DP", "version3DP");
-                var rapidVariableValue = await (robotStudioStation.ControllerConnection.RobConnection as RobControllerConnection).RobData?.TryGetValue(variableURI);
+                var rapidVariableValue = await (controller.ControllerConnection.RobConnection as RobControllerConnection).RobData?.TryGetValue(variableURI);
 
                 if (rapidVariableValue != null)
                 {
@@ -346,7 +346,7 @@ namespace RS_3DP
             lblSpeedVia.Text        = ProcessSettings.DataProcess.ViaSpeed;
             lblOnOffZone.Text       = ProcessSettings.DataProcess.ProcessOnOffZone;
             lblZone.Text            = ProcessSettings.DataProcess.ProcessZone;
-            lblMtionMode.Text       = ProcessSettings.DataProcess.MotionMode;
+            lblMotionMode.Text      = ProcessSettings.DataProcess.MotionMode;
             lblZoneVia.Text         = ProcessSettings.DataProcess.ViaZone;
             
             lblActTool.Text         = Station.ActiveStation?.ActiveTask.ActiveTool.DisplayName;
@@ -357,8 +357,8 @@ namespace RS_3DP
 
         private void btnViewExisting_Click(object sender, EventArgs e)
         {
-            int[] iWidthHeitghtSmall   = { 400, 340 };
-            int[] iWidthHeitghtLarge = { 700, 340 };
+            int[] iWidthHeightSmall   = { 400, 340 };
+            int[] iWidthHeightLarge = { 700, 340 };
 
             //Consider DPI scale change on fonts and
             float dpiDefault = 96;
@@ -399,8 +399,8 @@ namespace RS_3DP
                 groupFolders.Visible = true;
 
 
-                int iWidth  = (int)Math.Round(iWidthHeitghtLarge[0] * ScaleSize, 0);
-                int iHeight = (int)Math.Round(iWidthHeitghtLarge[1] * ScaleSize, 0);
+                int iWidth  = (int)Math.Round(iWidthHeightLarge[0] * ScaleSize, 0);
+                int iHeight = (int)Math.Round(iWidthHeightLarge[1] * ScaleSize, 0);
 
                 Size = new Size(iWidth, iHeight);
                 btnViewExisting.Text = "Hide Existing Print Programs";
@@ -408,8 +408,8 @@ namespace RS_3DP
             else
             {
                 groupFolders.Visible = false;
-                int iWidth = (int)Math.Round(iWidthHeitghtSmall[0] * ScaleSize, 0);
-                int iHeight = (int)Math.Round(iWidthHeitghtSmall[1] * ScaleSize, 0);
+                int iWidth = (int)Math.Round(iWidthHeightSmall[0] * ScaleSize, 0);
+                int iHeight = (int)Math.Round(iWidthHeightSmall[1] * ScaleSize, 0);
 
                 Size = new Size(iWidth, iHeight);
                 btnViewExisting.Text = "View Existing Print Programs";
@@ -453,7 +453,7 @@ namespace RS_3DP
             this.label6 = new System.Windows.Forms.Label();
             this.lblZone = new System.Windows.Forms.Label();
             this.label7 = new System.Windows.Forms.Label();
-            this.lblMtionMode = new System.Windows.Forms.Label();
+            this.lblMotionMode = new System.Windows.Forms.Label();
             this.label3 = new System.Windows.Forms.Label();
             this.lblActTool = new System.Windows.Forms.Label();
             this.label4 = new System.Windows.Forms.Label();
@@ -597,14 +597,14 @@ namespace RS_3DP
             this.label7.TabIndex = 15;
             this.label7.Text = "Motion Mode:";
             // 
-            // lblMtionMode
+            // lblMotionMode
             // 
-            this.lblMtionMode.AutoSize = true;
-            this.lblMtionMode.Location = new System.Drawing.Point(166, 91);
-            this.lblMtionMode.Name = "lblMtionMode";
-            this.lblMtionMode.Size = new System.Drawing.Size(19, 13);
-            this.lblMtionMode.TabIndex = 16;
-            this.lblMtionMode.Text = "----";
+            this.lblMotionMode.AutoSize = true;
+            this.lblMotionMode.Location = new System.Drawing.Point(166, 91);
+            this.lblMotionMode.Name = "lblMotionMode";
+            this.lblMotionMode.Size = new System.Drawing.Size(19, 13);
+            this.lblMotionMode.TabIndex = 16;
+            this.lblMotionMode.Text = "----";
             // 
             // label3
             // 
@@ -769,7 +769,7 @@ namespace RS_3DP
             this.Controls.Add(this.label4);
             this.Controls.Add(this.lblActTool);
             this.Controls.Add(this.label3);
-            this.Controls.Add(this.lblMtionMode);
+            this.Controls.Add(this.lblMotionMode);
             this.Controls.Add(this.label7);
             this.Controls.Add(this.lblZone);
             this.Controls.Add(this.label6);
