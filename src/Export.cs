@@ -364,7 +364,7 @@ namespace RS_3DP
             float dpiDefault = 96;
 
             Graphics g = this.CreateGraphics();
-            double ScaleSize = (float)g.DpiY / dpiDefault;
+            double ScaleSize = g.DpiY / dpiDefault;
             g.Dispose();
 
             //View existing folder list

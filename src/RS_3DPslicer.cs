@@ -26,7 +26,7 @@ namespace RS_3DP
             //Clear data
             if (Main3DP._3DPFileData != null) { Main3DP._3DPFileData.Clear(); }
             if (Main3DP.Filtered3DPdData != null) { Main3DP.Filtered3DPdData.Clear(); }
-            (((Window)RS_3DP.Window3DP)?.Control as Main3DP)?.UpdateInfoText(Main3DP.Filtered3DPdData);
+            (RS_3DP.Window3DP?.Control as Main3DP)?.UpdateInfoText(Main3DP.Filtered3DPdData);
             ABB.Robotics.RobotStudio.ToolControlServices.CloseActiveToolControl();
             // If the window was already created, remove it from the window list:
             if (RS_3DP.Window3DP != null)
