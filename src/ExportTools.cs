@@ -128,7 +128,7 @@ namespace RS_3DP
 
                     if (bToFile && Main3DP._loggerData[3] > 0)
                     {
-                        int intLaylerMax = outList3DP[outList3DP.Count - 1].Layer;
+                        int intLayerMax = outList3DP[outList3DP.Count - 1].Layer;
                         int intCalibDataState = 0;
 
                         Data3DPinstructionTemplate iss = new Data3DPinstructionTemplate(Station.ActiveStation.ActiveTask.ActiveProcessDefinition);
@@ -144,7 +144,7 @@ namespace RS_3DP
                             intMaxPathLength,
                             intModCount - 1,
                             outList3DP.Count,
-                            intLaylerMax,
+                            intLayerMax,
                             Main3DP.Suffix3DP,
                             Main3DP.InDataFileName + Main3DP.FileExtension,
                             Main3DP.Suffix3DP,
@@ -200,7 +200,7 @@ namespace RS_3DP
 
             int intTargetCount = Index;
             bool blEndOfProg = false;
-            bool bl5level = true;
+            bool blTargetWritten = true;
             System.IO.StreamWriter FileH = null;
 
             try
@@ -248,7 +248,7 @@ namespace RS_3DP
 
                     if (version3DP < 1.06)
                     {
-                        bl5level = WriteRAPIDmodules.WriteCFIdata(
+                        blTargetWritten = WriteRAPIDmodules.WriteCFIdata(
                         d3dp,
                         ProcessSettings.DataProcess,
                         ExternalAxisTools.ExtruderData,
@@ -262,7 +262,7 @@ namespace RS_3DP
                     }
                     else
                     {
-                        bl5level = WriteRAPIDmodules.WriteCFIdata_2(
+                        blTargetWritten = WriteRAPIDmodules.WriteCFIdata_2(
                         d3dp,
                         ProcessSettings.DataProcess,
                         ExternalAxisTools.ExtruderData,
@@ -276,7 +276,7 @@ namespace RS_3DP
                     }
 
 
-                    if (!bl5level)
+                    if (!blTargetWritten)
                         break;
 
                     ProgressBar3DP.IntProgressBarInc++;
@@ -285,7 +285,7 @@ namespace RS_3DP
                 reLogger[0] = intTargetCount;
                 reLogger[1] = Speed;
                 reLogger[2] = Zone;
-                if (bl5level)
+                if (blTargetWritten)
                 {
                     reLogger[3] = 1;
                 }
@@ -389,14 +389,14 @@ namespace RS_3DP
 
                     String newname = "p" + strSuffix + "_";
 
-                    String saa = Convert.ToString(intTargetCount);
-                    int yaa = newname.Length + saa.Length;
-                    yaa = yaa - 30;
-                    if (yaa > 0)
+                    String strTargetNo = Convert.ToString(intTargetCount);
+                    int intOverLength = newname.Length + strTargetNo.Length;
+                    intOverLength = intOverLength - 30;
+                    if (intOverLength > 0)
                     {
-                        newname = newname.Substring(yaa);
+                        newname = newname.Substring(intOverLength);
                     }
-                    newname += saa;
+                    newname += strTargetNo;
                     if (newname.Length > 32)
                     {
                         newname = newname.Substring(newname.Length - 32);
