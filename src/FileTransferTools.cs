@@ -20,17 +20,17 @@ namespace RS_3DP
 
         public static string TransferControllerName = String.Empty;
 
-        public static List<string> GetControllerNames(bool InlcudeStationCtrl)
+        public static List<string> GetControllerNames(bool IncludeStationCtrl)
         {
             List<string> nameList = new List<string>();
             ControllerReferenceCollection controllerRefs = ControllerManager.ControllerReferences;
 
             for (int i = 0; i < controllerRefs.Count; i++)
             {
-                ControllerObjectReference controllRef = controllerRefs[i];
-                if (!controllRef.IsStationController || InlcudeStationCtrl)
+                ControllerObjectReference controllerRef = controllerRefs[i];
+                if (!controllerRef.IsStationController || IncludeStationCtrl)
                 {
-                    nameList.Add(controllRef.ToString());
+                    nameList.Add(controllerRef.ToString());
                 }
             }
             return nameList;
@@ -176,10 +176,10 @@ namespace RS_3DP
 
                 for (int i = 0; i < controllerRefs.Count; i++)
                 {
-                    ControllerObjectReference controllRef = controllerRefs[i];
-                    if (controllRef.RobControllerConnection == Con)
+                    ControllerObjectReference controllerRef = controllerRefs[i];
+                    if (controllerRef.RobControllerConnection == Con)
                     {
-                        if (controllRef.IsStationController)
+                        if (controllerRef.IsStationController)
                         {
                             blSimulation = true;
                         }
@@ -235,11 +235,11 @@ namespace RS_3DP
 
                 for (int i = 0; i < controllerRefs.Count; i++)
                 {
-                    ControllerObjectReference controllRef = controllerRefs[i];
-                    string controllerName1 = controllRef.ToString();
-                    if (controllerName1 == controllerName)
+                    ControllerObjectReference controllerRef = controllerRefs[i];
+                    string refName = controllerRef.ToString();
+                    if (refName == controllerName)
                     {
-                        RobControllerConnection SearchedCon = controllRef.RobControllerConnection;
+                        RobControllerConnection SearchedCon = controllerRef.RobControllerConnection;
                         if (!SearchedCon.IsConnected)
                         {
                             break;
