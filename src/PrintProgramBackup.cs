@@ -102,19 +102,19 @@ namespace RS_3DP
 
                     if (!string.IsNullOrEmpty(backup3dp.FileName) && dlgResult == DialogResult.OK)
                     {
-                        string sfd = Path.GetDirectoryName(backup3dp.FileName);
-                        sfd = Path.Combine(sfd, Path.GetFileNameWithoutExtension(backup3dp.FileName));
+                        string packFolder = Path.GetDirectoryName(backup3dp.FileName);
+                        packFolder = Path.Combine(packFolder, Path.GetFileNameWithoutExtension(backup3dp.FileName));
 
                         int i = 1;
-                        while (Directory.Exists(sfd))
+                        while (Directory.Exists(packFolder))
                         {
-                            sfd += "_" + i.ToString();
+                            packFolder += "_" + i.ToString();
                             i++;
                         }
 
-                        if (await FileTransferTools.CopyFolderToPC(ctrl, programFolder, sfd))
+                        if (await FileTransferTools.CopyFolderToPC(ctrl, programFolder, packFolder))
                         {
-                            using (StreamWriter fileStrm = new StreamWriter(sfd + "//" + programFolder + ".3dp", false))
+                            using (StreamWriter fileStrm = new StreamWriter(packFolder + "//" + programFolder + ".3dp", false))
                             {
                                 fileStrm.WriteLine(programFolder);
                             }
@@ -124,9 +124,9 @@ namespace RS_3DP
                                 File.Delete(backup3dp.FileName);
                             }
 
-                            ZipFile.CreateFromDirectory(sfd, backup3dp.FileName);
+                            ZipFile.CreateFromDirectory(packFolder, backup3dp.FileName);
 
-                            Directory.Delete(sfd, true);
+                            Directory.Delete(packFolder, true);
 
                             DialogResult dlgRes = MessageBox.Show("Delete the packed Print Program in the controller?", "", MessageBoxButtons.YesNo);
 

@@ -96,11 +96,11 @@ namespace RS_3DP {
 
                 ZipFile.ExtractToDirectory(backupFileFullPath, backupFolder);
 
-                foreach(string fileNam in Directory.GetFiles(backupFolder)) {
-                    if(fileNam.Contains(".3dp")) {
-                        backupFileName = fileNam.Substring(0, fileNam.Length - 4);
+                foreach(string fileName in Directory.GetFiles(backupFolder)) {
+                    if(fileName.Contains(".3dp")) {
+                        backupFileName = fileName.Substring(0, fileName.Length - 4);
                         backupFileName = backupFileName.Substring(backupFolder.Length + 1);
-                        File.Delete(fileNam);
+                        File.Delete(fileName);
                         break;
                     }
                 }
