@@ -75,8 +75,8 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
         public double MinValue { get; set; } = double.MinValue;
         public double MaxValue { get; set; } = double.MaxValue;
         public double StepSize { get; set; } = 1;
-        public BuiltinQuantity Quantity { get { return m_quantity; } set { m_quantity = value; ShowLabel_(); ShowText(); } }
-        public string LabelText { get { return m_labelText; } set { m_labelText = value ?? ""; ShowLabel_(); } }
+        public BuiltinQuantity Quantity { get { return m_quantity; } set { m_quantity = value; ShowLabelText(); ShowText(); } }
+        public string LabelText { get { return m_labelText; } set { m_labelText = value ?? ""; ShowLabelText(); } }
         public bool ShowLabel { get { return m_showLabel; } set { m_showLabel = value; m_label.Visible = value; Height = value ? 34 : 20; } }
         public bool ReadOnly { get { return m_text.ReadOnly; } set { m_text.ReadOnly = value; } }
         /// <summary>True once the user has typed a value.</summary>
@@ -114,7 +114,7 @@ namespace ABB.Robotics.RobotStudio.Stations.Forms
             }
         }
 
-        private void ShowLabel_()
+        private void ShowLabelText()
         {
             m_label.Text = Unit.Length > 0 ? m_labelText + " (" + Unit + ")" : m_labelText;
         }
