@@ -705,7 +705,7 @@ namespace RS_3DP
                     }
                     var files = Directory.GetFiles(execSource);
                     bool docFileFound = false;
-                    for (int i = 0, loopTo = files.Length - 1; i <= loopTo; i++)
+                    for (int i = 0; i <= files.Length - 1; i++)
                     {
                         var file = files[i];
                         if (file.Substring(file.Length - 5, 5) == ".html")
