@@ -86,8 +86,8 @@ namespace RS_3DP
                                 }
                             }
                             // If this is a Robot, add the IRBP floating joint
-                            if (Main3DP.Filtered3DPdData.Count > 0 && rsmuMechUnit.MechanicalUnitType == MechanicalUnitType.Robot &&
-                                !Extruder && !Gcode && rsmuMechUnit.Mechanism.Name.PadRight(6).Substring(0, 6) == "IRBP_A" && Main3DP.Filtered3DPdData[0].OrientVector)
+                            if (Main3DP.Filtered3DPData.Count > 0 && rsmuMechUnit.MechanicalUnitType == MechanicalUnitType.Robot &&
+                                !Extruder && !Gcode && rsmuMechUnit.Mechanism.Name.PadRight(6).Substring(0, 6) == "IRBP_A" && Main3DP.Filtered3DPData[0].OrientVector)
                             {
                                 Data3DPexternalJoint ExtJoint = new Data3DPexternalJoint();
                                 ExtJoint.MechUnit = rsmuMechUnit;

@@ -65,7 +65,7 @@ namespace RS_3DP
             rdbToFile.Checked   = true;
             chkLoadAuto.Checked = true;
 
-            if (Main3DP.Filtered3DPdData.Count > MaxNoInstructions)
+            if (Main3DP.Filtered3DPData.Count > MaxNoInstructions)
             {
                 rdbToStation.Enabled = false;
             }
@@ -156,10 +156,10 @@ namespace RS_3DP
                     List<Data3DP> ListExport = new List<Data3DP>();
 
                     //Clone the filtered points for export
-                    for (int i = 0; i < Main3DP.Filtered3DPdData.Count; i++)
+                    for (int i = 0; i < Main3DP.Filtered3DPData.Count; i++)
                     {
 
-                        Data3DP Pos3DP = Data3DP.Clone(Main3DP.Filtered3DPdData[i]);
+                        Data3DP Pos3DP = Data3DP.Clone(Main3DP.Filtered3DPData[i]);
 
                         ListExport.Add(Pos3DP);
                    }

@@ -64,7 +64,7 @@ namespace RS_3DP
 
         private void btnApply_Click(object sender, EventArgs e)
         {
-            if (Main3DP.Filtered3DPdData.Count < 1 || cmbExtAxJoints.SelectedIndex < 0)
+            if (Main3DP.Filtered3DPData.Count < 1 || cmbExtAxJoints.SelectedIndex < 0)
             {
                 return;
             }

@@ -493,7 +493,7 @@ namespace RS_3DP
 				numEndInterpolate.Enabled = false;
 				numMinMovement.Enabled = false;
 
-				if (Main3DP.Filtered3DPdData.Count > 0 && Main3DP.Filtered3DPdData[0].OrientVector)
+				if (Main3DP.Filtered3DPData.Count > 0 && Main3DP.Filtered3DPData[0].OrientVector)
 				{
 					rdbOffset_2.Enabled = true;
 					rdbOffset_2.Text = AngleTCPRot;
@@ -918,7 +918,7 @@ namespace RS_3DP
 
 		private void btnApply_Click(object sender, EventArgs e)
 		{
-			if (Main3DP.Filtered3DPdData.Count < 1 || ExternalAxisTools.ExternalAxisData.MechUnit == null)
+			if (Main3DP.Filtered3DPData.Count < 1 || ExternalAxisTools.ExternalAxisData.MechUnit == null)
 				return;
 
 			JointType jointType = ExternalAxisTools.GetJointType(ExternalAxisTools.ExternalAxisData.MechUnit, ExternalAxisTools.ExternalAxisData.JointNumber);

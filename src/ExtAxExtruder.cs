@@ -143,7 +143,7 @@ namespace RS_3DP
 
         private void btnApply_Click(object sender, EventArgs e)
         {
-            if (Main3DP.Filtered3DPdData.Count < 1)
+            if (Main3DP.Filtered3DPData.Count < 1)
             {
                 return;
             }

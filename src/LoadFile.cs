@@ -146,8 +146,8 @@ namespace RS_3DP
 					// Clear lists
 					if (Main3DP._3DPFileData != null)
 						Main3DP._3DPFileData.Clear();
-                    if (Main3DP.Filtered3DPdData != null)
-                        Main3DP.Filtered3DPdData.Clear();
+                    if (Main3DP.Filtered3DPData != null)
+                        Main3DP.Filtered3DPData.Clear();
 
                     await ExternalAxisTools.GetVCmechUnits();
 					ExternalAxisTools.ExternalAxesMoveHome();
@@ -196,7 +196,7 @@ namespace RS_3DP
                             break;
                     }
 
-                    Main3DP.Filtered3DPdData = Main3DP._3DPFileData;
+                    Main3DP.Filtered3DPData = Main3DP._3DPFileData;
 
                     ExternalAxisTools.NumberOfExtJoints = ExternalAxisTools.NumOfSingleJoints();
 

@@ -48,7 +48,7 @@ namespace RS_3DP
             Main3DP._3DPFileData = CalibrationTools.CalibPointsList(CalibrationTools.CalibXcount, CalibrationTools.CalibXlength,
                                                                     CalibrationTools.CalibYcount, CalibrationTools.CalibYlength,
                                                                     CalibrationTools.CalibXstartPos, CalibrationTools.CalibYstartPos);
-            Main3DP.Filtered3DPdData = Main3DP._3DPFileData;
+            Main3DP.Filtered3DPData = Main3DP._3DPFileData;
             CalibrationTools.CalibPath = true;
 
             (RS_3DP.Window3DP?.Control as Main3DP)?.FilterCalculations(false, true);

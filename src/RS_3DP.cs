@@ -899,7 +899,7 @@ namespace RS_3DP
             if (Window3DP != null)
             {
                 Main3DP._3DPFileData.Clear();
-                Main3DP.Filtered3DPdData.Clear();
+                Main3DP.Filtered3DPData.Clear();
                 Window3DP.Visible = false;
                 if (Window3DP.Docked)
                 {

@@ -25,14 +25,14 @@ namespace RS_3DP
             ImportTools.ClearTempTube();
             //Clear data
             if (Main3DP._3DPFileData != null) { Main3DP._3DPFileData.Clear(); }
-            if (Main3DP.Filtered3DPdData != null) { Main3DP.Filtered3DPdData.Clear(); }
-            (RS_3DP.Window3DP?.Control as Main3DP)?.UpdateInfoText(Main3DP.Filtered3DPdData);
+            if (Main3DP.Filtered3DPData != null) { Main3DP.Filtered3DPData.Clear(); }
+            (RS_3DP.Window3DP?.Control as Main3DP)?.UpdateInfoText(Main3DP.Filtered3DPData);
             ABB.Robotics.RobotStudio.ToolControlServices.CloseActiveToolControl();
             // If the window was already created, remove it from the window list:
             if (RS_3DP.Window3DP != null)
             {
                 Main3DP._3DPFileData.Clear();
-                Main3DP.Filtered3DPdData.Clear();
+                Main3DP.Filtered3DPData.Clear();
 
                 // Close the window:
                 RS_3DP.Window3DP.Visible = false;

@@ -161,22 +161,22 @@ namespace RS_3DP
                 List<Data3DP> bbFilteredByLayersData = new List<Data3DP>();
                 if (boundingBox)
                 {
-                    Main3DP.Filtered3DPdData = ReachabilityBoundingBox(Main3DP._3DPFileData, LayerInterval);
+                    Main3DP.Filtered3DPData = ReachabilityBoundingBox(Main3DP._3DPFileData, LayerInterval);
                 }
                 else
                 {
-                    Main3DP.Filtered3DPdData = ImportTools.LayerLength(Main3DP.Filtered3DPdData);
-                    Main3DP.Filtered3DPdData = ReachabilityCheckPoints(Main3DP.Filtered3DPdData, LayerInterval, CheckPointsTotal, CheckPointsMaxDistance);
+                    Main3DP.Filtered3DPData = ImportTools.LayerLength(Main3DP.Filtered3DPData);
+                    Main3DP.Filtered3DPData = ReachabilityCheckPoints(Main3DP.Filtered3DPData, LayerInterval, CheckPointsTotal, CheckPointsMaxDistance);
                 }
                 (RS_3DP.Window3DP?.Control as Main3DP)?.FilterCalculations(false, true);
                 ImportTools.ClearTempTube();
 
                 //create targets and move instructions for all check points
                 Matrix4 wobjMatrix = station.ActiveTask.ActiveWorkObject.ObjectFrame.GlobalMatrix;
-                ImportTools.TempPath(Main3DP.Filtered3DPdData, wobjMatrix, 2, 1, 1, true, false, true);
-                for (int i = 0; i < Main3DP.Filtered3DPdData.Count; i++)
+                ImportTools.TempPath(Main3DP.Filtered3DPData, wobjMatrix, 2, 1, 1, true, false, true);
+                for (int i = 0; i < Main3DP.Filtered3DPData.Count; i++)
                 {
-                    Data3DP pointCopy = Data3DP.Clone(Main3DP.Filtered3DPdData[i]);
+                    Data3DP pointCopy = Data3DP.Clone(Main3DP.Filtered3DPData[i]);
                     bbFilteredByLayersData.Add(pointCopy);
                 }
                 bbFilteredByLayersData = ExternalAxisTools.FinalizePointList(bbFilteredByLayersData, ProcessSettings.DataProcess, false);

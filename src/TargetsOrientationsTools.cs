@@ -60,7 +60,7 @@ namespace RS_3DP
 
         public static void PathAlignTargets(double ReorientDistance, bool PathAligned, bool BfAligned)
         {
-            if (Main3DP.Filtered3DPdData.Count < 1) { return; }
+            if (Main3DP.Filtered3DPData.Count < 1) { return; }
 
             Cursor.Current = Cursors.WaitCursor;
             if (ReorientDistance < Main3DP.PathTuneSettings.DistanceFilterMinDist && Main3DP.PathTuneSettings.DistanceFilter)
@@ -75,7 +75,7 @@ namespace RS_3DP
             List<Data3DP> pos = new List<Data3DP>();
             if (Main3DP.FramePreviewActive)
             {
-                pos = ImportTools.PreviewFrames(Main3DP.Filtered3DPdData, Main3DP.FrameVisibilityInterval);
+                pos = ImportTools.PreviewFrames(Main3DP.Filtered3DPData, Main3DP.FrameVisibilityInterval);
             }
 
             (RS_3DP.Window3DP?.Control as Main3DP)?.UpdateInfoText(pos);

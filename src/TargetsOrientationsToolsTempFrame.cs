@@ -24,7 +24,7 @@ namespace RS_3DP
             Mechanism tool = station.GraphicComponents.OfType<Mechanism>().FirstOrDefault(m => m.MechanismType == MechanismType.Tool);
             if (tool == null || toolData == null) return;
 
-            List<Data3DP> list3DP = ImportTools.PreviewPoints(Main3DP.Filtered3DPdData);
+            List<Data3DP> list3DP = ImportTools.PreviewPoints(Main3DP.Filtered3DPData);
 
             // the tool's base where its TCP is on the target
             Matrix4 matRel = toolData.Frame.Matrix.Inverse();

@@ -178,20 +178,20 @@ namespace RS_3DP.Tests
         public void PathTuneDistanceFilterTunesPointsAndPreviewFollows()
         {
             StartAndOpenPathTune();
-            Assert.Equal(15, Main3DP.Filtered3DPdData.Count);
+            Assert.Equal(15, Main3DP.Filtered3DPData.Count);
             Assert.True(Drawn(10, 0, 0.3));
 
             Host.Find<NumericTextBox>("numDistance").Value = 0.012;
 
             // via points closer than 12 mm to the last kept one go; process on/off points stay
-            Assert.Equal("0,0,0.3,1 10,10,0.3,0 0,0,0.3,2 0,0,0.6,1 10,10,0.6,0 0,0,0.6,2 0,0,0.9,1 10,10,0.9,0 0,0,0.9,2", Points(Main3DP.Filtered3DPdData));
+            Assert.Equal("0,0,0.3,1 10,10,0.3,0 0,0,0.3,2 0,0,0.6,1 10,10,0.6,0 0,0,0.6,2 0,0,0.9,1 10,10,0.9,0 0,0,0.9,2", Points(Main3DP.Filtered3DPData));
             Assert.False(Drawn(10, 0, 0.3));
             Assert.True(Drawn(10, 10, 0.3));
             Assert.Contains("Points: 9", RS_3DP.Window3DP.Control.Controls.Find("lblPoints", true).Single().Text);
             Assert.Equal(15, Main3DP._3DPFileData.Count);
 
             Host.Find<CheckBox>("chkDistFilter").Checked = false;
-            Assert.Equal(15, Main3DP.Filtered3DPdData.Count);
+            Assert.Equal(15, Main3DP.Filtered3DPData.Count);
             Assert.True(Drawn(10, 0, 0.3));
         }
 
@@ -199,10 +199,10 @@ namespace RS_3DP.Tests
         public void PathTuneProcessOffOnDisplacementAndWipeFilters()
         {
             StartAndOpenPathTune();
-            string lastLayer() => Points(Main3DP.Filtered3DPdData.Where(d => d.Z == 0.9).ToList());
+            string lastLayer() => Points(Main3DP.Filtered3DPData.Where(d => d.Z == 0.9).ToList());
 
             Host.Find<CheckBox>("chkIgnoreProcessOffOn").Checked = true;
-            Assert.Equal(new[] { 1, 2 }, Main3DP.Filtered3DPdData.Where(d => d.Process > 0).Select(d => d.Process));
+            Assert.Equal(new[] { 1, 2 }, Main3DP.Filtered3DPData.Where(d => d.Process > 0).Select(d => d.Process));
             Host.Find<CheckBox>("chkIgnoreProcessOffOn").Checked = false;
 
             Host.Find<NumericTextBox>("numProcessOnPreDist").Value = 0.002;
@@ -217,13 +217,13 @@ namespace RS_3DP.Tests
             Assert.Equal("0,0,0.9,1 10,0,0.9,0 10,10,0.9,0 0,10,0.9,0 0,0,0.9,2 0,5,0.9,3", lastLayer());
             Host.Find<RadioButton>("rdbFwdOverlap").Checked = true;
             Assert.Equal("0,0,0.9,1 10,0,0.9,0 10,10,0.9,0 0,10,0.9,0 0,0,0.9,2 5,0,0.9,3", lastLayer());
-            Assert.Equal(3, Main3DP.Filtered3DPdData.Count(d => d.Process == 3));
+            Assert.Equal(3, Main3DP.Filtered3DPData.Count(d => d.Process == 3));
             Host.Find<RadioButton>("rdbLastOverlap").Checked = true;
-            Assert.Equal(1, Main3DP.Filtered3DPdData.Count(d => d.Process == 3));
+            Assert.Equal(1, Main3DP.Filtered3DPData.Count(d => d.Process == 3));
 
             Host.Find<NumericTextBox>("numApproach").Value = 0.02;
             Assert.Equal(0.02, Main3DP.PathTuneSettings.ApproachOffset);
-            Assert.Equal(16, Main3DP.Filtered3DPdData.Count);
+            Assert.Equal(16, Main3DP.Filtered3DPData.Count);
         }
 
         [Fact]
@@ -236,12 +236,12 @@ namespace RS_3DP.Tests
                 "G0 X30 Y10", "G1 X30 Y20 E5" });
             OpenTests.Import(OpenTests.OpenImportWindow(path, ImportTools.FileType.gcode));
             Host.Press("Filter");
-            Assert.Equal(7, Main3DP.Filtered3DPdData.Count);
+            Assert.Equal(7, Main3DP.Filtered3DPData.Count);
 
             Host.Find<CheckBox>("chkLinearFilter").Checked = true;
 
             // 5,0 lies on the line 0,0-10,0 and goes; 20,10 lies on 10,10-30,10 but switches the process off and stays
-            Assert.Equal("0,0,0.3,1 10,0,0.3,0 10,10,0.3,0 20,10,0.3,2 30,10,0.3,1 30,20,0.3,2", Points(Main3DP.Filtered3DPdData));
+            Assert.Equal("0,0,0.3,1 10,0,0.3,0 10,10,0.3,0 20,10,0.3,2 30,10,0.3,1 30,20,0.3,2", Points(Main3DP.Filtered3DPData));
         }
     }
 }

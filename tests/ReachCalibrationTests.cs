@@ -37,7 +37,7 @@ namespace RS_3DP.Tests
             Assert.Empty(task.PathProcedures);
             Assert.Equal(declarations, task.DataDeclarations.Count);
             Assert.Equal(MechanicalUnitActivationMode.Activated, positioner.ActivationMode);
-            Assert.Equal(15, Main3DP.Filtered3DPdData.Count);
+            Assert.Equal(15, Main3DP.Filtered3DPData.Count);
 
             // refused without an active process definition; the preview follows Path Tune again afterwards
             RsProcessDefinition process = task.ActiveProcessDefinition;
@@ -63,7 +63,7 @@ namespace RS_3DP.Tests
             Host.Find<NumericTextBox>("numYlength").Value = 0.03;
             Host.Find<NumericTextBox>("numYcount").Value = 4;
             Host.Find<Button>("btnCreate").PerformClick();
-            Assert.Equal(16, Main3DP.Filtered3DPdData.Count);
+            Assert.Equal(16, Main3DP.Filtered3DPData.Count);
             Host.PickProcess("Calibrate");
             Host.Export("grid");
             string calibFile = Path.Combine(Host.Root, "Controller1", "HOME", "3DP_EXPORT", "grid", "Calib3DP", "CalibFile.3dp");
@@ -113,7 +113,7 @@ namespace RS_3DP.Tests
             CalibrationTools.CalibrationFilePath = Host.Root;
             CalibrationTools.CalibrationFile = "Tilt.3dp";
 
-            Data3DP point = CalibrationTools.CalibratePoints(Main3DP.Filtered3DPdData, 0.0005, 0.0008, true, false)[2];
+            Data3DP point = CalibrationTools.CalibratePoints(Main3DP.Filtered3DPData, 0.0005, 0.0008, true, false)[2];
 
             Assert.Equal((10, 10), (point.X, point.Y));
             Assert.Equal(0.6, point.Z, 3);   // 0.3 mm above the bed at 0.3 mm

@@ -90,7 +90,7 @@ namespace RS_3DP.Tests
             Assert.Null(UIEnvironment.RibbonTabs["rt3DP"]);
             Assert.False(RS_3DP.Window3DP.Visible);
             Assert.Empty(Main3DP._3DPFileData);
-            Assert.Empty(Main3DP.Filtered3DPdData);
+            Assert.Empty(Main3DP.Filtered3DPData);
             Assert.Empty(Host.Station.TemporaryGraphics.Items);
         }
 
