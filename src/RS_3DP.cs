@@ -131,7 +131,7 @@ namespace RS_3DP
                 parameters);
         }
 
-        // Starts the add-in: the 3DP tab, the 3DP window, the simulator hooks, the process templates and the saved settings
+        // What the licence-protected Execute3DP starts: the 3DP tab, the 3DP window, the simulator hooks, the process templates and the saved settings
         private static void Start3DP()
         {
             AddRibbonTab();
