@@ -218,7 +218,7 @@ namespace RS_3DP
 			JointType[] jointType = MechUnit?.Mechanism?.GetJointTypes();
 			if (jointType == null)
 				return "undefined";
-			JointType jt = 0;
+			JointType jt = JointType.Rotational;
 			if (JointNumber < jointType.Length)
 				jt = jointType[JointNumber];
 
